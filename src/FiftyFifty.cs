@@ -1,0 +1,36 @@
+using System;
+
+public class FiftyFifty : Achievement
+{
+	protected virtual int UnlockedAchievements
+	{
+		get
+		{
+			return 15;
+		}
+	}
+
+	public override void RegisterAchievement()
+	{
+		GM.Achievements.AchievementUnlocked += OnCheck;
+	}
+
+	public override void UnRegisterAchievement()
+	{
+		GM.Achievements.AchievementUnlocked -= OnCheck;
+	}
+
+	/// <summary>
+	/// Re-evaluated whenever any achievement unlocks, using the count stored in
+	/// DM.UnlockedAchievements.
+	/// </summary>
+	protected void OnCheck(object sender, System.EventArgs e)
+	{
+		int unlock = DM.UnlockedAchievements.Count;
+
+		if (unlock >= UnlockedAchievements)
+		{
+			Unlock();
+		}
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+using UnityEngine;
+
+public class WallCollisionCheck : MonoBehaviour
+{
+    [SerializeField]
+    private Canoeing _canoeing;
+
+    private void OnCollisionEnter(Collision c)
+    {
+        // Only colliders named with "WallCollider" count as walls.
+        if (c.collider.name.Contains("WallCollider")) 
+            _canoeing.OnCollideWall();
+    }
+}
