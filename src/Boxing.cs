@@ -181,7 +181,7 @@ public class Boxing : GameBase
 
 	public override bool UpdateState()
 	{
-		if (_gameState == GameState.Play || _gameState == GameState.Finished) {
+		if (_gameState == GameState.Play || _gameState == GameState.Finish) {
 			switch (_boxingState)
 			{
 				case BoxingState.Intro: 		UpdateIntroState(); 		break;
@@ -284,7 +284,7 @@ public class Boxing : GameBase
 	void AttachProps()
 	{
 		// Only male avatars wear the player head gear; for other avatars it stays inactive.
-		if (_model.Avatar.Type == PlayerType.Male)
+		if (_model.Avatar.Gender == Gender.Male)
 		{
 			_headGear[0].gameObject.SetActive(true);
 			// Props are attached to bones without keeping world position, so their local transform

@@ -13,7 +13,7 @@ public class ColliderTrigger : MonoBehaviour
 	/// <summary>
 	/// Replaces both callbacks together; passing null silences that event.
 	/// </summary>
-	public void SetCallback(ParameterCallback enterCallback, ParameterCallback exitCallback)
+	public void SetCallback(ParameterCallback enterCallback, ParameterCallback exitCallback = null)
 	{
 		_enterTriggerParameter = enterCallback;
 		_exitTriggerParameter = exitCallback;

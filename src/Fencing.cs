@@ -271,7 +271,7 @@ public class Fencing : GameBase
     {
         //0 for male, 1 for female
         GM.Avatar.GetRandomAvatar().SetParent(_opponent.transform, false);
-        if (_model.Avatar.Type == AvatarController.AvatarType.Male)
+        if (_model.Avatar.Gender == Gender.Male)
         {
             // Only male player avatars get a visible helmet.
             _headGear[0].gameObject.SetActive(true);

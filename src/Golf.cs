@@ -1,5 +1,4 @@
 using DG.Tweening;
-using TouchScript.Gestures;
 using UnityEngine;
 
 /// <summary>

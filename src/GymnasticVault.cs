@@ -178,14 +178,12 @@ public class GymnasticVault : GameBase, IState
 		// Marks the score as uncomputed so GetScore recalculates it for this run.
 		_score = -1;
 
-		// Each of the four entries picks left or right at random, then a value in that side's
-		// range; Random.Range with ints excludes the upper bound, so the Up variant itself is
-		// never chosen.
+		// Each of the four entries is the straight swipe of a random side.
 		Gesture[] gestures = new Gesture[] {
-			(Random.value > 0.5f) ? (Gesture)Random.Range((int)Gesture.SwipeLeftStraight, (int)Gesture.SwipeLeftUp) : (Gesture)Random.Range((int)Gesture.SwipeRightStraight, (int)Gesture.SwipeRightUp),
-			(Random.value > 0.5f) ? (Gesture)Random.Range((int)Gesture.SwipeLeftStraight, (int)Gesture.SwipeLeftUp) : (Gesture)Random.Range((int)Gesture.SwipeRightStraight, (int)Gesture.SwipeRightUp),
-			(Random.value > 0.5f) ? (Gesture)Random.Range((int)Gesture.SwipeLeftStraight, (int)Gesture.SwipeLeftUp) : (Gesture)Random.Range((int)Gesture.SwipeRightStraight, (int)Gesture.SwipeRightUp),
-			(Random.value > 0.5f) ? (Gesture)Random.Range((int)Gesture.SwipeLeftStraight, (int)Gesture.SwipeLeftUp) : (Gesture)Random.Range((int)Gesture.SwipeRightStraight, (int)Gesture.SwipeRightUp)
+			(Random.value > 0.5f) ? Gesture.SwipeLeftStraight : Gesture.SwipeRightStraight,
+			(Random.value > 0.5f) ? Gesture.SwipeLeftStraight : Gesture.SwipeRightStraight,
+			(Random.value > 0.5f) ? Gesture.SwipeLeftStraight : Gesture.SwipeRightStraight,
+			(Random.value > 0.5f) ? Gesture.SwipeLeftStraight : Gesture.SwipeRightStraight
 		};
 
 		_swipeHUD.Initialize(gestures, MAX_WAIT_FOR_INPUT_TIME);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using StateMachineT;
 
 public class HighJump : SequentialPhasesGameBase
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using StateMachineT;
 
 public abstract class HighJumpPhase : IState
 {

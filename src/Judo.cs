@@ -628,7 +628,7 @@ public class Judo : GameBase
             AudioController.Play("Shared_HitFloor", 1, 1.1f, 0f);
 
             _resultHUD.Show();
-            _resultHUD.ShowResult(ResultTextHUD.Result.Good, hideAfterCountdown: true);
+            _resultHUD.ShowResult(ResultTextHUD.Result.Good, autoHide: true);
 
             _isCurrentSecuenceCompleted = true;
             _stageCounter = 0;
@@ -683,7 +683,7 @@ public class Judo : GameBase
         _isFailAnimationPlayed = true;
 
         _resultHUD.Show();
-        _resultHUD.ShowResult(ResultTextHUD.Result.Miss, hideAfterCountdown: true);
+        _resultHUD.ShowResult(ResultTextHUD.Result.Miss, autoHide: true);
     }
 
     /// <summary>

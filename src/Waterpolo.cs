@@ -336,7 +336,7 @@ public class Waterpolo : GameBase
                 }
 
 
-				_resultHUD.ShowResult(_fail ? ResultTextHUD.Result.Bad : ResultTextHUD.Result.Perfect, true);
+				_resultHUD.ShowResult(_fail ? ResultTextHUD.Result.Miss : ResultTextHUD.Result.Perfect, true);
 
                 _nShots++;
 

@@ -1,0 +1,63 @@
+// Stand-in for Fabric's Twitter Kit for Unity (Fabric.Twitter.Twitter, TwitterSession, Card, ApiError):
+// not the kit and no network; LogIn signs in the user named by the setting GAME_TWITTER_USER (default:
+// the OS user name) and Compose posts at once, without a composer dialog: what is posted is kept in
+// memory (Tweets) and written to the log. Callbacks are called synchronously.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Fabric.Twitter {
+    public class TwitterSession {
+        internal TwitterSession(string userName) {
+            this.userName = userName;
+        }
+
+        public string userName { get; private set; }
+    }
+
+    public class ApiError {
+        public string message;
+    }
+
+    // what Compose posts: an image (a URI) and the text of the tweet
+    public class Card {
+        public string imageUri;
+        public string text;
+    }
+
+    public static class Twitter {
+        // "@user: text [imageUri]" for each tweet posted since the last Engine.Reset
+        internal static readonly List<string> Tweets = new List<string>();
+
+        static Twitter() {
+            Engine.Resetting += () => {
+                Session = null;
+                Tweets.Clear();
+            };
+        }
+
+        public static TwitterSession Session { get; private set; }
+
+        // the kit needs no set-up here
+        public static void Init() {
+        }
+
+        public static void LogIn(Action<TwitterSession> successCallback = null, Action<ApiError> failureCallback = null) {
+            string name = Environment.GetEnvironmentVariable("GAME_TWITTER_USER");
+            Session = new TwitterSession(string.IsNullOrEmpty(name) ? Environment.UserName : name);
+            if (successCallback != null) {
+                successCallback(Session);
+            }
+        }
+
+        public static void LogOut() {
+            Session = null;
+        }
+
+        public static void Compose(TwitterSession session, Card card) {
+            string tweet = "@" + session.userName + ": " + card.text + " [" + card.imageUri + "]";
+            Tweets.Add(tweet);
+            Debug.Log("Twitter: " + tweet);
+        }
+    }
+}

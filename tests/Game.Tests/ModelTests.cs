@@ -1,0 +1,37 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class ModelTests {
+    [Fact]
+    public void ChallengeOlderThanThirtyDaysHasExpired() {
+        var old = new ChallengeModel { timeStamp = DateTime.Now.AddDays(-31).ToString("o") };
+        var recent = new ChallengeModel { timeStamp = DateTime.Now.AddDays(-29).ToString("o") };
+
+        Assert.True(old.HasExpired());
+        Assert.False(recent.HasExpired());
+    }
+
+    [Fact]
+    public void ChallengeWithUnparseableTimeStampNeverExpires() {
+        Assert.False(new ChallengeModel { timeStamp = "not a date" }.HasExpired());
+    }
+
+    [Fact]
+    public void SplineRunsThroughItsEndPointsAndItsMiddlePoint() {
+        var p0 = new Vector3(0f, 0f, 0f);
+        var p1 = new Vector3(1f, 2f, 0f);
+        var p2 = new Vector3(3f, 2f, 1f);
+        var p3 = new Vector3(4f, 0f, 2f);
+        var spline = new BezierSpline(new[] { p0, p1, p2, p3 });
+
+        AssertClose(p0, spline.GetPoint(0f));
+        AssertClose((p0 + 3f * p1 + 3f * p2 + p3) / 8f, spline.GetPoint(0.5f));
+        AssertClose(p3, spline.GetPoint(1f));
+        AssertClose(3f * (p1 - p0), spline.GetVelocity(0f));
+    }
+
+    private static void AssertClose(Vector3 expected, Vector3 actual) {
+        Assert.True((expected - actual).magnitude < 1e-4f, "expected " + expected + ", got " + actual);
+    }
+}
