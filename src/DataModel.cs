@@ -7,10 +7,10 @@ public class DataModel : DataBase {
 	public string version;
 
 	// Profile
-	public ProfileModel Profile;
+	public ProfileModel Profile = new ProfileModel();
 
 	// Options
-	public OptionsModel Options;
+	public OptionsModel Options = new OptionsModel();
 
 	// Games
 	public List<GameModel> Games;

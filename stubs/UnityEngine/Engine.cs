@@ -21,6 +21,8 @@ namespace UnityEngine {
         private static double _fixedTimeOwed;
         // while above zero (building or cloning), no Awake/OnEnable: they come when it is done
         private static int _suspended;
+        // while above zero, new GameObjects are prefab assets
+        private static int _buildingPrefab;
 
         internal static event Action Resetting;
 
@@ -80,6 +82,7 @@ namespace UnityEngine {
             _coroutines.Clear();
             _fixedTimeOwed = 0;
             _suspended = 0;
+            _buildingPrefab = 0;
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
@@ -88,8 +91,25 @@ namespace UnityEngine {
         }
 
         public static GameObject Build(string name, params Type[] components) {
+            return BuildObject(name, components, false);
+        }
+
+        public static T Build<T>(string name = null) where T : Component {
+            return Build(name ?? typeof(T).Name, typeof(T)).GetComponent<T>();
+        }
+
+        // the same, as a prefab asset: out of the scene (no messages, not found, never updated)
+        // until Object.Instantiate clones it into the scene
+        public static GameObject BuildPrefab(string name, params Type[] components) {
+            return BuildObject(name, components, true);
+        }
+
+        private static GameObject BuildObject(string name, Type[] components, bool prefab) {
             GameObject go;
             _suspended++;
+            if (prefab) {
+                _buildingPrefab++;
+            }
             try {
                 go = new GameObject(name ?? "GameObject");
                 foreach (Type type in components) {
@@ -101,13 +121,14 @@ namespace UnityEngine {
                 }
             } finally {
                 _suspended--;
+                if (prefab) {
+                    _buildingPrefab--;
+                }
             }
-            Activate(go);
+            if (!prefab) {
+                Activate(go);
+            }
             return go;
-        }
-
-        public static T Build<T>(string name = null) where T : Component {
-            return Build(name ?? typeof(T).Name, typeof(T)).GetComponent<T>();
         }
 
         public static void SetPointer(Vector2 position, bool pressed) {
@@ -149,11 +170,21 @@ namespace UnityEngine {
 
         #region Registry
 
+        internal static bool BuildingPrefab {
+            get { return _buildingPrefab > 0; }
+        }
+
+        // prefab assets stay out of the scene's lists
         internal static void Register(GameObject go) {
-            _gameObjects.Add(go);
+            if (!go._isPrefab) {
+                _gameObjects.Add(go);
+            }
         }
 
         internal static void Register(Component component) {
+            if (component._gameObject._isPrefab) {
+                return;
+            }
             _components.Add(component);
             if (component is MonoBehaviour behaviour) {
                 _behaviours.Add(behaviour);

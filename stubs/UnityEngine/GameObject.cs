@@ -9,8 +9,11 @@ namespace UnityEngine {
         internal Transform _transform;
         internal bool _activeSelf = true;
         private string _tag = "Untagged";
+        // built by Engine.BuildPrefab: an asset, never active in the scene
+        internal readonly bool _isPrefab;
 
         public GameObject(string name) {
+            _isPrefab = Engine.BuildingPrefab;
             SetName(name);
             _transform = (Transform)Activator.CreateInstance(typeof(Transform), true);
             _transform._gameObject = this;
@@ -29,7 +32,7 @@ namespace UnityEngine {
 
         internal bool activeInHierarchy {
             get {
-                if (_destroyed) {
+                if (_destroyed || _isPrefab) {
                     return false;
                 }
                 for (Transform t = _transform; t != null; t = t._parent) {
