@@ -181,7 +181,7 @@ public class Boxing : GameBase
 
 	public override bool UpdateState()
 	{
-		if (_gameState == GameState.Play || _gameState == GameState.Finish) {
+		if (_gameState != GameState.EndGame) {
 			switch (_boxingState)
 			{
 				case BoxingState.Intro: 		UpdateIntroState(); 		break;

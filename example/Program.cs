@@ -1,0 +1,178 @@
+// The start: plays the engine's part for the game's scripts. It loads the scene (GameScene), runs
+// frames at 60 per second of game time and reads commands from standard input, one a line:
+//   wait SECONDS            run the game for that long
+//   tap X Y                 touch the screen (pixels, origin bottom-left) and let go
+//   swipe X1 Y1 X2 Y2       drag from one point to the other and let go
+//   hold X Y SECONDS        touch, keep the finger down that long, let go
+//   tilt X Y Z              the device's acceleration from now on
+//   key NAME                press and release a key (Escape is the back button)
+//   click TYPE.MEMBER [N]   on the N-th active TYPE component (from 0): call its public method
+//                           MEMBER, or click its button or toggle MEMBER, as the scene's UI would
+//   screen                  print each active panel's type and the texts it shows
+//   quit                    stop (the end of the input does too)
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Program {
+    private const float Frame = 1f / 60f;
+
+    public static int Main() {
+        GameScene.Load();
+        Run(Frame);
+        string line;
+        while ((line = Console.ReadLine()) != null && !Engine.QuitRequested) {
+            string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#")) {
+                continue;
+            }
+            if (words[0] == "quit") {
+                break;
+            }
+            try {
+                Command(words);
+            } catch (Exception e) {
+                Console.WriteLine("error: " + (e.InnerException ?? e).Message);
+            }
+        }
+        return 0;
+    }
+
+    private static void Command(string[] words) {
+        switch (words[0]) {
+            case "wait":
+                Run(Number(words, 1));
+                break;
+            case "tap":
+                Touch(Point(words, 1), Point(words, 1), 3 * Frame);
+                break;
+            case "swipe":
+                Touch(Point(words, 1), Point(words, 3), 10 * Frame);
+                break;
+            case "hold":
+                Touch(Point(words, 1), Point(words, 1), Number(words, 3));
+                break;
+            case "tilt":
+                Engine.SetAcceleration(new Vector3(Number(words, 1), Number(words, 2), Number(words, 3)));
+                Run(Frame);
+                break;
+            case "key":
+                var key = (KeyCode)Enum.Parse(typeof(KeyCode), words[1], true);
+                Engine.SetKey(key, true);
+                Run(Frame);
+                Engine.SetKey(key, false);
+                Run(Frame);
+                break;
+            case "click":
+                Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 0);
+                Run(Frame);
+                break;
+            case "screen":
+                Console.Write(Screen());
+                break;
+            default:
+                throw new ArgumentException("unknown command " + words[0]);
+        }
+    }
+
+    /// <summary>
+    /// Runs frames for that much game time.
+    /// </summary>
+    public static void Run(float seconds) {
+        for (int i = 0; i < Math.Max(1, (int)Math.Round(seconds / Frame)); i++) {
+            Engine.Step(Frame);
+        }
+    }
+
+    /// <summary>
+    /// One finger goes down at a, moves to b over that time, and lifts.
+    /// </summary>
+    public static void Touch(Vector2 a, Vector2 b, float seconds) {
+        int frames = Math.Max(1, (int)Math.Round(seconds / Frame));
+        for (int i = 0; i <= frames; i++) {
+            Engine.SetPointer(a + (b - a) * ((float)i / frames), true);
+            Engine.Step(Frame);
+        }
+        Engine.SetPointer(b, false);
+        Run(2 * Frame);
+    }
+
+    /// <summary>
+    /// Calls a public method of the n-th active component of that type, or clicks its button or
+    /// toggle field.
+    /// </summary>
+    public static void Click(string target, int n) {
+        string[] parts = target.Split('.');
+        var component = Engine.FindAll<MonoBehaviour>().Where(c => c.GetType().Name == parts[0] && Active(c.transform))
+            .ElementAtOrDefault(n);
+        if (component == null) {
+            throw new ArgumentException("no active " + parts[0] + " number " + n);
+        }
+        var method = component.GetType().GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
+        if (method != null) {
+            method.Invoke(component, null);
+            return;
+        }
+        switch (GameScene.Get<object>(component, parts[1])) {
+            case Button button:
+                button.onClick.Invoke();
+                break;
+            case Toggle toggle:
+                toggle.isOn = !toggle.isOn;
+                break;
+            default:
+                throw new ArgumentException(parts[1] + " is neither a public method nor a button of " + parts[0]);
+        }
+    }
+
+    /// <summary>
+    /// Each active panel (and the toast) with the texts it shows, its nested panels' texts under
+    /// them.
+    /// </summary>
+    public static string Screen() {
+        var text = new System.Text.StringBuilder();
+        foreach (var panel in Engine.FindAll<MonoBehaviour>().Where(c => (c is PanelBase || c is Toast) && Active(c.transform))) {
+            var labels = panel.GetComponentsInChildren<Text>()
+                .Where(label => Owner(label.transform) == panel && !string.IsNullOrEmpty(label.text)).ToList();
+            if (panel is Toast && labels.Count == 0) {
+                continue;
+            }
+            text.AppendLine("[" + panel.GetType().Name + "]");
+            foreach (var label in labels) {
+                text.AppendLine("  " + label.text.Replace("\n", " "));
+            }
+        }
+        return text.ToString();
+    }
+
+    private static MonoBehaviour Owner(Transform t) {
+        for (; t != null; t = t.parent) {
+            var owner = t.GetComponent<PanelBase>() ?? (MonoBehaviour)t.GetComponent<Toast>();
+            if (owner != null) {
+                return owner;
+            }
+        }
+        return null;
+    }
+
+    private static bool Active(Transform t) {
+        for (; t != null; t = t.parent) {
+            if (!t.gameObject.activeSelf) {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    private static float Number(string[] words, int i) {
+        return float.Parse(words[i], CultureInfo.InvariantCulture);
+    }
+
+    private static Vector2 Point(string[] words, int i) {
+        return new Vector2(Number(words, i), Number(words, i + 1));
+    }
+}
