@@ -3,9 +3,12 @@
 //   wait SECONDS            run the game for that long
 //   tap X Y                 touch the screen (pixels, origin bottom-left) and let go
 //   swipe X1 Y1 X2 Y2       drag from one point to the other and let go
+//   drag X1 Y1 X2 Y2 X3 Y3  drag from the first point through the second to the third and let go
 //   hold X Y SECONDS        touch, keep the finger down that long, let go
 //   tilt X Y Z              the device's acceleration from now on
 //   key NAME                press and release a key (Escape is the back button)
+//   trace NAME...           one finger on the UI's pointer handlers (EventSystems): down on the
+//                           object named first, over each next one, up
 //   click TYPE.MEMBER [N]   on the N-th active TYPE component (from 0): call its public method
 //                           MEMBER, or click its button or toggle MEMBER, as the scene's UI would
 //   screen                  print each active panel's type and the texts it shows
@@ -16,6 +19,7 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 public static class Program {
@@ -53,6 +57,10 @@ public static class Program {
             case "swipe":
                 Touch(Point(words, 1), Point(words, 3), 10 * Frame);
                 break;
+            case "drag":
+                Touch(Point(words, 1), Point(words, 3), 10 * Frame, false);
+                Touch(Point(words, 3), Point(words, 5), 10 * Frame);
+                break;
             case "hold":
                 Touch(Point(words, 1), Point(words, 1), Number(words, 3));
                 break;
@@ -66,6 +74,9 @@ public static class Program {
                 Run(Frame);
                 Engine.SetKey(key, false);
                 Run(Frame);
+                break;
+            case "trace":
+                Trace(words.Skip(1).ToArray());
                 break;
             case "click":
                 Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 0);
@@ -89,15 +100,44 @@ public static class Program {
     }
 
     /// <summary>
-    /// One finger goes down at a, moves to b over that time, and lifts.
+    /// One finger goes down at a (or is already there), moves to b over that time, and lifts unless
+    /// told not to.
     /// </summary>
-    public static void Touch(Vector2 a, Vector2 b, float seconds) {
+    public static void Touch(Vector2 a, Vector2 b, float seconds, bool lift = true) {
         int frames = Math.Max(1, (int)Math.Round(seconds / Frame));
         for (int i = 0; i <= frames; i++) {
             Engine.SetPointer(a + (b - a) * ((float)i / frames), true);
             Engine.Step(Frame);
         }
+        if (!lift) {
+            return;
+        }
         Engine.SetPointer(b, false);
+        Run(2 * Frame);
+    }
+
+    /// <summary>
+    /// One finger goes down on the first named object, passes over the others and lifts, as the
+    /// EventSystem reports it to their pointer handlers. Of the active objects with a name that
+    /// handle pointer events, the one built last is under the finger (drawn on top).
+    /// </summary>
+    public static void Trace(string[] names) {
+        var data = new PointerEventData(EventSystem.current);
+        GameObject pressed = null;
+        foreach (string name in names) {
+            var hovered = Engine.FindAll<IPointerEnterHandler>().Cast<Component>()
+                .LastOrDefault(c => c.name == name && Active(c.transform));
+            if (hovered == null) {
+                throw new ArgumentException("no active pointer handler " + name);
+            }
+            hovered.GetComponent<IPointerEnterHandler>().OnPointerEnter(data);
+            if (pressed == null) {
+                pressed = hovered.gameObject;
+                pressed.GetComponent<IPointerDownHandler>()?.OnPointerDown(data);
+            }
+            Run(6 * Frame);
+        }
+        pressed.GetComponent<IPointerUpHandler>()?.OnPointerUp(data);
         Run(2 * Frame);
     }
 

@@ -181,7 +181,7 @@ public class Boxing : GameBase
 
 	public override bool UpdateState()
 	{
-		if (_gameState != GameState.EndGame) {
+		if (_gameState < GameState.Finish) {
 			switch (_boxingState)
 			{
 				case BoxingState.Intro: 		UpdateIntroState(); 		break;

@@ -1,0 +1,115 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The program as the start joins it: the scene of GameScene, driven through the commands a player
+/// types.
+/// </summary>
+public class ProgramTests : SceneTest {
+    // games that end by themselves in the stand-ins (see the README)
+    private static readonly int[] CompeteGames = { 0, 1, 5, 6, 8, 12, 15, 19, 23, 26 };
+    private const int Sailing = 1;
+
+    [Fact]
+    public void StartOpensTheMainMenuAndTheEncryptedSaveComesBackOnTheNextStart() {
+        Start();
+        Assert.StartsWith("[MainMenu]", Program.Screen());
+        Assert.DoesNotContain("Profile", File.ReadAllText(DataFile()));
+
+        OpenDebugMenu();
+        Program.Click("DebugMenu.OnUnlockAllGames", 0);
+        // the game goes to the background: the data is saved
+        Engine.ApplicationPause(true);
+        Start();
+
+        Assert.All(DM.Games, game => Assert.False(game.locked));
+    }
+
+    [Fact]
+    public void OpeningAMenuFinishesTheOneBelowAndClosingItInitsThatOneAgain() {
+        Start();
+        Program.Click("MainMenu.OnOpenTraining", 0);
+        Program.Run(1);
+        Assert.False(GM.UI.GetMenu<MainMenu>().IsActive);
+        Assert.True(GM.UI.GetMenu<TrainingMenu>().IsActive);
+
+        Program.Click("TrainingMenu.OnBack", 0);
+        Program.Run(1);
+        Assert.False(GM.UI.GetMenu<TrainingMenu>().IsActive);
+        Assert.True(GM.UI.GetMenu<MainMenu>().IsActive);
+    }
+
+    [Fact]
+    public void ATrainingGameStartedFromTheTrainingMenuRunsToItsScoreScreen() {
+        StartTraining(Sailing);
+        Program.Run(25);
+        Assert.Contains("[ScoreHUD]", Program.Screen());
+        Assert.Equal(GM.GetGame(Sailing).GetScore(), DM.Profile.score, 0);
+
+        Program.Click("ScoreHUD.OnContinue", 0);
+        Program.Run(1);
+        Assert.True(GM.UI.GetMenu<TrainingMenu>().IsActive);
+    }
+
+    [Fact]
+    public void AModalOpenedDuringAGamePausesItUntilTheLastModalCloses() {
+        StartTraining(Sailing);
+        Program.Run(8);
+        GM.UI.OpenModal<AchievementsModal>();
+        GM.UI.OpenModal<ConfirmationModal>();
+        Assert.True(GM.PauseState.isPaused);
+        Assert.Equal(0, Time.timeScale);
+
+        GM.UI.CloseModal();
+        Assert.True(GM.PauseState.isPaused);
+        GM.UI.CloseModal();
+        Assert.False(GM.PauseState.isPaused);
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void CompeteModePlaysItsTenGamesAndRegistersTheTotalToProfileAndLeaderboard() {
+        Start();
+        OpenDebugMenu();
+        foreach (int game in CompeteGames) {
+            Program.Click("DebugSelectButton._toggle", game);
+        }
+        Program.Click("DebugMenu.OnSelectCompeteGames", 0);
+        Program.Click("DebugMenu.OnBack", 0);
+        Program.Click("OptionsMenu.OnBack", 0);
+        Program.Run(1);
+
+        Program.Click("MainMenu.OnPlayGauntlet", 0);
+        for (int second = 0; second < 600 && !GM.UI.GetHUD<CompeteScoreHUD>().IsActive; second++) {
+            Program.Run(1);
+        }
+
+        int total = GM.CompeteMode.GetScore();
+        Assert.True(total > 0);
+        Assert.Equal(total, DM.Profile.score);
+        Assert.Equal(total, DM.Profile.highScore);
+        Assert.All(CompeteGames, game => Assert.False(DM.Games[game].locked));
+        GM.Leaderboards.LoadLeaderboard();
+        Program.Run(0.1f);
+        Assert.Equal(total.ToString("N0"), Assert.Single(GM.Leaderboards.GetWorldLeaderboard()).score);
+    }
+
+    private void OpenDebugMenu() {
+        Program.Click("MainMenu.OnOpenOptions", 0);
+        Program.Click("OptionsMenu.OnDebug", 0);
+    }
+
+    private void StartTraining(int game) {
+        Start();
+        OpenDebugMenu();
+        Program.Click("DebugMenu.OnUnlockAllGames", 0);
+        Program.Click("DebugMenu.OnBack", 0);
+        Program.Click("OptionsMenu.OnBack", 0);
+        Program.Run(1);
+        Program.Click("MainMenu.OnOpenTraining", 0);
+        Program.Run(1);
+        Program.Click("GameButton._button", game);
+    }
+}
