@@ -9,7 +9,7 @@
 //   key NAME                press and release a key (Escape is the back button)
 //   trace NAME...           one finger on the UI's pointer handlers (EventSystems): down on the
 //                           object named first, over each next one, up
-//   click TYPE.MEMBER [N]   on the N-th active TYPE component (from 0): call its public method
+//   click TYPE.MEMBER [N]   on the N-th active component of TYPE (from 0): call its public method
 //                           MEMBER, or click its button or toggle MEMBER, as the scene's UI would
 //   screen                  print each active panel's type and the texts it shows
 //   quit                    stop (the end of the input does too)
@@ -147,7 +147,7 @@ public static class Program {
     /// </summary>
     public static void Click(string target, int n) {
         string[] parts = target.Split('.');
-        var component = Engine.FindAll<MonoBehaviour>().Where(c => c.GetType().Name == parts[0] && Active(c.transform))
+        var component = Engine.FindAll<MonoBehaviour>().Where(c => Is(c.GetType(), parts[0]) && Active(c.transform))
             .ElementAtOrDefault(n);
         if (component == null) {
             throw new ArgumentException("no active " + parts[0] + " number " + n);
@@ -197,6 +197,10 @@ public static class Program {
             }
         }
         return null;
+    }
+
+    private static bool Is(Type type, string name) {
+        return type != null && (type.Name == name || Is(type.BaseType, name));
     }
 
     private static bool Active(Transform t) {
