@@ -96,6 +96,48 @@ public class ProgramTests : SceneTest {
         Assert.Equal(total.ToString("N0"), Assert.Single(GM.Leaderboards.GetWorldLeaderboard()).score);
     }
 
+    [Fact]
+    public void BackClosesAMenuAndAtTheMainMenuAsksToQuitSavingFirst() {
+        Start();
+        Program.Click("MainMenu.OnOpenProfile", 0);
+        // the menu takes input once its animation is over
+        Program.Run(2);
+        Back();
+        Assert.True(GM.UI.GetMenu<MainMenu>().IsActive);
+
+        DM.Profile.name = "zoe";
+        Back();
+        Assert.Contains("Quit game?", Program.Screen());
+        GM.UI.GetModal<ConfirmationModal>().OnConfirmation(true);
+        Assert.True(Engine.QuitRequested);
+
+        Start();
+        Assert.Equal("zoe", DM.Profile.name);
+    }
+
+    [Fact]
+    public void TheProfileGainsOneLevelPerScoreAndUnlocksTheAvatarOfThatLevel() {
+        Start();
+        // past two level thresholds at once
+        GM.Profile.RegisterScore(20000, 0, 3);
+        Assert.Equal(1, GM.Profile.Level);
+        Assert.Empty(DM.UnlockedAvatars);
+
+        GM.Profile.RegisterScore(100, 0, 3);
+        Assert.Equal(2, GM.Profile.Level);
+        // the scene unlocks the first special avatar at level 2
+        Assert.Equal(6, Assert.Single(DM.UnlockedAvatars));
+        // a score out of compete mode is no game's best
+        Assert.Equal(0, DM.Games[3].highScore);
+    }
+
+    private static void Back() {
+        Engine.SetKey(KeyCode.Escape, true);
+        Program.Run(0.1f);
+        Engine.SetKey(KeyCode.Escape, false);
+        Program.Run(1);
+    }
+
     private void OpenDebugMenu() {
         Program.Click("MainMenu.OnOpenOptions", 0);
         Program.Click("OptionsMenu.OnDebug", 0);

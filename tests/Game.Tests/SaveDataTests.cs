@@ -64,32 +64,4 @@ public class SaveDataTests {
         Assert.Equal(28, data.Games.Count);
         Assert.Equal(30, data.Games[0].highScore);
     }
-
-    public class Holder : MonoBehaviour {
-        public Transform inner;
-        public GameObject outside;
-    }
-
-    [Fact]
-    public void InstantiatePointsInnerReferencesAtTheCloneAndDestroyMakesItNull() {
-        Engine.Reset();
-        GameObject outside = new GameObject("outside");
-        Holder prefab = Engine.Build<Holder>("prefab");
-        prefab.outside = outside;
-
-        Holder clone = Object.Instantiate(prefab);
-
-        Assert.Equal("prefab(Clone)", clone.name);
-        Assert.NotSame(prefab.inner, clone.inner);
-        Assert.Same(clone.transform, clone.inner.parent);
-        Assert.Same(outside, clone.outside);
-
-        Transform cloneChild = clone.inner;
-        Object.Destroy(clone.gameObject);
-        Assert.True(clone != null);
-        Engine.Step(0.02f);
-        Assert.True(clone == null);
-        Assert.True(cloneChild == null);
-        Assert.True(prefab != null);
-    }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -33,6 +34,16 @@ public class SocialManagerTests : SceneTest {
         ChallengeModel completed = Assert.Single(DM.CompletedChallenges);
         Assert.Equal(950, completed.score);
         Assert.Equal(1010, completed.opponentScore);
+    }
+
+    [Fact]
+    public void ReadingTheChallengesDropsTheExpiredOnes() {
+        Start();
+        GM.Social.ConnectFB();
+        DM.SentChallenges.Add(new ChallengeModel { id = "old", timeStamp = DateTime.Now.AddDays(-31).ToString("o") });
+        DM.SentChallenges.Add(new ChallengeModel { id = "new", timeStamp = DateTime.Now.ToString("o") });
+        GM.Social.UpdateChallenges();
+        Assert.Equal("new", Assert.Single(DM.SentChallenges).id);
     }
 
     [Fact]
