@@ -10,9 +10,10 @@
 //   trace NAME...           one finger on the UI's pointer handlers (EventSystems): down on the
 //                           object named first, over each next one, up
 //   click TYPE.MEMBER [N]   on the N-th active component of TYPE (from 0): call its public method
-//                           MEMBER, or click its button or toggle MEMBER, as the scene's UI would
+//                           MEMBER, or press its button or toggle MEMBER (a field, or a child
+//                           object of that name), as the scene's UI would
 //   screen                  print each active panel's type and the texts it shows
-//   quit                    stop (the end of the input does too)
+//   quit                    stop (the end of the input does too); the app is left, so it saves
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,6 +43,10 @@ public static class Program {
             } catch (Exception e) {
                 Console.WriteLine("error: " + (e.InnerException ?? e).Message);
             }
+        }
+        // the user leaves the app: the device pauses it (the game saves)
+        if (!Engine.QuitRequested) {
+            Engine.ApplicationPause(true);
         }
         return 0;
     }
@@ -142,8 +147,9 @@ public static class Program {
     }
 
     /// <summary>
-    /// Calls a public method of the n-th active component of that type, or clicks its button or
-    /// toggle field.
+    /// Calls a public method of the n-th active component of that type (through the scene's button
+    /// that calls it, if one does), or presses its button or toggle: a field that holds one (or
+    /// holds an object with one), else its active child object of that name.
     /// </summary>
     public static void Click(string target, int n) {
         string[] parts = target.Split('.');
@@ -154,18 +160,36 @@ public static class Program {
         }
         var method = component.GetType().GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
         if (method != null) {
-            method.Invoke(component, null);
+            var caller = Engine.FindAll<Button>().FirstOrDefault(b => b.onClick.Calls(component, method));
+            if (caller != null) {
+                Press(caller);
+            } else {
+                method.Invoke(component, null);
+            }
             return;
         }
-        switch (GameScene.Get<object>(component, parts[1])) {
-            case Button button:
-                button.onClick.Invoke();
-                break;
-            case Toggle toggle:
-                toggle.isOn = !toggle.isOn;
-                break;
-            default:
-                throw new ArgumentException(parts[1] + " is neither a public method nor a button of " + parts[0]);
+        var field = component.GetType().GetField(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        var pressed = field != null ? (field.GetValue(component) as Component)?.GetComponent<Selectable>()
+            : component.GetComponentsInChildren<Selectable>().FirstOrDefault(s => s.name == parts[1]);
+        if (pressed == null) {
+            throw new ArgumentException(parts[1] + " is neither a public method nor an active button or toggle of " + parts[0]);
+        }
+        Press(pressed);
+    }
+
+    /// <summary>
+    /// A press, as the EventSystem passes it on: an active, interactable button or toggle becomes
+    /// the selected object and is clicked; any other does nothing.
+    /// </summary>
+    private static void Press(Selectable pressed) {
+        if (!Active(pressed.transform) || !pressed.interactable) {
+            return;
+        }
+        EventSystem.current.SetSelectedGameObject(pressed.gameObject);
+        if (pressed is Toggle toggle) {
+            toggle.isOn = !toggle.isOn;
+        } else {
+            ((Button)pressed).onClick.Invoke();
         }
     }
 

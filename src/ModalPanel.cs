@@ -61,6 +61,8 @@ public class ModalPanel : PanelBase {
                     _maskLayer.GetComponent<Mask>().enabled = false;
                     _maskLayer.GetComponent<RawImage>().enabled = false;
                 }));
+        // Unscaled time, so modals opened while the game is paused (timeScale 0) still slide.
+        In.SetUpdate(true);
     }
 
     protected void ExitAnimation(Action cb)
@@ -88,5 +90,6 @@ public class ModalPanel : PanelBase {
         Out.Join(
             DOTween.To(() => _maskLayer.uvRect, x => _maskLayer.uvRect = x, new Rect(0.5f, 1f, 0.5f, 0.285f), 0.3f));
         Out.AppendCallback(() => cb());
+        Out.SetUpdate(true);
     }
 }

@@ -1,6 +1,9 @@
-// Stand-in for Unity UI (UnityEngine.UI.Selectable, Button, Toggle, InputField, TouchScreenKeyboardType): not the UI system; plain values and listener lists, the host clicks through Invoke.
+// Stand-in for Unity UI (UnityEngine.UI.Selectable, Button, Toggle, InputField, TouchScreenKeyboardType): not the UI system; plain values, listener lists and a button's persistent calls, the host clicks through Invoke.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI {
@@ -14,8 +17,49 @@ namespace UnityEngine.UI {
     }
 
     public class Button : Selectable {
+        // Serialized with its persistent calls (those the scene or prefab file holds), which
+        // Instantiate copies with their targets pointed at the clones; listeners added at run time
+        // are not copied, as in the engine.
+        [Serializable]
         public class ButtonClickedEvent {
+            [Serializable]
+            private class PersistentCall {
+                [SerializeField] internal Object _target;
+                [SerializeField] internal string _method;
+                // the one fixed argument, null for a method without parameters
+                [SerializeField] internal string _argument;
+
+                internal MethodInfo Method() {
+                    return _target.GetType().GetMethods().First(m => m.Name == _method && m.GetParameters().Length == (_argument == null ? 0 : 1));
+                }
+
+                internal void Invoke() {
+                    MethodInfo method = Method();
+                    method.Invoke(_target, _argument == null ? null : new[] {
+                        Convert.ChangeType(_argument, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture)
+                    });
+                }
+            }
+
+            [SerializeField] private List<PersistentCall> _persistentCalls = new List<PersistentCall>();
             private readonly List<Action> _listeners = new List<Action>();
+
+            // stand-in only, for the host's scene builder: a persistent call, as the editor sets one
+            public void AddPersistentListener(Action call) {
+                _persistentCalls.Add(new PersistentCall { _target = (Object)call.Target, _method = call.Method.Name });
+            }
+
+            public void AddPersistentListener<T>(Action<T> call, T argument) {
+                _persistentCalls.Add(new PersistentCall {
+                    _target = (Object)call.Target, _method = call.Method.Name,
+                    _argument = Convert.ToString(argument, CultureInfo.InvariantCulture)
+                });
+            }
+
+            // stand-in only, for the host: whether a persistent call runs that method of that target
+            public bool Calls(Object target, MethodInfo method) {
+                return _persistentCalls.Any(call => call._target == target && call.Method() == method);
+            }
 
             public void AddListener(Action call) {
                 _listeners.Add(call);
@@ -29,8 +73,12 @@ namespace UnityEngine.UI {
                 _listeners.Clear();
             }
 
-            // a click: every listener in the order added (a listener may change the list)
+            // a click: the persistent calls, then every listener in the order added (a listener may
+            // change the list)
             public void Invoke() {
+                foreach (PersistentCall call in _persistentCalls) {
+                    call.Invoke();
+                }
                 foreach (Action call in _listeners.ToArray()) {
                     call();
                 }

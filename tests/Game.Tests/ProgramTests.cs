@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -13,15 +14,14 @@ public class ProgramTests : SceneTest {
     private const int Sailing = 1;
 
     [Fact]
-    public void StartOpensTheMainMenuAndTheEncryptedSaveComesBackOnTheNextStart() {
+    public void StartOpensTheMainMenuAndTheEncryptedSaveOfTheLeftAppComesBackOnTheNextStart() {
         Start();
         Assert.StartsWith("[MainMenu]", Program.Screen());
         Assert.DoesNotContain("Profile", File.ReadAllText(DataFile()));
 
-        OpenDebugMenu();
-        Program.Click("DebugMenu.OnUnlockAllGames", 0);
-        // the game goes to the background: the data is saved
-        Engine.ApplicationPause(true);
+        // the input ends: the user leaves the app, which saves
+        Console.SetIn(new StringReader("wait 6\nclick MainMenu.OnOpenOptions\nclick OptionsMenu.OnDebug\nclick DebugMenu.OnUnlockAllGames\n"));
+        Program.Main();
         Start();
 
         Assert.All(DM.Games, game => Assert.False(game.locked));
@@ -94,6 +94,21 @@ public class ProgramTests : SceneTest {
         GM.Leaderboards.LoadLeaderboard();
         Program.Run(0.1f);
         Assert.Equal(total.ToString("N0"), Assert.Single(GM.Leaderboards.GetWorldLeaderboard()).score);
+
+        // a modal over a modal opens and closes while the first one stops the game's time
+        Program.Click("CompeteScoreHUD.OnShare", 0);
+        // signs in to Twitter
+        Program.Click("ShareScoreModal.OnShareTwitter", 0);
+        for (int i = 0; i < 2; i++) {
+            Program.Click("ShareScoreModal.OnShareTwitter", 0);
+            Program.Run(1);
+            Program.Click("ComposerModal.OnClose", 0);
+            Program.Run(1);
+        }
+        Program.Click("ShareScoreModal.OnClose", 0);
+        Program.Run(1);
+        Assert.False(GM.UI.GetModal<ShareScoreModal>().IsActive);
+        Assert.False(GM.UI.GetModal<ComposerModal>().IsActive);
     }
 
     [Fact]
@@ -108,7 +123,7 @@ public class ProgramTests : SceneTest {
         DM.Profile.name = "zoe";
         Back();
         Assert.Contains("Quit game?", Program.Screen());
-        GM.UI.GetModal<ConfirmationModal>().OnConfirmation(true);
+        Program.Click("ConfirmationModal.Yes", 0);
         Assert.True(Engine.QuitRequested);
 
         Start();
@@ -129,6 +144,44 @@ public class ProgramTests : SceneTest {
         Assert.Equal(6, Assert.Single(DM.UnlockedAvatars));
         // a score out of compete mode is no game's best
         Assert.Equal(0, DM.Games[3].highScore);
+
+        GM.Avatar.ShowUnlockedAvatar();
+        Program.Click("AvatarUnlockModal.Yes", 0);
+        Assert.Equal(6, GM.Profile.Avatar);
+    }
+
+    [Fact]
+    public void AnAvatarChosenByItsButtonIsTheProfilesAfterTheSaveIsReadBackButALockedOneCannotBeChosen() {
+        Start();
+        Program.Click("MainMenu.OnOpenProfile", 0);
+        Program.Run(2);
+        Program.Click("ProfileMenu.OnCostumize", 0);
+        Program.Run(2);
+        Program.Click("AvatarMenu.Avatar3", 0);
+        // special avatar 7 is not unlocked
+        Program.Click("AvatarMenu.Avatar7", 0);
+        Program.Click("AvatarMenu.OnChoose", 0);
+        Engine.ApplicationPause(true);
+
+        Start();
+        Assert.Equal(3, GM.Profile.Avatar);
+    }
+
+    [Fact]
+    public void ResettingTheProgressAsksAndOnlyYesClearsIt() {
+        Start();
+        OpenDebugMenu();
+        Program.Click("DebugMenu.OnUnlockAllGames", 0);
+        Program.Click("DebugMenu.OnBack", 0);
+        Program.Click("OptionsMenu.OnReset", 0);
+        Assert.Contains("reset your progress?", Program.Screen());
+        Program.Click("ConfirmationModal.No", 0);
+        Program.Run(1);
+        Assert.All(DM.Games, game => Assert.False(game.locked));
+
+        Program.Click("OptionsMenu.OnReset", 0);
+        Program.Click("ConfirmationModal.Yes", 0);
+        Assert.All(DM.Games, game => Assert.True(game.locked));
     }
 
     private static void Back() {
