@@ -190,21 +190,4 @@ public class ProgramTests : SceneTest {
         Engine.SetKey(KeyCode.Escape, false);
         Program.Run(1);
     }
-
-    private void OpenDebugMenu() {
-        Program.Click("MainMenu.OnOpenOptions", 0);
-        Program.Click("OptionsMenu.OnDebug", 0);
-    }
-
-    private void StartTraining(int game) {
-        Start();
-        OpenDebugMenu();
-        Program.Click("DebugMenu.OnUnlockAllGames", 0);
-        Program.Click("DebugMenu.OnBack", 0);
-        Program.Click("OptionsMenu.OnBack", 0);
-        Program.Run(1);
-        Program.Click("MainMenu.OnOpenTraining", 0);
-        Program.Run(1);
-        Program.Click("GameButton._button", game);
-    }
 }

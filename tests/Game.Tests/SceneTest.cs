@@ -32,6 +32,23 @@ public abstract class SceneTest : IDisposable {
         get { return DataManager.Instance._data; }
     }
 
+    protected void OpenDebugMenu() {
+        Program.Click("MainMenu.OnOpenOptions", 0);
+        Program.Click("OptionsMenu.OnDebug", 0);
+    }
+
+    protected void StartTraining(int game) {
+        Start();
+        OpenDebugMenu();
+        Program.Click("DebugMenu.OnUnlockAllGames", 0);
+        Program.Click("DebugMenu.OnBack", 0);
+        Program.Click("OptionsMenu.OnBack", 0);
+        Program.Run(1);
+        Program.Click("MainMenu.OnOpenTraining", 0);
+        Program.Run(1);
+        Program.Click("GameButton._button", game);
+    }
+
     public void Dispose() {
         Engine.Reset();
         Directory.Delete(_folder, true);
