@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB): not the SDK and no network; it signs in
 // the local user named by GAME_FACEBOOK_USER (read at each Init and login) and answers from the local
-// graph file (LocalGraph.cs). Callbacks are called synchronously, before the call returns.
+// graph file (LocalGraph.cs). As from the SDK, callbacks come on a later frame (PlatformCallbacks).
 // The login dialog always accepts; the game request dialog, given no recipients, sends to every
 // friend (less excludeIds, at most maxRecipients) and reports "cancelled" when there is nobody.
 // Init's authResponse (a saved login answer: access_token, user_id, expiration_timestamp,
@@ -35,7 +35,7 @@ namespace Facebook.Unity {
                 Restore((JObject)ResultContainer.Json(authResponse));
             }
             if (onInitComplete != null) {
-                onInitComplete();
+                PlatformCallbacks.Later(() => onInitComplete());
             }
         }
 
@@ -63,7 +63,7 @@ namespace Facebook.Unity {
                 { "last_refresh", Seconds(now) }
             };
             if (callback != null) {
-                callback(new LoginResult(new ResultContainer(answer.ToString())));
+                PlatformCallbacks.Later(() => callback(new LoginResult(new ResultContainer(answer.ToString()))));
             }
         }
 
@@ -77,7 +77,7 @@ namespace Facebook.Unity {
                 ? LocalGraph.Request(AccessToken.CurrentAccessToken.UserId, query, method, formData)
                 : LocalGraph.Error("An active access token must be used to query information about the current user.");
             if (callback != null) {
-                callback(new GraphResult(new ResultContainer(answer)));
+                PlatformCallbacks.Later(() => callback(new GraphResult(new ResultContainer(answer))));
             }
         }
 
@@ -110,7 +110,7 @@ namespace Facebook.Unity {
                 }
             }
             if (callback != null) {
-                callback(new AppRequestResult(new ResultContainer(answer)));
+                PlatformCallbacks.Later(() => callback(new AppRequestResult(new ResultContainer(answer))));
             }
         }
 
@@ -143,7 +143,8 @@ namespace Facebook.Unity {
                 FacebookDelegate<IAppInviteResult> callback = null) {
                 Debug.Log("Facebook: app invite " + appLinkUrl);
                 if (callback != null) {
-                    callback(new AppInviteResult(new ResultContainer(new JObject { { "didComplete", true } }.ToString())));
+                    PlatformCallbacks.Later(() => callback(new AppInviteResult(
+                        new ResultContainer(new JObject { { "didComplete", true } }.ToString()))));
                 }
             }
         }

@@ -1,33 +1,32 @@
 // Stand-in for the Unity engine's social API (UnityEngine.Social) with the Google Play Games platform
-// active: not the platform and no network. Authenticate signs in the local user (the OS user name);
-// ReportScore keeps this user's best score per leaderboard, ReportProgress the progress per
-// achievement (in memory, until Engine.Reset); LoadScores and LoadUsers return what this user
-// reported, profiles as GooglePlayGames.PlayGamesUserProfile. As on the device, every callback comes
-// later: on the next frame (Engine.Step), never during the call.
+// active: not the platform and no network; the service keeps, in ONE JSON file, playgames.json in the
+// folder named by the setting GAME_PLAYGAMES_DIR (default ~/.local/share/Game-playgames), the players
+// who signed in and each leaderboard's best score per player, so the players of this machine that
+// share the folder see each other's scores. Authenticate signs in the player named by the setting
+// GAME_PLAYGAMES_USER (default: the OS user name); ReportScore keeps this player's best score;
+// LoadScores answers a leaderboard's scores best first with their ranks, LoadUsers the profiles of
+// those ids (GooglePlayGames.PlayGamesUserProfile). ReportProgress keeps the progress per achievement
+// in memory, until Engine.Reset. As on the device, every callback comes later (PlatformCallbacks).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text;
 using GooglePlayGames;
+using Newtonsoft.Json.Linq;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine {
     public static class Social {
         private static readonly Platform _active = new Platform();
         private static readonly LocalUser _localUser = new LocalUser();
-        private static readonly Dictionary<string, long> _scores = new Dictionary<string, long>();
         private static readonly Dictionary<string, double> _progress = new Dictionary<string, double>();
-        private static readonly List<Action> _pending = new List<Action>();
-        private static CallbackRunner _runner;
 
         static Social() {
             Engine.Resetting += () => {
                 _localUser.authenticated = false;
-                _scores.Clear();
                 _progress.Clear();
-                _pending.Clear();
-                _runner = null;
             };
         }
 
@@ -42,25 +41,31 @@ namespace UnityEngine {
         public static void ReportScore(long score, string board, Action<bool> callback) {
             bool signedIn = _localUser.authenticated;
             if (signedIn) {
-                long best;
-                _scores[board] = _scores.TryGetValue(board, out best) ? Math.Max(best, score) : score;
+                JObject service = Load();
+                JObject scores = (JObject)service["scores"][board] ?? new JObject();
+                JToken best = scores[_localUser.id];
+                scores[_localUser.id] = best != null ? Math.Max((long)best, score) : score;
+                service["scores"][board] = scores;
+                Save(service);
             }
-            Later(() => callback(signedIn));
+            PlatformCallbacks.Later(() => callback(signedIn));
         }
 
         public static void LoadScores(string leaderboardID, Action<IScore[]> callback) {
-            long best;
-            IScore[] scores = _localUser.authenticated && _scores.TryGetValue(leaderboardID, out best)
-                ? new IScore[] { new Score(_localUser.id, best, 1) }
-                : new IScore[0];
-            Later(() => callback(scores));
+            JToken board = _localUser.authenticated ? Load()["scores"][leaderboardID] : null;
+            IScore[] scores = board == null ? new IScore[0] : ((JObject)board).Properties()
+                .OrderByDescending(p => (long)p.Value)
+                .Select((p, i) => (IScore)new Score(p.Name, (long)p.Value, i + 1))
+                .ToArray();
+            PlatformCallbacks.Later(() => callback(scores));
         }
 
         public static void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) {
-            IUserProfile[] profiles = userIDs.Where(id => _localUser.authenticated && id == _localUser.id)
-                .Select(id => (IUserProfile)new PlayGamesUserProfile(_localUser.userName, string.Empty))
+            JToken users = Load()["users"];
+            IUserProfile[] profiles = userIDs.Where(id => _localUser.authenticated && users[id] != null)
+                .Select(id => (IUserProfile)new PlayGamesUserProfile((string)users[id], string.Empty))
                 .ToArray();
-            Later(() => callback(profiles));
+            PlatformCallbacks.Later(() => callback(profiles));
         }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) {
@@ -69,27 +74,31 @@ namespace UnityEngine {
                 double done;
                 _progress[achievementID] = _progress.TryGetValue(achievementID, out done) ? Math.Max(done, progress) : progress;
             }
-            Later(() => callback(signedIn));
+            PlatformCallbacks.Later(() => callback(signedIn));
         }
 
-        private static void Later(Action callback) {
-            if (callback == null) {
-                return;
+        private static string FilePath() {
+            string dir = Environment.GetEnvironmentVariable("GAME_PLAYGAMES_DIR");
+            if (string.IsNullOrEmpty(dir)) {
+                dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
+                    ".local", "share", "Game-playgames");
             }
-            if (_runner == null) {
-                _runner = new GameObject("Social").AddComponent<CallbackRunner>();
-            }
-            _pending.Add(callback);
+            return Path.Combine(dir, "playgames.json");
         }
 
-        private class CallbackRunner : MonoBehaviour {
-            private void Update() {
-                Action[] callbacks = _pending.ToArray();
-                _pending.Clear();
-                foreach (Action callback in callbacks) {
-                    callback();
-                }
-            }
+        // re-read on every call: another player of this machine may have reported since
+        private static JObject Load() {
+            string path = FilePath();
+            JObject service = File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
+            if (service["users"] == null) service["users"] = new JObject();
+            if (service["scores"] == null) service["scores"] = new JObject();
+            return service;
+        }
+
+        private static void Save(JObject service) {
+            string path = FilePath();
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, service.ToString());
         }
 
         private class Platform : ISocialPlatform {
@@ -106,10 +115,14 @@ namespace UnityEngine {
             public string id { get; private set; }
 
             public void Authenticate(Action<bool> callback) {
-                Later(() => {
-                    userName = Environment.UserName;
+                PlatformCallbacks.Later(() => {
+                    string name = Environment.GetEnvironmentVariable("GAME_PLAYGAMES_USER");
+                    userName = string.IsNullOrEmpty(name) ? Environment.UserName : name;
                     id = PlayerId(userName);
                     authenticated = true;
+                    JObject service = Load();
+                    service["users"][id] = userName;
+                    Save(service);
                     if (callback != null) {
                         callback(true);
                     }

@@ -3,8 +3,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Each test plays in folders of its own: the save file, and the Facebook stand-in's graph that
-/// every profile of the test shares.
+/// Each test plays in folders of its own: the save file, and the Facebook and Play Games stand-ins'
+/// files that every profile of the test shares.
 /// </summary>
 public abstract class SceneTest : IDisposable {
     private readonly string _folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -19,6 +19,8 @@ public abstract class SceneTest : IDisposable {
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(_folder, player));
         Environment.SetEnvironmentVariable("GAME_FACEBOOK_DIR", Path.Combine(_folder, "facebook"));
         Environment.SetEnvironmentVariable("GAME_FACEBOOK_USER", player);
+        Environment.SetEnvironmentVariable("GAME_PLAYGAMES_DIR", Path.Combine(_folder, "playgames"));
+        Environment.SetEnvironmentVariable("GAME_PLAYGAMES_USER", player);
         GM = GameScene.Load();
         Program.Run(6);
         return GM;
