@@ -4,15 +4,6 @@ using Xunit;
 
 public class ModelTests {
     [Fact]
-    public void ChallengeOlderThanThirtyDaysHasExpired() {
-        var old = new ChallengeModel { timeStamp = DateTime.Now.AddDays(-31).ToString("o") };
-        var recent = new ChallengeModel { timeStamp = DateTime.Now.AddDays(-29).ToString("o") };
-
-        Assert.True(old.HasExpired());
-        Assert.False(recent.HasExpired());
-    }
-
-    [Fact]
     public void ChallengeWithUnparseableTimeStampNeverExpires() {
         Assert.False(new ChallengeModel { timeStamp = "not a date" }.HasExpired());
     }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -9,8 +10,6 @@ using Xunit;
 /// types.
 /// </summary>
 public class ProgramTests : SceneTest {
-    // games that end by themselves in the stand-ins (see the README)
-    private static readonly int[] CompeteGames = { 0, 1, 5, 6, 8, 12, 15, 19, 23, 26 };
     private const int Sailing = 1;
 
     [Fact]
@@ -54,38 +53,48 @@ public class ProgramTests : SceneTest {
     }
 
     [Fact]
-    public void AModalOpenedDuringAGamePausesItUntilTheLastModalCloses() {
+    public void ATrainingGamePausesResumesRetriesAndQuitsThroughThePauseModal() {
         StartTraining(Sailing);
+        var game = (GameBase)GM.GetGame(Sailing);
         Program.Run(8);
-        GM.UI.OpenModal<AchievementsModal>();
-        GM.UI.OpenModal<ConfirmationModal>();
+        Program.Click("PauseModal.OnPause", 0);
+        float left = game.GetTimeLeft();
+        Program.Run(2);
         Assert.True(GM.PauseState.isPaused);
         Assert.Equal(0, Time.timeScale);
+        Assert.Equal(left, game.GetTimeLeft());
 
-        GM.UI.CloseModal();
-        Assert.True(GM.PauseState.isPaused);
-        GM.UI.CloseModal();
+        Program.Click("PauseModal.OnUnPause", 0);
+        Program.Run(2);
+        Assert.False(GM.PauseState.isPaused);
+        Assert.True(game.GetTimeLeft() < left);
+
+        Program.Click("PauseModal.OnPause", 0);
+        Program.Click("PauseModal.OnRetry", 0);
+        Program.Run(1);
+        Assert.False(GM.PauseState.isPaused);
+        Assert.True(game.GetTimeLeft() > left);
+
+        Program.Click("PauseModal.OnPause", 0);
+        Program.Click("PauseModal.OnQuit", 0);
+        Program.Run(1);
         Assert.False(GM.PauseState.isPaused);
         Assert.Equal(1, Time.timeScale);
+        Assert.True(GM.UI.GetMenu<TrainingMenu>().IsActive);
     }
 
     [Fact]
-    public void CompeteModePlaysItsTenGamesAndRegistersTheTotalToProfileAndLeaderboard() {
+    public void CompeteModePlaysTheTenChosenGamesInOrderAndRegistersTheScoresSharedToFacebookAndTwitter() {
         Start();
+        int[] order = CompeteGames.Reverse().ToArray();
         OpenDebugMenu();
-        foreach (int game in CompeteGames) {
-            Program.Click("DebugSelectButton._toggle", game);
-        }
+        // none is refused; an eleventh is switched back off
         Program.Click("DebugMenu.OnSelectCompeteGames", 0);
-        Program.Click("DebugMenu.OnBack", 0);
-        Program.Click("OptionsMenu.OnBack", 0);
-        Program.Run(1);
+        Assert.Contains("You need to select 10 games", Program.Screen());
+        SelectCompeteGames(order.Append(2).ToArray());
 
         Program.Click("MainMenu.OnPlayGauntlet", 0);
-        for (int second = 0; second < 600 && !GM.UI.GetHUD<CompeteScoreHUD>().IsActive; second++) {
-            Program.Run(1);
-        }
-
+        Assert.Equal(order, RunToCompeteScore());
         int total = GM.CompeteMode.GetScore();
         Assert.True(total > 0);
         Assert.Equal(total, DM.Profile.score);
@@ -95,20 +104,33 @@ public class ProgramTests : SceneTest {
         Program.Run(0.1f);
         Assert.Equal(total.ToString("N0"), Assert.Single(GM.Leaderboards.GetWorldLeaderboard()).score);
 
-        // a modal over a modal opens and closes while the first one stops the game's time
+        // the first share to each signs in; the composer is a modal over a modal, and both close
         Program.Click("CompeteScoreHUD.OnShare", 0);
-        // signs in to Twitter
+        Program.Click("ShareScoreModal.OnShareFacebook", 0);
+        Program.Click("FacebookConnectModal.OnConnect", 0);
+        Program.Run(1);
         Program.Click("ShareScoreModal.OnShareTwitter", 0);
-        for (int i = 0; i < 2; i++) {
-            Program.Click("ShareScoreModal.OnShareTwitter", 0);
+        foreach (string provider in new[] { "Facebook", "Twitter", "Twitter" }) {
+            Program.Click("ShareScoreModal.OnShare" + provider, 0);
             Program.Run(1);
-            Program.Click("ComposerModal.OnClose", 0);
+            Program.Click("ComposerModal.OnShare", 0);
             Program.Run(1);
         }
         Program.Click("ShareScoreModal.OnClose", 0);
         Program.Run(1);
         Assert.False(GM.UI.GetModal<ShareScoreModal>().IsActive);
         Assert.False(GM.UI.GetModal<ComposerModal>().IsActive);
+        Assert.Contains("\"from\": \"" + DM.Profile.fbID, File.ReadAllText(FacebookFile()));
+        Assert.Equal(2, Regex.Matches(Log.ToString(), "Twitter: @").Count);
+
+        // each game's best score is its medal
+        Program.Click("CompeteScoreHUD.OnContinue", 0);
+        Program.Run(2);
+        Program.Click("MainMenu.OnOpenProfile", 0);
+        Program.Run(2);
+        Program.Click("ProfileMenu.OnOpenMedals", 0);
+        Program.Run(1);
+        Assert.Contains(GM.GetGame(Sailing).GetName() + "\n  " + DM.Games[Sailing].highScore.ToString("N0"), Program.Screen());
     }
 
     [Fact]
@@ -182,6 +204,24 @@ public class ProgramTests : SceneTest {
         Program.Click("OptionsMenu.OnReset", 0);
         Program.Click("ConfirmationModal.Yes", 0);
         Assert.All(DM.Games, game => Assert.True(game.locked));
+    }
+
+    [Fact]
+    public void TheOptionsTogglesAreSavedAndShownOnTheNextStart() {
+        Start();
+        Program.Click("MainMenu.OnOpenOptions", 0);
+        foreach (string toggle in new[] { "_musicToggle", "_sfxToggle", "_shadowsToggle" }) {
+            Program.Click("OptionsMenu." + toggle, 0);
+        }
+        Engine.ApplicationPause(true);
+
+        Start();
+        Assert.False(DM.Options.music);
+        Assert.False(DM.Options.sfx);
+        Assert.True(DM.Options.shadows);
+        Program.Click("MainMenu.OnOpenOptions", 0);
+        Program.Click("OptionsMenu._musicToggle", 0);
+        Assert.True(DM.Options.music);
     }
 
     private static void Back() {

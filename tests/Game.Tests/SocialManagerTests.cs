@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -8,38 +9,38 @@ using Xunit;
 /// </summary>
 public class SocialManagerTests : SceneTest {
     [Fact]
-    public void AChallengeIsReceivedAnsweredAndCompletedWithBothScores() {
+    public void AChallengeIsSentAfterACompeteRunAnsweredByPlayingItsGamesAndCompletedWithBothScores() {
         Start("bob");
         GM.Social.ConnectFB();
         Program.Run(0.1f);
         Start("alice");
         GM.Social.ConnectFB();
-        Program.Run(0.1f);
-        GM.CompeteMode.RegisterScore(950, 0, 3);
-        GM.Social.CreateChallenge();
+        SelectCompeteGames(CompeteGames);
+        Program.Click("MainMenu.OnPlayGauntlet", 0);
+        RunToCompeteScore();
+        int aliceScore = GM.CompeteMode.GetScore();
+        Program.Click("CompeteScoreHUD.OnChallengeFriends", 0);
         Program.Run(0.1f);
         Assert.Equal("bob", Assert.Single(DM.SentChallenges).opponentName);
 
-        Start("bob");
         // the login saved by the first start comes back
-        Assert.True(GM.Social.IsLoggedInFB);
-        GM.Social.UpdateChallenges();
-        Program.Run(0.1f);
+        Start("bob");
+        Program.Click("MainMenu.OnOpenChallenges", 0);
+        Program.Run(1);
         ChallengeModel received = Assert.Single(DM.ReceivedChallenges);
         Assert.Equal("alice", received.opponentName);
-        Assert.Equal(950, received.opponentScore);
-        Assert.Equal(GM.CompeteMode.GetCompeteGames(), received.games);
-        received.score = 1010;
-        GM.Social.RegisterChallengeReply(received);
-        Program.Run(0.1f);
+        Assert.Equal(aliceScore, received.opponentScore);
+        Program.Click("PendingChallenge.OnReply", 0);
+        Assert.Equal(CompeteGames, RunToCompeteScore());
+        int bobScore = GM.CompeteMode.GetScore();
 
         Start("alice");
         GM.Social.UpdateChallenges();
         Program.Run(0.1f);
         Assert.Empty(DM.SentChallenges);
         ChallengeModel completed = Assert.Single(DM.CompletedChallenges);
-        Assert.Equal(950, completed.score);
-        Assert.Equal(1010, completed.opponentScore);
+        Assert.Equal(aliceScore, completed.score);
+        Assert.Equal(bobScore, completed.opponentScore);
     }
 
     [Fact]
@@ -81,5 +82,53 @@ public class SocialManagerTests : SceneTest {
         Program.Click("MainMenu.OnOpenLeaderboards", 0);
         Program.Run(1);
         Assert.Contains("#1\n  carol\n  1,200\n  #2\n  bob\n  700\n", Program.Screen());
+    }
+
+    [Fact]
+    public void TheRankIsSharedToFacebookWithTheBestScore() {
+        Start();
+        GM.Social.ConnectFB();
+        GM.Leaderboards.RegisterScore(1200);
+        Program.Click("MainMenu.OnOpenLeaderboards", 0);
+        Program.Run(1);
+        Program.Click("LeaderboardsMenu.OnShare", 0);
+        Program.Click("ShareRankModal.OnShareFacebook", 0);
+        Program.Run(1);
+        Assert.Contains("1,200", Program.Screen().Split("[ComposerModal]")[1]);
+
+        Program.Click("ComposerModal.OnShare", 0);
+        Program.Run(0.1f);
+        Assert.Contains("\"from\": \"" + DM.Profile.fbID, File.ReadAllText(FacebookFile()));
+    }
+
+    [Fact]
+    public void TheOptionsLogInToFacebookAndLogOutAfterAYes() {
+        Start();
+        Program.Click("MainMenu.OnOpenOptions", 0);
+        Program.Click("OptionsMenu.OnFacebookLink", 0);
+        Program.Click("FacebookConnectModal.OnConnect", 0);
+        Program.Run(1);
+        Assert.True(GM.Social.IsLoggedInFB);
+        Assert.Contains("UNLINK FACEBOOK", Program.Screen());
+        Assert.NotNull(DM.Options.FBToken);
+
+        Program.Click("OptionsMenu.OnFacebookUnlink", 0);
+        Program.Click("ConfirmationModal.Yes", 0);
+        Program.Run(1);
+        Assert.False(GM.Social.IsLoggedInFB);
+        Assert.Contains("FACEBOOK LOG IN", Program.Screen());
+        Assert.Null(DM.Options.FBToken);
+    }
+
+    [Fact]
+    public void InvitingFriendsUnlocksItsAchievementWhichTheMenuCounts() {
+        Start();
+        Program.Click("MainMenu.OnOpenProfile", 0);
+        Program.Run(2);
+        Program.Click("ProfileMenu.OnFacebookInvite", 0);
+        Program.Run(1);
+        Program.Click("ProfileMenu.OnOpenAchievements", 0);
+        Program.Run(1);
+        Assert.Contains("1 / " + GM.Achievements.GetAllAchievements().Count, Program.Screen());
     }
 }
