@@ -142,6 +142,8 @@ public static partial class GameScene {
             hurdles[i].transform.localPosition = new Vector3(13.72f + 9.14f * i, 0, 0);
         }
         Set(game, "_playerHurdles", hurdles);
+        // the runners are at full speed from the start
+        Set(game, "_opponentAcceleration", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)));
     }
 
     private static PlayerModelHurdling Hurdler(Transform parent, string name) {
@@ -183,6 +185,10 @@ public static partial class GameScene {
         Set(game, "_opponentModels", Items<PlayerModelSprint100m>(game.transform, "Opponent", 4));
         // 100 m from the start line, in the runners' parent space
         Get<Transform>(game, "_goal").localPosition = new Vector3(100, 0, 0);
+        // the opponents are at full speed from the start; past the line, a runner slows to a stop
+        // over 1 s
+        Set(game, "_opponentAcceleration", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)));
+        Set(game, "_deceleration", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0)));
     }
 
     private static void SetupGame(PoleVault game) {

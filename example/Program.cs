@@ -3,6 +3,9 @@
 //   wait SECONDS            run the game for that long
 //   tap X Y                 touch the screen (pixels, origin bottom-left) and let go
 //   swipe X1 Y1 X2 Y2       drag from one point to the other and let go
+//   swipe2 X1 Y1 X2 Y2 X3 Y3 X4 Y4
+//                           two fingers at once: one drags from (X1, Y1) to (X2, Y2), the other
+//                           from (X3, Y3) to (X4, Y4); both let go
 //   drag X1 Y1 X2 Y2 X3 Y3  drag from the first point through the second to the third and let go
 //   hold X Y SECONDS        touch, keep the finger down that long, let go
 //   tilt X Y Z              the device's acceleration from now on
@@ -62,6 +65,9 @@ public static class Program {
             case "swipe":
                 Touch(Point(words, 1), Point(words, 3), 10 * Frame);
                 break;
+            case "swipe2":
+                Touch(new[] { Point(words, 1), Point(words, 5) }, new[] { Point(words, 3), Point(words, 7) }, 10 * Frame);
+                break;
             case "drag":
                 Touch(Point(words, 1), Point(words, 3), 10 * Frame, false);
                 Touch(Point(words, 3), Point(words, 5), 10 * Frame);
@@ -109,15 +115,27 @@ public static class Program {
     /// told not to.
     /// </summary>
     public static void Touch(Vector2 a, Vector2 b, float seconds, bool lift = true) {
+        Touch(new[] { a }, new[] { b }, seconds, lift);
+    }
+
+    /// <summary>
+    /// Fingers 0, 1 ... go down at once, each at its a (or are already there), move together to
+    /// their b over that time, and lift unless told not to.
+    /// </summary>
+    public static void Touch(Vector2[] a, Vector2[] b, float seconds, bool lift = true) {
         int frames = Math.Max(1, (int)Math.Round(seconds / Frame));
         for (int i = 0; i <= frames; i++) {
-            Engine.SetPointer(a + (b - a) * ((float)i / frames), true);
+            for (int finger = 0; finger < a.Length; finger++) {
+                Engine.SetTouch(finger, a[finger] + (b[finger] - a[finger]) * ((float)i / frames), true);
+            }
             Engine.Step(Frame);
         }
         if (!lift) {
             return;
         }
-        Engine.SetPointer(b, false);
+        for (int finger = 0; finger < a.Length; finger++) {
+            Engine.SetTouch(finger, b[finger], false);
+        }
         Run(2 * Frame);
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the TouchKit gesture library (TKAnyTouchRecognizer): not the library; a working
-// any-touch recognizer. It follows every touch, wherever it began, and watches its own rect:
-// onEnteredEvent when the touch goes down inside it or slides into it, onMovedEvent when it moves
-// inside, onExitedEvent when it slides out or lifts inside.
+// any-touch recognizer. It follows every touch, wherever it began, and watches its own rect, one
+// touch inside it at a time: onEnteredEvent when a touch goes down inside it or slides into it,
+// onMovedEvent when that touch moves inside, onExitedEvent when it slides out or lifts inside; the
+// other touches are not seen until then.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,7 +13,8 @@ public class TKAnyTouchRecognizer : TKAbstractGestureRecognizer {
     public event Action<TKAnyTouchRecognizer> onExitedEvent;
 
     private TKRect _frame;
-    private bool _inside;
+    // the touch inside the rect, or null
+    private TKTouch _inside;
     private Vector2 _startLocation;
     private Vector2 _lastLocation;
 
@@ -23,7 +25,7 @@ public class TKAnyTouchRecognizer : TKAbstractGestureRecognizer {
     // forgets the touch inside the rect without an event; if it is still down, it enters again
     // on the next frame
     public void reset() {
-        _inside = false;
+        _inside = null;
         state = TKGestureRecognizerState.Possible;
     }
 
@@ -42,8 +44,14 @@ public class TKAnyTouchRecognizer : TKAbstractGestureRecognizer {
         return _lastLocation;
     }
 
+    internal override bool followsEveryTouch {
+        get { return true; }
+    }
+
     internal override bool touchesBegan(List<TKTouch> touches) {
-        _inside = false;
+        if (trackedTouches.Count == 0) {
+            _inside = null;
+        }
         Follow(touches[0]);
         return true;
     }
@@ -53,17 +61,23 @@ public class TKAnyTouchRecognizer : TKAbstractGestureRecognizer {
     }
 
     internal override void touchesEnded(List<TKTouch> touches) {
+        if (_inside != null && touches[0] != _inside) {
+            return;
+        }
         _lastLocation = touches[0].position;
-        if (_inside) {
+        if (_inside != null) {
             Exit();
         }
     }
 
     private void Follow(TKTouch touch) {
+        if (_inside != null && touch != _inside) {
+            return;
+        }
         _lastLocation = touch.position;
         bool inside = _frame.contains(touch.position);
-        if (inside && !_inside) {
-            _inside = true;
+        if (inside && _inside == null) {
+            _inside = touch;
             _startLocation = touch.position;
             state = TKGestureRecognizerState.Began;
             if (onEnteredEvent != null) {
@@ -74,13 +88,13 @@ public class TKAnyTouchRecognizer : TKAbstractGestureRecognizer {
             if (onMovedEvent != null) {
                 onMovedEvent(this);
             }
-        } else if (!inside && _inside) {
+        } else if (!inside && _inside != null) {
             Exit();
         }
     }
 
     private void Exit() {
-        _inside = false;
+        _inside = null;
         state = TKGestureRecognizerState.FailedOrEnded;
         if (onExitedEvent != null) {
             onExitedEvent(this);

@@ -2,7 +2,7 @@
 // long-press recognizer. gestureRecognizedEvent fires once the touch has been down
 // minimumPressDuration seconds (real time; checked every frame and on the release) without moving
 // more than the allowable movement (cm) from where it began; moving further first fails it.
-// gestureCompleteEvent fires when a recognized touch lifts. With a single pointer, a
+// gestureCompleteEvent fires when a recognized touch lifts. It follows one touch, so a
 // requiredTouchesCount above 1 is never met (0 or less: any count).
 using System;
 using System.Collections.Generic;

@@ -40,7 +40,7 @@ public class TKSwipeRecognizer : TKAbstractGestureRecognizer {
 
     // the position of the touch this recognizer follows, or (-1, -1) when it follows none
     public Vector2 GetTrackedTouchPos() {
-        return tracking ? _touch.position : new Vector2(-1f, -1f);
+        return trackedTouches.Count > 0 ? _touch.position : new Vector2(-1f, -1f);
     }
 
     internal override bool touchesBegan(List<TKTouch> touches) {

@@ -1,6 +1,6 @@
 // Stand-in for the TouchKit gesture library (TouchKit): not the library; a small working
-// replacement. Each frame it reads the engine stand-in's one touch (the mouse, left button) and
-// hands it to the enabled recognizers, in the order they were added.
+// replacement. Each frame it reads the engine stand-in's touches, each by its finger id (finger 0 is
+// the mouse, left button), and hands each to the enabled recognizers, in the order they were added.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,8 +8,8 @@ public class TouchKit : MonoBehaviour {
     private static TouchKit _instance;
 
     private readonly List<TKAbstractGestureRecognizer> _recognizers = new List<TKAbstractGestureRecognizer>();
-    // the touch in progress (none or one), as the recognizers receive it
-    private readonly List<TKTouch> _touches = new List<TKTouch>(1);
+    // the touches in progress
+    private readonly List<TKTouch> _touches = new List<TKTouch>();
 
     static TouchKit() {
         Engine.Resetting += OnResetting;
@@ -30,7 +30,7 @@ public class TouchKit : MonoBehaviour {
     }
 
     public static void addGestureRecognizer(TKAbstractGestureRecognizer recognizer) {
-        recognizer.tracking = false;
+        recognizer.trackedTouches.Clear();
         instance._recognizers.Add(recognizer);
     }
 
@@ -45,48 +45,52 @@ public class TouchKit : MonoBehaviour {
     }
 
     private void Update() {
-        Vector2 position = Input.mousePosition;
-        bool held = Input.GetMouseButton(0);
+        List<int> held = new List<int>(Input.touchIds);
 
-        if (_touches.Count > 0 && (!held || Input.GetMouseButtonDown(0))) {
-            TKTouch touch = _touches[0];
-            touch.deltaPosition = position - touch.position;
-            touch.position = position;
-            // a copy, since a handler may add or remove recognizers
-            foreach (TKAbstractGestureRecognizer recognizer in _recognizers.ToArray()) {
-                if (recognizer.tracking) {
-                    recognizer.tracking = false;
-                    if (IsActive(recognizer)) {
-                        recognizer.touchesEnded(_touches);
+        // a touch ends when its finger lifts (or lifts and goes down again between two frames)
+        foreach (TKTouch touch in _touches.ToArray()) {
+            if (!held.Contains(touch.fingerId) || Input.GetTouchDown(touch.fingerId)) {
+                MoveTo(touch);
+                _touches.Remove(touch);
+                // a copy, since a handler may add or remove recognizers
+                foreach (TKAbstractGestureRecognizer recognizer in _recognizers.ToArray()) {
+                    if (recognizer.trackedTouches.Remove(touch) && IsActive(recognizer)) {
+                        recognizer.touchesEnded(new List<TKTouch> { touch });
                     }
                 }
             }
-            _touches.Clear();
         }
 
-        if (_touches.Count == 0) {
-            if (held) {
-                TKTouch touch = new TKTouch();
-                touch.position = position;
+        foreach (int fingerId in held) {
+            TKTouch touch = _touches.Find(t => t.fingerId == fingerId);
+            if (touch == null) {
+                touch = new TKTouch();
+                touch.fingerId = fingerId;
+                touch.position = Input.GetTouchPosition(fingerId);
                 _touches.Add(touch);
                 foreach (TKAbstractGestureRecognizer recognizer in _recognizers.ToArray()) {
-                    recognizer.tracking = false;
                     // a touch that does not begin inside a recognizer's boundaryFrame is not its
-                    if (IsActive(recognizer) && (recognizer.boundaryFrame == null || recognizer.boundaryFrame.Value.contains(position))) {
-                        recognizer.tracking = recognizer.touchesBegan(_touches);
+                    if (IsActive(recognizer) && (recognizer.trackedTouches.Count == 0 || recognizer.followsEveryTouch)
+                        && (recognizer.boundaryFrame == null || recognizer.boundaryFrame.Value.contains(touch.position))
+                        && recognizer.touchesBegan(new List<TKTouch> { touch })) {
+                        recognizer.trackedTouches.Add(touch);
+                    }
+                }
+            } else {
+                MoveTo(touch);
+                foreach (TKAbstractGestureRecognizer recognizer in _recognizers.ToArray()) {
+                    if (recognizer.trackedTouches.Contains(touch) && IsActive(recognizer)) {
+                        recognizer.touchesMoved(new List<TKTouch> { touch });
                     }
                 }
             }
-        } else {
-            TKTouch touch = _touches[0];
-            touch.deltaPosition = position - touch.position;
-            touch.position = position;
-            foreach (TKAbstractGestureRecognizer recognizer in _recognizers.ToArray()) {
-                if (recognizer.tracking && IsActive(recognizer)) {
-                    recognizer.touchesMoved(_touches);
-                }
-            }
         }
+    }
+
+    private void MoveTo(TKTouch touch) {
+        Vector2 position = Input.GetTouchPosition(touch.fingerId);
+        touch.deltaPosition = position - touch.position;
+        touch.position = position;
     }
 
     private bool IsActive(TKAbstractGestureRecognizer recognizer) {

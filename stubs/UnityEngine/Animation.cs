@@ -1,7 +1,8 @@
-// Stand-in for the Unity engine (UnityEngine.Animator, AnimatorStateInfo, AnimationCurve,
+// Stand-in for the Unity engine (UnityEngine.Animator, AnimatorStateInfo, AnimationCurve, Keyframe,
 // StateMachineBehaviour): not the engine; nothing is animated. An Animator keeps its parameters
 // and the state that Play set, whose normalized time grows with Time.time since then (every state
-// lasts 1 s); there are no transitions and no animation events.
+// lasts 1 s); there are no transitions and no animation events. A curve runs straight between its
+// keys.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -92,11 +93,46 @@ namespace UnityEngine {
         public float length { get { return _length; } }
     }
 
-    // a curve without keys, as the scene builder makes it: it evaluates to 0 everywhere
+    // a curve through its keys, straight between them (tangents are not kept) and flat beyond them;
+    // without keys (a blank curve) it evaluates to 0 everywhere
     [System.Serializable]
     public class AnimationCurve {
+        [SerializeField]
+        private Keyframe[] _keys;
+
+        public AnimationCurve() : this(new Keyframe[0]) {
+        }
+
+        public AnimationCurve(params Keyframe[] keys) {
+            _keys = keys;
+        }
+
         public float Evaluate(float time) {
-            return 0f;
+            if (_keys.Length == 0) {
+                return 0f;
+            }
+            if (time <= _keys[0].time) {
+                return _keys[0].value;
+            }
+            for (int i = 1; i < _keys.Length; i++) {
+                if (time < _keys[i].time) {
+                    Keyframe a = _keys[i - 1];
+                    Keyframe b = _keys[i];
+                    return Mathf.Lerp(a.value, b.value, (time - a.time) / (b.time - a.time));
+                }
+            }
+            return _keys[_keys.Length - 1].value;
+        }
+    }
+
+    // a key of a curve: its value at that time (keys in increasing time)
+    public struct Keyframe {
+        internal float time;
+        internal float value;
+
+        public Keyframe(float time, float value) {
+            this.time = time;
+            this.value = value;
         }
     }
 

@@ -131,8 +131,9 @@ namespace UnityEngine {
             return go;
         }
 
-        public static void SetPointer(Vector2 position, bool pressed) {
-            Input.SetPointer(position, pressed);
+        // finger 0 is the mouse (its left button)
+        public static void SetTouch(int fingerId, Vector2 position, bool pressed) {
+            Input.SetTouch(fingerId, position, pressed);
         }
 
         public static void SetAcceleration(Vector3 acceleration) {

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Input, KeyCode): not the engine; the state the host
-// sets through Engine.SetPointer/SetKey/SetAcceleration, taken at each Engine.Step.
+// sets through Engine.SetTouch/SetKey/SetAcceleration, taken at each Engine.Step. Touches are known
+// by finger id; finger 0 is the mouse (its left button).
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -12,12 +13,13 @@ namespace UnityEngine {
     public static class Input {
         private static Vector3 _acceleration;
         private static bool _multiTouchEnabled = true;
-        // what the host set, what this frame sees, what the frame before saw
-        private static Vector3 _pointerSet;
-        private static bool _pressedSet;
-        private static Vector3 _mousePosition;
-        private static bool _pressed;
-        private static bool _pressedBefore;
+        // what the host set, what this frame sees, what the frame before saw (a finger keeps its
+        // last position once it lifts)
+        private static readonly Dictionary<int, Vector3> _positionsSet = new Dictionary<int, Vector3>();
+        private static readonly SortedSet<int> _pressedSet = new SortedSet<int>();
+        private static Dictionary<int, Vector3> _positions = new Dictionary<int, Vector3>();
+        private static SortedSet<int> _pressed = new SortedSet<int>();
+        private static SortedSet<int> _pressedBefore = new SortedSet<int>();
         private static readonly HashSet<KeyCode> _keysSet = new HashSet<KeyCode>();
         private static HashSet<KeyCode> _keys = new HashSet<KeyCode>();
         private static HashSet<KeyCode> _keysBefore = new HashSet<KeyCode>();
@@ -43,26 +45,32 @@ namespace UnityEngine {
             return !_keys.Contains(key) && _keysBefore.Contains(key);
         }
 
-        // the one touch is the left button (0)
+        // the left button (0) is finger 0
         public static bool GetMouseButtonDown(int button) {
-            return button == 0 && _pressed && !_pressedBefore;
+            return button == 0 && GetTouchDown(0);
         }
 
-        internal static Vector3 mousePosition {
-            get { return _mousePosition; }
+        // the fingers down this frame, by id
+        internal static IEnumerable<int> touchIds {
+            get { return _pressed; }
         }
 
-        internal static bool GetMouseButton(int button) {
-            return button == 0 && _pressed;
+        internal static bool GetTouchDown(int fingerId) {
+            return _pressed.Contains(fingerId) && !_pressedBefore.Contains(fingerId);
         }
 
-        internal static bool GetMouseButtonUp(int button) {
-            return button == 0 && !_pressed && _pressedBefore;
+        internal static Vector3 GetTouchPosition(int fingerId) {
+            Vector3 position;
+            return _positions.TryGetValue(fingerId, out position) ? position : new Vector3(0f, 0f, 0f);
         }
 
-        internal static void SetPointer(Vector2 position, bool pressed) {
-            _pointerSet = new Vector3(position.x, position.y, 0f);
-            _pressedSet = pressed;
+        internal static void SetTouch(int fingerId, Vector2 position, bool pressed) {
+            _positionsSet[fingerId] = new Vector3(position.x, position.y, 0f);
+            if (pressed) {
+                _pressedSet.Add(fingerId);
+            } else {
+                _pressedSet.Remove(fingerId);
+            }
         }
 
         internal static void SetKey(KeyCode key, bool pressed) {
@@ -80,8 +88,8 @@ namespace UnityEngine {
         // a new frame: what the host set becomes this frame's state
         internal static void NewFrame() {
             _pressedBefore = _pressed;
-            _pressed = _pressedSet;
-            _mousePosition = _pointerSet;
+            _pressed = new SortedSet<int>(_pressedSet);
+            _positions = new Dictionary<int, Vector3>(_positionsSet);
             _keysBefore = _keys;
             _keys = new HashSet<KeyCode>(_keysSet);
         }
@@ -89,11 +97,11 @@ namespace UnityEngine {
         internal static void Reset() {
             _acceleration = new Vector3(0f, 0f, 0f);
             _multiTouchEnabled = true;
-            _pointerSet = new Vector3(0f, 0f, 0f);
-            _pressedSet = false;
-            _mousePosition = new Vector3(0f, 0f, 0f);
-            _pressed = false;
-            _pressedBefore = false;
+            _positionsSet.Clear();
+            _pressedSet.Clear();
+            _positions = new Dictionary<int, Vector3>();
+            _pressed = new SortedSet<int>();
+            _pressedBefore = new SortedSet<int>();
             _keysSet.Clear();
             _keys = new HashSet<KeyCode>();
             _keysBefore = new HashSet<KeyCode>();

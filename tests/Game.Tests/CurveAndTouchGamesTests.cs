@@ -1,0 +1,54 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Games that run on animation curves (hurdling) and on two fingers at once (rowing).
+/// </summary>
+public class CurveAndTouchGamesTests : SceneTest {
+    private const int Rowing = 4;
+    private const int Hurdling = 7;
+
+    [Fact]
+    public void HurdlingEndsAtTheLineAndWellTimedJumpsScore() {
+        Assert.Equal(0, PlayHurdling(false));
+        Assert.True(PlayHurdling(true) > 1000);
+    }
+
+    [Fact]
+    public void RowingStrokesOfTwoFingersAtOnceScoreMoreThanNone() {
+        float none = PlayRowing(0);
+        Assert.True(PlayRowing(20) > none);
+    }
+
+    // the score after that many strokes: both thumbs drag down at once, one on each half
+    private float PlayRowing(int strokes) {
+        StartTraining(Rowing);
+        Program.Run(6);
+        for (int i = 0; i < strokes; i++) {
+            Program.Touch(new[] { new Vector2(480, 900), new Vector2(1440, 900) }, new[] { new Vector2(480, 250), new Vector2(1440, 250) }, 10 / 60f);
+            Program.Run(0.3f);
+        }
+        Program.Run(20);
+        Assert.Contains("[ScoreHUD]", Program.Screen());
+        return GM.GetGame(Rowing).GetScore();
+    }
+
+    // the score; with jumps, a tap 0.24 s before each hurdle (the jump comes as the finger lifts)
+    private float PlayHurdling(bool jump) {
+        StartTraining(Hurdling);
+        IGame game = GM.GetGame(Hurdling);
+        PlayerModel runner = GameScene.Get<PlayerModel>(game, "_model");
+        Transform[] hurdles = System.Array.ConvertAll(GameScene.Get<HurdleDropper[]>(game, "_playerHurdles"), h => h.transform);
+        int next = 0;
+        for (int frame = 0; frame < 60 * 30 && !Program.Screen().Contains("[ScoreHUD]"); frame++) {
+            if (jump && next < hurdles.Length && hurdles[next].position.x - runner.transform.position.x <= 0.24f * runner._movement.speed.x) {
+                Program.Touch(new Vector2(960, 540), new Vector2(960, 540), 3 / 60f);
+                next++;
+            }
+            Program.Run(1 / 60f);
+        }
+        Assert.Contains("[ScoreHUD]", Program.Screen());
+        Assert.True(runner.transform.localPosition.x >= GameScene.Get<Transform>(game, "_goal").localPosition.x);
+        return game.GetScore();
+    }
+}
