@@ -1,6 +1,5 @@
 // Stand-in for ClockStone's Audio Toolkit (AudioController): not the library; nothing is heard.
-// It keeps which sounds play, by name and category, which categories are paused and their
-// volumes. A sound plays from Play until it is stopped (Stop, StopAll, AudioObject.Stop, a
+// It keeps which sounds play, by name and category, and which categories are paused. A sound plays from Play until it is stopped (Stop, StopAll, AudioObject.Stop, a
 // stopping FadeOut, or PlayMusic replacing the music); fades and delays take no time.
 // Categories: PlayMusic and names starting "Music_" -> "Music"; names holding "AmbianceLoop" ->
 // "Ambiance"; any other name -> "SFX".
@@ -12,7 +11,6 @@ public static class AudioController {
 
     private static readonly List<AudioObject> _playing = new List<AudioObject>();
     private static readonly HashSet<string> _pausedCategories = new HashSet<string>();
-    private static readonly Dictionary<string, float> _categoryVolumes = new Dictionary<string, float>();
 
     static AudioController() {
         Engine.Resetting += OnResetting;
@@ -74,8 +72,8 @@ public static class AudioController {
         _pausedCategories.Remove(categoryName);
     }
 
+    // nothing is heard, so a volume changes nothing
     public static void SetCategoryVolume(string categoryName, float volume) {
-        _categoryVolumes[categoryName] = volume;
     }
 
     internal static void Remove(AudioObject audioObject) {
@@ -104,6 +102,5 @@ public static class AudioController {
     private static void OnResetting() {
         StopWhere(audioObject => true);
         _pausedCategories.Clear();
-        _categoryVolumes.Clear();
     }
 }

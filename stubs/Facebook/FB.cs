@@ -2,7 +2,7 @@
 // the local user named by GAME_FACEBOOK_USER (read at each Init and login) and answers from the local
 // graph file (LocalGraph.cs). As from the SDK, callbacks come on a later frame (PlatformCallbacks).
 // The login dialog always accepts; the game request dialog, given no recipients, sends to every
-// friend (less excludeIds, at most maxRecipients) and reports "cancelled" when there is nobody.
+// friend and reports "cancelled" when there is nobody.
 // Init's authResponse (a saved login answer: access_token, user_id, expiration_timestamp,
 // permissions, last_refresh) restores that session if it belongs to the current user and has not
 // expired.
@@ -90,9 +90,7 @@ namespace Facebook.Unity {
             } else {
                 string me = AccessToken.CurrentAccessToken.UserId;
                 JObject graph = LocalGraph.Load();
-                List<string> recipients = (to ?? LocalGraph.FriendIds(graph, me)
-                    .Except(excludeIds ?? Enumerable.Empty<string>())
-                    .Take(maxRecipients ?? int.MaxValue)).ToList();
+                List<string> recipients = (to ?? LocalGraph.FriendIds(graph, me)).ToList();
                 if (recipients.Count == 0) {
                     answer = new JObject { { "cancelled", true } }.ToString();
                 } else {

@@ -103,9 +103,7 @@ namespace Facebook.Unity {
                 return User(graph, me).ToString();
             }
             if (method == HttpMethod.GET && path == "me/friends") {
-                var friends = new JArray(FriendIds(graph, me).Select(id => User(graph, id)));
-                return new JObject { { "data", friends },
-                    { "summary", new JObject { { "total_count", friends.Count } } } }.ToString();
+                return new JObject { { "data", new JArray(FriendIds(graph, me).Select(id => User(graph, id))) } }.ToString();
             }
             if (method == HttpMethod.GET && path == "me/apprequests") {
                 var requests = new JArray(graph["requests"].Where(r => (string)r["to"] == me).Select(r => new JObject {

@@ -1,11 +1,10 @@
 // Stand-in for Fabric's Twitter Kit for Unity (Fabric.Twitter.Twitter, TwitterSession, Card, ApiError):
 // not the kit and no network; LogIn signs in the user named by the setting GAME_TWITTER_USER (default:
-// the OS user name) and Compose posts at once, without a composer dialog: what is posted is kept in
-// memory (Tweets) and written to the log. As the kit keeps its session on the device, the session is
-// kept in the file TwitterSession under Application.persistentDataPath, and Init restores it.
-// Callbacks are called synchronously.
+// the OS user name) and Compose posts at once, without a composer dialog: what is posted is written
+// to the log. As the kit keeps its session on the device, the session is kept in the file
+// TwitterSession under Application.persistentDataPath, and Init restores it. Callbacks are called
+// synchronously.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -29,14 +28,8 @@ namespace Fabric.Twitter {
     }
 
     public static class Twitter {
-        // "@user: text [imageUri]" for each tweet posted since the last Engine.Reset
-        internal static readonly List<string> Tweets = new List<string>();
-
         static Twitter() {
-            Engine.Resetting += () => {
-                Session = null;
-                Tweets.Clear();
-            };
+            Engine.Resetting += () => Session = null;
         }
 
         public static TwitterSession Session { get; private set; }
@@ -67,7 +60,6 @@ namespace Fabric.Twitter {
 
         public static void Compose(TwitterSession session, Card card) {
             string tweet = "@" + session.userName + ": " + card.text + " [" + card.imageUri + "]";
-            Tweets.Add(tweet);
             Debug.Log("Twitter: " + tweet);
         }
     }

@@ -40,14 +40,6 @@ namespace UnityEngine {
             return Engine.StartCoroutine(this, routine);
         }
 
-        public void StopCoroutine(IEnumerator routine) {
-            Engine.StopCoroutine(this, routine);
-        }
-
-        public void StopCoroutine(Coroutine routine) {
-            Engine.StopCoroutine(routine);
-        }
-
         // by name the engine stops only coroutines started by name, and this stand-in starts none
         // that way, so nothing stops
         public void StopCoroutine(string methodName) {
@@ -67,7 +59,6 @@ namespace UnityEngine {
 
     public sealed class Coroutine : YieldInstruction {
         internal readonly MonoBehaviour _owner;
-        internal readonly IEnumerator _routine;
         // the routine and the nested enumerators it yielded, innermost on top
         internal readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal bool _done;
@@ -78,7 +69,6 @@ namespace UnityEngine {
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) {
             _owner = owner;
-            _routine = routine;
             _stack.Push(routine);
         }
     }

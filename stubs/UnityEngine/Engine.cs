@@ -86,16 +86,11 @@ namespace UnityEngine {
             QuitRequested = false;
             Time.Reset();
             Input.Reset();
-            Screen.Reset();
             Resetting?.Invoke();
         }
 
         public static GameObject Build(string name, params Type[] components) {
             return BuildObject(name, components, false);
-        }
-
-        public static T Build<T>(string name = null) where T : Component {
-            return Build(name ?? typeof(T).Name, typeof(T)).GetComponent<T>();
         }
 
         // the same, as a prefab asset: out of the scene (no messages, not found, never updated)
@@ -142,10 +137,6 @@ namespace UnityEngine {
 
         public static void SetKey(KeyCode key, bool pressed) {
             Input.SetKey(key, pressed);
-        }
-
-        public static void SetScreen(int width, int height, float dpi) {
-            Screen.Set(width, height, dpi);
         }
 
         public static void ApplicationPause(bool paused) {
@@ -368,20 +359,6 @@ namespace UnityEngine {
             _coroutines.Add(co);
             Advance(co);
             return co;
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine) {
-            foreach (Coroutine co in _coroutines) {
-                if (ReferenceEquals(co._owner, owner) && co._routine == routine) {
-                    co._done = true;
-                }
-            }
-        }
-
-        internal static void StopCoroutine(Coroutine co) {
-            if (co != null) {
-                co._done = true;
-            }
         }
 
         private static void StopCoroutines(MonoBehaviour owner) {

@@ -41,17 +41,9 @@ namespace UnityEngine {
             return !(x == y);
         }
 
-        public static implicit operator bool(Object exists) {
-            return !IsNull(exists);
-        }
-
         // GameObjects and components go at the end of the frame (after LateUpdate), as in the engine
         public static void Destroy(Object obj) {
             Engine.Destroy(obj);
-        }
-
-        public static Object Instantiate(Object original) {
-            return Engine.Instantiate(original);
         }
 
         public static T Instantiate<T>(T original) where T : Object {

@@ -3,7 +3,6 @@
 // nothing is drawn. Cameras project with a plain pinhole model, textures hold blank pixels, and
 // Texture2D.EncodeToPNG writes those pixels as a real PNG file.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 
@@ -17,8 +16,8 @@ namespace UnityEngine {
         RGB24 = 3
     }
 
+    // only passed on from one texture to another: no format is named
     public enum RenderTextureFormat {
-        ARGB32 = 0
     }
 
     public enum FilterMode {
@@ -94,8 +93,6 @@ namespace UnityEngine {
 
     public class Material : Object {
         private Vector2 _mainTextureOffset;
-        // the values set by SetColor, SetTexture and SetVector, by property name
-        private Dictionary<string, object> _properties = new Dictionary<string, object>();
 
         internal Material() {
         }
@@ -103,7 +100,6 @@ namespace UnityEngine {
         public Material(Material source) {
             if (source != null) {
                 _mainTextureOffset = source._mainTextureOffset;
-                _properties = new Dictionary<string, object>(source._properties);
             }
         }
 
@@ -112,16 +108,14 @@ namespace UnityEngine {
             set { _mainTextureOffset = value; }
         }
 
+        // nothing is drawn, so a property's value goes nowhere
         public void SetColor(string name, Color value) {
-            _properties[name] = value;
         }
 
         public void SetTexture(string name, Texture value) {
-            _properties[name] = value;
         }
 
         public void SetVector(string name, Vector4 value) {
-            _properties[name] = value;
         }
     }
 
