@@ -57,10 +57,36 @@ public static partial class GameScene {
     private static void SetupGame(Sailing game) {
         var boat = Get<PlayerModelPhysics>(game, "_boatPhysics").gameObject;
         boat.name = "BoatPlayerModel"; // the finish line and the buoys know the boat by this name
-        boat.AddComponent<Rigidbody>();
+        Floating(boat, 100, new Vector3(1.5f, 1, 3));
         boat.AddComponent<ConstantForce>();
         boat.AddComponent<ColliderCollision>();
         Get<AvatarController>(game, "_boatAvatar").gameObject.AddComponent<Animator>();
+        // the course runs 100 m along +z: three gates 10 m wide on the way, the finish line across
+        var buoys = Items<PoleTrigger>(game.transform, "Buoy", 3);
+        for (int i = 0; i < buoys.Length; i++) {
+            Box(buoys[i], new Vector3(0, 0, 25 * (i + 1)), new Vector3(40, 10, 1), true);
+            Box(Get<PoleOnCollision>(buoys[i], "_pole01"), new Vector3(-5, 0, 0), new Vector3(0.5f, 3, 0.5f), false);
+            Box(Get<PoleOnCollision>(buoys[i], "_pole02"), new Vector3(5, 0, 0), new Vector3(0.5f, 3, 0.5f), false);
+        }
+        Set(game, "_buoys", buoys);
+        Box(Get<ColliderTrigger>(game, "_finishCollider"), new Vector3(0, 0, 100), new Vector3(400, 10, 1), true);
+    }
+
+    // a boat's body: no gravity (it floats), the water's drag, and its hull's box
+    private static void Floating(GameObject boat, float mass, Vector3 size) {
+        var body = boat.GetComponent<Rigidbody>() ?? boat.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        body.mass = mass;
+        body.drag = 1;
+        boat.AddComponent<BoxCollider>().size = size;
+    }
+
+    // a box collider on the item's object, put at that local position
+    private static void Box(Component item, Vector3 position, Vector3 size, bool trigger) {
+        item.transform.localPosition = position;
+        var box = item.gameObject.AddComponent<BoxCollider>();
+        box.size = size;
+        box.isTrigger = trigger;
     }
 
     private static void SetupGame(ShowJumping game) {
@@ -147,6 +173,7 @@ public static partial class GameScene {
     private static PlayerModelHurdling Hurdler(Transform parent, string name) {
         var runner = Prefab(name, typeof(Rigidbody), typeof(BoxCollider), typeof(HurdlingTriggerHandler), typeof(PlayerModelHurdling));
         runner.transform.SetParent(parent, false);
+        runner.GetComponent<Rigidbody>().isKinematic = true;
         return runner.GetComponent<PlayerModelHurdling>();
     }
 
@@ -171,7 +198,7 @@ public static partial class GameScene {
     private static void SetupGame(Javelin game) {
         // the spear flies as a rigid body and reports its landing to the game
         var spear = Get<JavelinSpear>(game, "_spear");
-        spear.gameObject.AddComponent<Rigidbody>();
+        spear.gameObject.AddComponent<Rigidbody>().useGravity = false; // held until thrown
         Set(spear, "_javelinGame", game);
         // a 30 m run-up (the run ends when the thrower passes this z)
         Get<Transform>(game, "_stopRunTriggerPoint").localPosition = new Vector3(0, 0, 30);
@@ -190,7 +217,7 @@ public static partial class GameScene {
         var pole = Get<PoleVaultPole>(game, "_pole");
         pole.gameObject.AddComponent<Animator>();
         Set(pole, "_model", Get<PlayerModel>(game, "_model").transform);
-        Get<JumpingBar>(game, "_bar").gameObject.AddComponent<Rigidbody>();
+        Get<JumpingBar>(game, "_bar").gameObject.AddComponent<Rigidbody>().isKinematic = true; // on its stands until it falls
         // a 30 m run-up towards negative z (the run ends when the vaulter passes this z)
         Get<Transform>(game, "_startPlantTrigger").localPosition = new Vector3(0, 0, -30);
         // the end camera move: one cubic curve (four points)
@@ -201,7 +228,7 @@ public static partial class GameScene {
         // the run bends from the start (x 0, z 0) past (-2, 20), where the take-off comes, towards
         // (-4, 27.5) at the bar: about 2 s of running at 7.5..16 per second
         Set(game, "_runWaypoints", new[] { new Vector3(-4, 0, 27.5f), new Vector3(-2, 0, 20) });
-        Get<JumpingBar>(game, "_jumpingBar").gameObject.AddComponent<Rigidbody>();
+        Get<JumpingBar>(game, "_jumpingBar").gameObject.AddComponent<Rigidbody>().isKinematic = true;
         // one cubic curve for the end camera move (point 0 is the camera's own pose)
         Set(game, "_cameraPath", Items<Transform>(game.transform, "CameraPath", 4));
     }
@@ -260,6 +287,7 @@ public static partial class GameScene {
 
     private static void SetupGame(Golf game) {
         Get<Rigidbody>(game, "_ballRb").gameObject.AddComponent<TrailRenderer>();
+        Get<Rigidbody>(game, "_ballRb").isKinematic = true; // the shot's path moves it
         // the tee, where InitMemberVariables puts the ball; every shot flies along +x
         Get<Transform>(game, "_ballStartPosition").localPosition = new Vector3(61.9888f, 14.9697f, -10.1444f);
         // landing point, roll, hole (named GoldPath2, which plays the hole's sound)
@@ -287,13 +315,27 @@ public static partial class GameScene {
     private static void SetupGame(Archery game) {
         // the bow's mesh, whose blend shape draws the string
         Item<SkinnedMeshRenderer>(Get<Transform>(game, "_bow"), "BowMesh");
+        // the target face, 1.22 m across, 70 m ahead on the board layer (9) that the shot's ray hits
+        var board = Get<Transform>(game, "_board");
+        Box(board, new Vector3(0, 1.3f, 70), new Vector3(1.22f, 1.22f, 0.1f), false);
+        board.gameObject.layer = 9;
+        // its ten rings, largest first: 1 point for the outer ring up to 10 for the centre
+        var circle = typeof(Archery).GetNestedType("BoardCircle", BindingFlags.NonPublic);
+        var circles = Array.CreateInstance(circle, 10);
+        for (int i = 0; i < 10; i++) {
+            circles.SetValue(Activator.CreateInstance(circle, (float)(i + 1), 0.61f - 0.061f * i), i);
+        }
+        Set(game, "_boardCircles", circles);
     }
 
     private static void SetupGame(Canoeing game) {
         // the canoe: a body that the water's constant force and the paddles push
         var canoe = Prefab("Canoe", typeof(Rigidbody), typeof(ConstantForce), typeof(PlayerModelPhysics));
         canoe.transform.SetParent(game.transform, false);
+        Floating(canoe, 10, new Vector3(1, 1, 4));
         Set(game, "_model", canoe.GetComponent<PlayerModelPhysics>());
+        // the goal: a line across the river 100 m down the course (+z)
+        Box(Get<ColliderTrigger>(game, "_goal"), new Vector3(0, 0, 100), new Vector3(400, 10, 1), true);
     }
 
     // children of the game named name0, name1, ... at these local positions

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (the player loop, the scene loader and Instantiate): not the engine;
-// a host-driven frame loop, a scene-object builder, and the objects of the one running scene.
+// a host-driven frame loop (each fixed step: FixedUpdate, then Physics.Step), a scene-object builder,
+// and the objects of the one running scene.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,6 +49,7 @@ namespace UnityEngine {
                 Time._inFixedUpdate = true;
                 try {
                     Pass(m => m.FixedUpdate);
+                    Physics.Step(Time.fixedDeltaTime);
                 } finally {
                     Time._inFixedUpdate = false;
                 }
@@ -87,6 +89,7 @@ namespace UnityEngine {
             Time.Reset();
             Input.Reset();
             Screen.Reset();
+            Physics.Reset();
             Resetting?.Invoke();
         }
 
@@ -156,6 +159,16 @@ namespace UnityEngine {
             }
         }
 
+        // a physics message to every behaviour on the object, enabled or not, as the engine sends them
+        internal static void SendPhysics(GameObject go, Func<Messages, MethodInfo> message, object other) {
+            object[] args = { other };
+            foreach (Component c in go._components.ToArray()) {
+                if (c is MonoBehaviour b && !b._destroyed) {
+                    Send(b, message(MessagesOf(b)), args);
+                }
+            }
+        }
+
         public static List<T> FindAll<T>() {
             List<T> found = new List<T>();
             foreach (Component c in _components) {
@@ -215,7 +228,7 @@ namespace UnityEngine {
 
         #region Messages
 
-        private sealed class Messages {
+        internal sealed class Messages {
             internal MethodInfo Awake;
             internal MethodInfo OnEnable;
             internal MethodInfo Start;
@@ -225,6 +238,10 @@ namespace UnityEngine {
             internal MethodInfo OnDisable;
             internal MethodInfo OnDestroy;
             internal MethodInfo OnApplicationPause;
+            internal MethodInfo OnTriggerEnter;
+            internal MethodInfo OnTriggerExit;
+            internal MethodInfo OnCollisionEnter;
+            internal MethodInfo OnCollisionExit;
         }
 
         private static Messages MessagesOf(MonoBehaviour b) {
@@ -240,7 +257,11 @@ namespace UnityEngine {
                     LateUpdate = FindMessage(type, "LateUpdate", Type.EmptyTypes),
                     OnDisable = FindMessage(type, "OnDisable", Type.EmptyTypes),
                     OnDestroy = FindMessage(type, "OnDestroy", Type.EmptyTypes),
-                    OnApplicationPause = FindMessage(type, "OnApplicationPause", new[] { typeof(bool) })
+                    OnApplicationPause = FindMessage(type, "OnApplicationPause", new[] { typeof(bool) }),
+                    OnTriggerEnter = FindMessage(type, "OnTriggerEnter", new[] { typeof(Collider) }),
+                    OnTriggerExit = FindMessage(type, "OnTriggerExit", new[] { typeof(Collider) }),
+                    OnCollisionEnter = FindMessage(type, "OnCollisionEnter", new[] { typeof(Collision) }),
+                    OnCollisionExit = FindMessage(type, "OnCollisionExit", new[] { typeof(Collision) })
                 };
                 _messages[type] = m;
             }
@@ -590,6 +611,7 @@ namespace UnityEngine {
             GameObject go = new GameObject(original.name);
             go._activeSelf = original._activeSelf;
             go.tag = original.tag;
+            go.layer = original.layer;
             if (original._transform is RectTransform) {
                 go.AddComponent(typeof(RectTransform));
             }

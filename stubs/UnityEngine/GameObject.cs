@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.GameObject): not the engine; plain working mechanics
-// (components, active flags, tags).
+// (components, active flags, tags, layers).
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +9,7 @@ namespace UnityEngine {
         internal Transform _transform;
         internal bool _activeSelf = true;
         private string _tag = "Untagged";
+        private int _layer;
         // built by Engine.BuildPrefab: an asset, never active in the scene
         internal readonly bool _isPrefab;
 
@@ -47,6 +48,12 @@ namespace UnityEngine {
         public string tag {
             get { return _tag; }
             set { _tag = value; }
+        }
+
+        // which raycasts hit it (Physics.Raycast's layer mask)
+        public int layer {
+            get { return _layer; }
+            set { _layer = value; }
         }
 
         public void SetActive(bool value) {

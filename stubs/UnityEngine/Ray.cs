@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Ray, RaycastHit, Physics): not the engine; there are
-// no colliders to hit, so a raycast never hits.
+// Stand-in for the Unity engine (UnityEngine.Ray, RaycastHit): not the engine; plain values
+// (Physics.Raycast, in Physics.cs, fills a hit).
 namespace UnityEngine {
     public struct Ray {
         private Vector3 _origin;
@@ -18,15 +18,12 @@ namespace UnityEngine {
         private Collider _collider;
         private Vector3 _point;
 
+        internal RaycastHit(Collider collider, Vector3 point) {
+            _collider = collider;
+            _point = point;
+        }
+
         public Collider collider { get { return _collider; } }
         public Vector3 point { get { return _point; } }
-    }
-
-    public static class Physics {
-        // never hits: hitInfo is empty (collider null)
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) {
-            hitInfo = new RaycastHit();
-            return false;
-        }
     }
 }

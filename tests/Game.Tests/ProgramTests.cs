@@ -46,7 +46,7 @@ public class ProgramTests : SceneTest {
         StartTraining(Sailing);
         Program.Run(25);
         Assert.Contains("[ScoreHUD]", Program.Screen());
-        Assert.Equal(GM.GetGame(Sailing).GetScore(), DM.Profile.score, 0);
+        Assert.Equal((int)GM.GetGame(Sailing).GetScore(), DM.Profile.score); // registered as a whole number
 
         Program.Click("ScoreHUD.OnContinue", 0);
         Program.Run(1);
