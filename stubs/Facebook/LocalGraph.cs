@@ -9,7 +9,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text;
 using Newtonsoft.Json.Linq;
@@ -37,17 +36,11 @@ namespace Facebook.Unity {
         }
 
         private static string FilePath() {
-            string dir = Environment.GetEnvironmentVariable("GAME_FACEBOOK_DIR");
-            if (string.IsNullOrEmpty(dir)) {
-                dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
-                    ".local", "share", "Game-facebook");
-            }
-            return Path.Combine(dir, "facebook.json");
+            return UnityEngine.ServiceFile.PathOf("GAME_FACEBOOK_DIR", "Game-facebook", "facebook.json");
         }
 
         internal static JObject Load() {
-            string path = FilePath();
-            JObject graph = File.Exists(path) ? (JObject)ResultContainer.Json(File.ReadAllText(path)) : new JObject();
+            JObject graph = UnityEngine.ServiceFile.Load(FilePath());
             if (graph["users"] == null) graph["users"] = new JObject();
             if (graph["requests"] == null) graph["requests"] = new JArray();
             if (graph["posts"] == null) graph["posts"] = new JArray();
@@ -56,11 +49,7 @@ namespace Facebook.Unity {
         }
 
         internal static void Save(JObject graph) {
-            string path = FilePath();
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            string temp = path + ".tmp";
-            File.WriteAllText(temp, graph.ToString());
-            File.Move(temp, path, true);
+            UnityEngine.ServiceFile.Save(FilePath(), graph);
         }
 
         internal static string NextId(JObject graph) {

@@ -10,7 +10,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text;
 using GooglePlayGames;
@@ -78,27 +77,19 @@ namespace UnityEngine {
         }
 
         private static string FilePath() {
-            string dir = Environment.GetEnvironmentVariable("GAME_PLAYGAMES_DIR");
-            if (string.IsNullOrEmpty(dir)) {
-                dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile),
-                    ".local", "share", "Game-playgames");
-            }
-            return Path.Combine(dir, "playgames.json");
+            return ServiceFile.PathOf("GAME_PLAYGAMES_DIR", "Game-playgames", "playgames.json");
         }
 
         // re-read on every call: another player of this machine may have reported since
         private static JObject Load() {
-            string path = FilePath();
-            JObject service = File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
+            JObject service = ServiceFile.Load(FilePath());
             if (service["users"] == null) service["users"] = new JObject();
             if (service["scores"] == null) service["scores"] = new JObject();
             return service;
         }
 
         private static void Save(JObject service) {
-            string path = FilePath();
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllText(path, service.ToString());
+            ServiceFile.Save(FilePath(), service);
         }
 
         private class Platform : ISocialPlatform {

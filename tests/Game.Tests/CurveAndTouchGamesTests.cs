@@ -40,7 +40,7 @@ public class CurveAndTouchGamesTests : SceneTest {
         PlayerModel runner = GameScene.Get<PlayerModel>(game, "_model");
         Transform[] hurdles = System.Array.ConvertAll(GameScene.Get<HurdleDropper[]>(game, "_playerHurdles"), h => h.transform);
         int next = 0;
-        for (int frame = 0; frame < 60 * 30 && !Program.Screen().Contains("[ScoreHUD]"); frame++) {
+        for (int frame = 0; frame < 60 * 30 && !GM.UI.GetHUD<ScoreHUD>().IsActive; frame++) {
             if (jump && next < hurdles.Length && hurdles[next].position.x - runner.transform.position.x <= 0.24f * runner._movement.speed.x) {
                 Program.Touch(new Vector2(960, 540), new Vector2(960, 540), 3 / 60f);
                 next++;
