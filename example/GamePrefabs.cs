@@ -149,10 +149,11 @@ public static partial class GameScene {
     }
 
     private static void SetupGame(Hurdling game) {
-        // the runners: kinematic bodies with a trigger handler, named apart (finishers are keyed by name)
-        var player = Hurdler(game.transform, "Player");
+        // the runners: kinematic bodies with a trigger handler, named apart (finishers are keyed by
+        // name), each in its own lane 1.22 m wide, the player's first
+        var player = Hurdler(game.transform, "Player", 0);
         Set(game, "_model", player);
-        var opponents = Enumerable.Range(0, 4).Select(i => Hurdler(game.transform, "Opponent" + i)).ToArray();
+        var opponents = Enumerable.Range(0, 4).Select(i => Hurdler(game.transform, "Opponent" + i, i + 1)).ToArray();
         for (int i = 0; i < opponents.Length; i++) {
             // an opponent's trigger id is its lane, its index in _opponents
             opponents[i].GetComponent<HurdlingTriggerHandler>().id = i;
@@ -163,19 +164,44 @@ public static partial class GameScene {
         Set(follow, "_objectToFollow", player.transform);
         // 110 m hurdles: ten hurdles from 13.72 m, 9.14 m apart, in the runners' parent space
         Get<Transform>(game, "_goal").localPosition = new Vector3(110, 0, 0);
+        Func<int, Vector3> hurdleAt = i => new Vector3(13.72f + 9.14f * i, 0, 0);
         var hurdles = Items<HurdleDropper>(game.transform, "Hurdle", 10);
         for (int i = 0; i < hurdles.Length; i++) {
-            hurdles[i].transform.localPosition = new Vector3(13.72f + 9.14f * i, 0, 0);
+            hurdles[i].transform.localPosition = hurdleAt(i);
+            // a runner who is not in the air meets the hurdle's trigger (1.07 m high, 0.1 m deep)
+            var box = Get<BoxCollider>(hurdles[i], "_collider");
+            box.isTrigger = true;
+            box.center = new Vector3(0, 0.535f, 0);
+            box.size = new Vector3(0.1f, 1.07f, 1);
         }
         Set(game, "_playerHurdles", hurdles);
+        // each opponent's lane: its hurdles' triggers, which the code moves 40 to 65 units before
+        // the hurdle (slower to faster runner); at 5 cm a unit along the track, the slowest runner
+        // (8.9 m/s) takes off half its jump (0.45 s) before the hurdle
+        Set(game, "_hurdlesParents", Enumerable.Range(1, 4).Select(lane => {
+            var parent = Item<Transform>(game.transform, "Lane" + lane);
+            parent.localPosition = new Vector3(0, 0, 1.22f * lane);
+            var triggers = Items<BoxCollider>(parent, "Hurdle", 10);
+            for (int i = 0; i < triggers.Length; i++) {
+                triggers[i].transform.localPosition = hurdleAt(i);
+                triggers[i].transform.localScale = new Vector3(0.05f, 1, 1);
+                triggers[i].isTrigger = true;
+            }
+            return parent;
+        }).ToArray());
         // the runners are at full speed from the start
         Set(game, "_opponentAcceleration", new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)));
     }
 
-    private static PlayerModelHurdling Hurdler(Transform parent, string name) {
+    private static PlayerModelHurdling Hurdler(Transform parent, string name, int lane) {
         var runner = Prefab(name, typeof(Rigidbody), typeof(BoxCollider), typeof(HurdlingTriggerHandler), typeof(PlayerModelHurdling));
         runner.transform.SetParent(parent, false);
+        runner.transform.localPosition = new Vector3(0, 0, 1.22f * lane);
         runner.GetComponent<Rigidbody>().isKinematic = true;
+        // a runner's body, 0.3 m deep
+        var body = runner.GetComponent<BoxCollider>();
+        body.center = new Vector3(0, 0.9f, 0);
+        body.size = new Vector3(0.3f, 1.8f, 0.3f);
         return runner.GetComponent<PlayerModelHurdling>();
     }
 
