@@ -111,6 +111,8 @@ public class Rowing : GameBase
         _powerBar = UI.GetHUD<PowerBarHUD>();
         _powerBar.UpdateBar(0f);
         _power = 0f;
+        _totalLeftTouch = 0f;
+        _totalRightTouch = 0f;
 
         _opponentsTimer = new float[nOpponents];
         _opponentsState = new RowingState[nOpponents];
