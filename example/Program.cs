@@ -15,6 +15,8 @@
 //   click TYPE.MEMBER [N]   on the N-th active component of TYPE (from 0): call its public method
 //                           MEMBER, or press its button or toggle MEMBER (a field, or a child
 //                           object of that name), as the scene's UI would
+//   type TYPE.FIELD TEXT    type the rest of the line into the input field FIELD of the first
+//                           active component of TYPE
 //   screen                  print each active panel's type and the texts it shows
 //   quit                    stop (the end of the input does too); the app is left, so it saves
 using System;
@@ -91,6 +93,11 @@ public static class Program {
                 break;
             case "click":
                 Click(words[1], words.Length > 2 ? int.Parse(words[2]) : 0);
+                Run(Frame);
+                break;
+            case "type":
+                string[] field = words[1].Split('.');
+                GameScene.Get<InputField>(ActiveComponent(field[0], 0), field[1]).text = string.Join(" ", words.Skip(2));
                 Run(Frame);
                 break;
             case "screen":
@@ -171,11 +178,7 @@ public static class Program {
     /// </summary>
     public static void Click(string target, int n) {
         string[] parts = target.Split('.');
-        var component = Engine.FindAll<MonoBehaviour>().Where(c => Is(c.GetType(), parts[0]) && Active(c.transform))
-            .ElementAtOrDefault(n);
-        if (component == null) {
-            throw new ArgumentException("no active " + parts[0] + " number " + n);
-        }
+        var component = ActiveComponent(parts[0], n);
         var method = component.GetType().GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null);
         if (method != null) {
             var caller = Engine.FindAll<Button>().FirstOrDefault(b => b.onClick.Calls(component, method));
@@ -193,6 +196,16 @@ public static class Program {
             throw new ArgumentException(parts[1] + " is neither a public method nor an active button or toggle of " + parts[0]);
         }
         Press(pressed);
+    }
+
+    // the n-th active component of that type (or of a type based on it)
+    private static MonoBehaviour ActiveComponent(string type, int n) {
+        var component = Engine.FindAll<MonoBehaviour>().Where(c => Is(c.GetType(), type) && Active(c.transform))
+            .ElementAtOrDefault(n);
+        if (component == null) {
+            throw new ArgumentException("no active " + type + " number " + n);
+        }
+        return component;
     }
 
     /// <summary>
