@@ -28,7 +28,7 @@ namespace UnityEngine {
 
         internal static void Save(string path, JObject content) {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            string temp = path + ".tmp";
+            string temp = path + "." + Environment.ProcessId + ".tmp"; // each process its own
             File.WriteAllText(temp, content.ToString());
             File.Move(temp, path, true);
         }
