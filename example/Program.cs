@@ -15,8 +15,8 @@
 //   click TYPE.MEMBER [N]   on the N-th active component of TYPE (from 0): call its public method
 //                           MEMBER, or press its button or toggle MEMBER (a field, or a child
 //                           object of that name), as the scene's UI would
-//   type TYPE.FIELD TEXT    type the rest of the line into the input field FIELD of the first
-//                           active component of TYPE
+//   type TYPE.FIELD TEXT    type the words that follow (a space apart) into the input field FIELD
+//                           of the first active component of TYPE
 //   screen                  print each active panel's type and the texts it shows
 //   quit                    stop (the end of the input does too); the app is left, so it saves
 using System;
