@@ -53,35 +53,33 @@ public class IntroState : IState {
 		_countDownSequence.PrependCallback(() => {
 			_endState = true;
 		});
-		// Each SetDelay replaces the sequence's start delay, so only the last value (3 s) applies
-		// as a start delay.
-		_countDownSequence.SetDelay(0.3f);
+		_countDownSequence.PrependInterval(0.3f);
 
 		_countDownSequence.PrependCallback(() => {
 			Run(finish);
 		});
-		_countDownSequence.SetDelay(0.7f);
+		_countDownSequence.PrependInterval(0.7f);
 
 		_countDownSequence.PrependCallback(() => {
 			_uiIntroHUD.UpdateDisplay("GO", 1);
 			AudioController.Play("UI_Go", 1, 0.5f);
 			_uiIntroHUD.HideOverlay();
 		});
-		_countDownSequence.SetDelay(1f);
+		_countDownSequence.PrependInterval(1f);
 
 		_countDownSequence.PrependCallback(() => {
 			_uiIntroHUD.UpdateDisplay("1", 1);
 			AudioController.Play("UI_321", 1, 0.5f);
 			Run(Tick.One);
 		});
-		_countDownSequence.SetDelay(1f);
+		_countDownSequence.PrependInterval(1f);
 
 		_countDownSequence.PrependCallback(() => {
 			_uiIntroHUD.UpdateDisplay("2", 1);
 			AudioController.Play("UI_321", 1, 0.5f);
 			Run(Tick.Two);
 		});
-		_countDownSequence.SetDelay(1f);
+		_countDownSequence.PrependInterval(1f);
 
 		_countDownSequence.PrependCallback(() => {
 			_uiIntroHUD.UpdateDisplay("3", 1);
@@ -89,7 +87,7 @@ public class IntroState : IState {
 			_uiIntroHUD.ShowCountDown();
 			Run(Tick.Three);
 		});
-		_countDownSequence.SetDelay(3);
+		_countDownSequence.PrependInterval(3);
 
 		_countDownSequence.PrependCallback(() => {
 			_uiIntroHUD.UpdateTitle(_title);
