@@ -86,10 +86,16 @@ public class FollowObject : MonoBehaviour
 
     /// <summary>
     /// Needs SetPositions to have run first; otherwise the initial positions are zero and the
-    /// target's absolute position is followed. Works out the position even when not following.
+    /// target's absolute position is followed. Works out the position even when not following,
+    /// and does nothing while there is no target.
     /// </summary>
     void LateUpdate()
     {
+        if (_objectToFollow == null)
+        {
+            return;
+        }
+
         float newX = _transform.position.x;
         float newY = _transform.position.y;
         float newZ = _transform.position.z;

@@ -83,6 +83,8 @@ public class InternalGestureRecognizer {
 		_endLocation = _gestureList[_currentGesture].LastPoint;
 		if(gestureCompleteEvent != null) { gestureCompleteEvent(this); }
 
+		_currentGesture = 0;
+
 		// If no new touch is required, the end point seeds the next gesture at once, so a
 		// continuous drag can repeat it.
 		if(_isNeededTouchBetweenGestures) {
@@ -91,8 +93,6 @@ public class InternalGestureRecognizer {
 			_startLocation = _endLocation;
 			InitGesture();
 		}
-
-		_currentGesture = 0;
 	}
 
 	private void FailedGesture() {
@@ -101,16 +101,16 @@ public class InternalGestureRecognizer {
 			_endLocation = _gestureList[_currentGesture].LastPoint;
 			if(gestureFailedEvent != null) { gestureFailedEvent(this); }
 
+			// In list mode a failure keeps the current segment, so the player can retry from that
+			// step.
+			if(!_isListOfGestures) { _currentGesture = 0; }
+
 			if(_isNeededTouchBetweenGestures) {
 				_touched = false;
 			} else {
 				_startLocation = _endLocation;
 				InitGesture();
 			}
-
-			// In list mode a failure keeps the current segment, so the player can retry from that
-			// step.
-			if(!_isListOfGestures) { _currentGesture = 0; }
 		}
 	}
 

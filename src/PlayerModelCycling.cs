@@ -141,7 +141,8 @@ public class PlayerModelCycling : PlayerModel
 
     private void Update()
     {
-        if (_cyclingController.State == CyclingGameAnimator.AnimationTriggers.Right || _cyclingController.State == CyclingGameAnimator.AnimationTriggers.Left)
+        // No controller before SetCyclingController or after UnsetCyclingController: no switch to watch.
+        if (_cyclingController != null && (_cyclingController.State == CyclingGameAnimator.AnimationTriggers.Right || _cyclingController.State == CyclingGameAnimator.AnimationTriggers.Left))
         {
             AnimatorStateInfo animState = _cyclingController.GetCurrentState();
 

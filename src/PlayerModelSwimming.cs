@@ -229,12 +229,12 @@ public class PlayerModelSwimming : PlayerModel
         bool activeLeftArm = false;
         bool activeRightArm = false;
 
-        // Runs every frame and needs SetSwimmingController first. After UnsetSwimmingController
-        // this dereferences null.
-        AnimatorStateInfo state = _swimController.GetCurrentState();
+        // Runs every frame; before SetSwimmingController and after UnsetSwimmingController there is
+        // no controller, so no stroke plays and running emitters are stopped below.
+        AnimatorStateInfo state = _swimController != null ? _swimController.GetCurrentState() : new AnimatorStateInfo();
 
-        if (state.shortNameHash == _swimController.SWIMMING_HASH ||
-            state.shortNameHash == _swimController.SWIMMING2_HASH)
+        if (_swimController != null && (state.shortNameHash == _swimController.SWIMMING_HASH ||
+            state.shortNameHash == _swimController.SWIMMING2_HASH))
         {
             // Speed 10 gives vel 1 and a splash every 0.5 s. Speed 0 spaces splashes 1.5 s apart.
             // Above 10 the interval goes below 0.5 s.

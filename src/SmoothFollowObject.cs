@@ -88,14 +88,15 @@ public class SmoothFollowObject : MonoBehaviour
 
 	/// <summary>
 	/// Stores the rotation that maps the direction to the target onto this object's current
-	/// forward, so LookAt keeps the starting angle.
+	/// forward, both taken on the rotationAxis axes only, so LookAt keeps the starting angle.
 	/// </summary>
 	public void SetRotationOffsetForCurrentPosition ()
 	{
 		var targetDirection = (_objectToFollow.position - _transform.position);
-		_transform.forward.Scale (rotationAxis);
+		var forward = _transform.forward;
+		forward.Scale (rotationAxis);
 		targetDirection.Scale (rotationAxis);
-		_rotationOffset = Quaternion.FromToRotation (targetDirection, _transform.forward);
+		_rotationOffset = Quaternion.FromToRotation (targetDirection, forward);
 	}
 
 	#endregion

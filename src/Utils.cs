@@ -119,7 +119,7 @@ public static class Utils
 		
 		// The three first-level lerps form a quadratic curve, so finishing with it gives the cubic
 		// result.
-		return QuadraticBezierCurve(p0, p1, p2, step);
+		return QuadraticBezierCurve(p0, p2, p1, step);
 	}
 
     /// <summary>

@@ -22,6 +22,14 @@ public class ModelTests {
         AssertClose(3f * (p1 - p0), spline.GetVelocity(0f));
     }
 
+    [Fact]
+    public void FloatCubicCurveRunsFromItsStartToItsEndThroughItsControlPoints() {
+        // from 0 to 4 with control points 1 and 3
+        Assert.Equal(0f, Utils.CubicBezierCurve(0f, 4f, 1f, 3f, 0f), 4);
+        Assert.Equal((0f + 3f * 1f + 3f * 3f + 4f) / 8f, Utils.CubicBezierCurve(0f, 4f, 1f, 3f, 0.5f), 4);
+        Assert.Equal(4f, Utils.CubicBezierCurve(0f, 4f, 1f, 3f, 1f), 4);
+    }
+
     private static void AssertClose(Vector3 expected, Vector3 actual) {
         Assert.True((expected - actual).magnitude < 1e-4f, "expected " + expected + ", got " + actual);
     }
