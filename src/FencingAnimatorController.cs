@@ -42,8 +42,7 @@ public class FencingAnimatorController : GameAnimatorController
 
     public void SetSpeedMultiplier(float value)
     {
-        // The value argument is ignored, and this always calls Move with 1.
-        _avatarController.Move(1f);
+        _avatarController.Move(value);
     }
 
     public AnimatorStateInfo GetState()

@@ -247,7 +247,7 @@ public class SplineWalker : MonoBehaviour
 				Vector3 _p1 = _spline.GetPoint(_progress);
 				Vector3 _p2 = _lineToGo.GetPoint(_progress);
 
-				transform.localPosition = Vector3.Lerp(_p1,_p2,_value);
+				transform.position = Vector3.Lerp(_p1,_p2,_value);
 
 			}
 			else

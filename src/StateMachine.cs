@@ -32,11 +32,13 @@ public class StateMachine
 		if (length == 0)
 			return;
 
-		// Iterates backwards because a finishing state is removed from the list during the loop.
+		// Iterates backwards over a copy, because a finishing state, and states its finish actions
+		// finish, are removed from the list during the loop; a state removed so is not updated.
+		var states = _activeStates.ToArray ();
 		for (int i = length - 1; i >= 0; i--) {
-			var state = _activeStates [i];
+			var state = states [i];
 			
-			if (state.UpdateState ())
+			if (HasState (state) && state.UpdateState ())
 				FinishRunningState (state);
 		}
 

@@ -95,9 +95,8 @@ public class TaskDispatcher : Singleton <TaskDispatcher>
 	{
 		while (true) {
 			lock (_queueLock) {
-				// Count shrinks as items are dequeued, so this runs about half of the queued
-				// callbacks per pass; the rest wait 0.1 s for the next pass.
-				for (var i = 0; i < _responseQueue.Count;i++) {
+				// Runs every callback queued before this pass; any they queue wait for the next.
+				for (var i = _responseQueue.Count; i > 0; i--) {
 					_responseQueue.Dequeue ().Call ();
 				}
 			}
