@@ -553,8 +553,8 @@ public class Fencing : GameBase
 
     private void OnTap(Attack playerAttack)
     {
-        // Only will handle things when the opponent is attacking.
-        if (_opponentState == OpponentState.Attack)
+        // Only will handle things when the opponent is attacking and the player has not failed.
+        if (_opponentState == OpponentState.Attack && _playerState != PlayerState.Fail)
         {
             // If the player makes a move that does not properly defend from the attack,
             // then the defense fails.
@@ -577,10 +577,11 @@ public class Fencing : GameBase
                 AudioController.Play("Fencing_Success");
                 SetOpponentState(OpponentState.Countered);
                 // Counter score grows as the swipe gets faster: elapsed = ATTACK_TIME - _timeOut,
+                // at least one frame (a swipe in the attack's first frame has none counted yet),
                 // so a swipe 0.2s in gives 1.4 / sqrt(0.2) * 1.5 * 80, about 376 points. The
                 // branch condition keeps elapsed under 0.7s, so the lowest counter score is about
                 // 1.4 / sqrt(0.7) * 120, roughly 200.
-                _score += ATTACK_TIME / Mathf.Sqrt(ATTACK_TIME - _timeOut) * 1.5f * 80f;
+                _score += ATTACK_TIME / Mathf.Sqrt(Mathf.Max(ATTACK_TIME - _timeOut, Time.deltaTime)) * 1.5f * 80f;
             }
             // If the player is tired, and he somehow manages to defend from the opponent, he won't be
             // able to counter, because he's no Jackie Chan.

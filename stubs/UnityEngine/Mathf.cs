@@ -59,6 +59,10 @@ namespace UnityEngine {
             return a + (b - a) * Clamp01(t);
         }
 
+        public static float Max(float a, float b) {
+            return a > b ? a : b;
+        }
+
         public static float PingPong(float t, float length) {
             t = Repeat(t, length * 2f);
             return length - Math.Abs(t - length);
