@@ -586,13 +586,13 @@ public class Judo : GameBase
 
     /// <summary>
     /// A dot outside the expected one fails the round only if the player has not already passed
-    /// over it, so re-entering traced dots is allowed.
+    /// over it, so re-entering traced dots is allowed; it never clears a failure.
     /// </summary>
     private void CheckIncorrectTouches(int numberOnGrid)
     {
         if (_sequence[_stageCounter] != numberOnGrid)
         {
-            _isCurrentSequenceFailed = CheckIfCurrentNumberIsIncorrect(numberOnGrid);
+            _isCurrentSequenceFailed |= CheckIfCurrentNumberIsIncorrect(numberOnGrid);
         }
     }
 
@@ -831,8 +831,8 @@ public class Judo : GameBase
             _patternHasToBeShown = false;
             // Later previews get 1 second instead of the initial SHOW_PATTERN_DURATION.
             _patternShowTime = 1f;
-            _gridPointsList[_sequence[_stageCounter]].sprite = _dotActive;
             ShowOrHidePattern(_dotInactive, false);
+            _gridPointsList[_sequence[_stageCounter]].sprite = _dotActive;
         }
         _patternShowTime -= Time.deltaTime;
 
