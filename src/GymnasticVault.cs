@@ -56,6 +56,7 @@ public class GymnasticVault : GameBase, IState
 
 		private float _finalAnimationSound;
 		private int _finalAnimationHash;
+		private bool _audioPlayed;
 
 		#region State
 
@@ -177,6 +178,7 @@ public class GymnasticVault : GameBase, IState
 
 		// Marks the score as uncomputed so GetScore recalculates it for this run.
 		_score = -1;
+		_audioPlayed = false;
 
 		// Each of the four entries is the straight swipe of a random side.
 		Gesture[] gestures = new Gesture[] {
@@ -266,11 +268,11 @@ public class GymnasticVault : GameBase, IState
 
 				if( currentState.shortNameHash == _finalAnimationHash )
 				{
-					// Fires each frame past the landing point of the chosen trick, so the sound
-					// can repeat until the state changes.
-					if(currentState.normalizedTime >= _finalAnimationSound)
+					// Fires once, on the first frame past the landing point of the chosen trick.
+					if(currentState.normalizedTime >= _finalAnimationSound && !_audioPlayed)
 					{
 						AudioController.Play("Shared_LandOnBed");
+						_audioPlayed = true;
 					}
 				}
 

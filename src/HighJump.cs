@@ -43,6 +43,8 @@ public class HighJump : SequentialPhasesGameBase
 
 	private bool landRotationChecked;
 
+	private bool _landSoundPlayed;
+
 	protected void OnPrecissionResult(float value)
 	{
 		if (PrecissionResult != null)
@@ -114,6 +116,7 @@ public class HighJump : SequentialPhasesGameBase
 		_tapGesture.Hide();
 
 		landRotationChecked = false;
+		_landSoundPlayed = false;
 	}
 
 	public override bool UpdateState()
@@ -142,18 +145,20 @@ public class HighJump : SequentialPhasesGameBase
 		_previousCharacterPosition = AvatarPosition;
 
 		AnimatorStateInfo animatorStateInfo = _modelAnimator.GetCurrentState();
-		// These checks run every frame while the window holds, so the sound can be played on many
-		// frames in a row.
-		if (animatorStateInfo.shortNameHash == _modelAnimator.FlopFail && animatorStateInfo.normalizedTime >= 0.18f && animatorStateInfo.normalizedTime < 1f)
+		// These checks run every frame while the window holds; the sound plays on the first of
+		// those frames only.
+		if (animatorStateInfo.shortNameHash == _modelAnimator.FlopFail && animatorStateInfo.normalizedTime >= 0.18f && animatorStateInfo.normalizedTime < 1f && !_landSoundPlayed)
 		{
 			AudioController.Play("Shared_LandOnBed");
+			_landSoundPlayed = true;
 		}
 
 		// The perfect flop reaches the bed later in its clip than the failed one, which is why its
 		// window opens at 0.53 rather than 0.18.
-		if (animatorStateInfo.shortNameHash == _modelAnimator.FlopPerfect && animatorStateInfo.normalizedTime >= 0.53f && animatorStateInfo.normalizedTime < 1f)
+		if (animatorStateInfo.shortNameHash == _modelAnimator.FlopPerfect && animatorStateInfo.normalizedTime >= 0.53f && animatorStateInfo.normalizedTime < 1f && !_landSoundPlayed)
 		{
 			AudioController.Play("Shared_LandOnBed");
+			_landSoundPlayed = true;
 		}
 
 		return _gameState == GameState.EndGame;

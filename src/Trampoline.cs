@@ -649,6 +649,7 @@ public class Trampoline : GameBase
 	{
 		float lerpTimeInterval = Time.time - _lerpPositionStartingTime;
 
+		float previousLerpCompleted = _percentatgeLerpCompleted;
 		_percentatgeLerpCompleted = lerpTimeInterval / lerpDuration;
 
 		float t = 0;
@@ -663,8 +664,8 @@ public class Trampoline : GameBase
 		}
 		_modelFather.transform.position = Vector3.Slerp(origin, destination, t);
 
-		// The bounce sound plays on every frame from 95% until the lerp completes, not just once.
-		if (_percentatgeLerpCompleted >= 0.95f)
+		// The bounce sound plays once, on the frame the lerp passes 95%.
+		if (_percentatgeLerpCompleted >= 0.95f && previousLerpCompleted < 0.95f)
         {
 			if(_trampolineState == TrampolineState.Playing && _bounceState == BounceState.GoingDown)
 			{
