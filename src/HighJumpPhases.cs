@@ -184,7 +184,11 @@ public class HighJumpTimedPhase : HighJumpPhase
 		
 	protected void OnFastTap()
 	{
-		ExitFreezeFrame();
+		// Once the window has closed, by a tap or the timeout, a tap leaves its score alone.
+		if (!_interactionFinished)
+		{
+			ExitFreezeFrame();
+		}
 	}
 		
 	protected virtual void EnterFreezeFrame()
