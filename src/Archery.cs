@@ -197,7 +197,7 @@ public class Archery : GameBase
 		_arrowInitialParent = _arrow.parent;
 
 		_localBowPosition = _bow.localPosition;
-		_localBowRotation = _bow.rotation;
+		_localBowRotation = _bow.localRotation;
 		_bowOriginalParent = _bow.parent;
 		
 		_bowMesh = _bow.GetChild(0).GetComponent<SkinnedMeshRenderer>();

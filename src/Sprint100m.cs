@@ -317,7 +317,8 @@ public class Sprint100m : GameBase
 			SetFinalAnimation(model);
 
 			model.FadeOut();
-            DOVirtual.DelayedCall(1.0f, _speedLinesParticles.Stop);
+			if(model == _sprintModel)
+				DOVirtual.DelayedCall(1.0f, _speedLinesParticles.Stop);
 			float finalSpeed;
 			// Winners keep a speed driven by their victory animation curve. Other runners decay
 			// along _deceleration, timed from the moment they finished. The clamp below only ever
