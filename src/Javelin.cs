@@ -597,7 +597,7 @@ public class Javelin : GameBase
         AudioController.Stop("Shared_Airtime");
         // Waits FLIGHT_TO_END_WAIT before the result camera and animation; FinishState kills this
         // call if it is still pending.
-        DOVirtual.DelayedCall(FLIGHT_TO_END_WAIT, TriggerResultPhase);
+        _delayCall = DOVirtual.DelayedCall(FLIGHT_TO_END_WAIT, TriggerResultPhase);
     }
 
     public void TriggerResultPhase()
