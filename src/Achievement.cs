@@ -48,8 +48,9 @@ public abstract class Achievement : UnitBehaviour
 			OnUnlocked();
 		}
 
-		// Runs even when already unlocked, so every call reports the id again; compiled out except
-		// in Android builds.
+		// Runs even when already unlocked, so every call reports the id again; each call is
+		// compiled in only in its platform's builds.
+		UnlockGC();
 		UnlockGPGS();
 	}
 	

@@ -75,16 +75,17 @@ public class ChallengesMenu : MenuPanel {
 
     public void UpdateChallenges()
     {
-		// Subscribed here and removed in Finish; each call adds another handler, so LoadChallenges
-		// can run more than once per update.
-		GM.Social.LoadChallengesCallback += LoadChallenges;
+		// Subscribed here and removed in Finish; removing first keeps a single handler when this
+		// runs again before Finish.
+		GM.Social.LoadChallengesCallback -= Refresh;
+		GM.Social.LoadChallengesCallback += Refresh;
         GM.Social.UpdateChallenges();
     }
 
     public override void Finish()
     {
         base.Finish();
-		GM.Social.LoadChallengesCallback -= LoadChallenges;
+		GM.Social.LoadChallengesCallback -= Refresh;
         // Drops downloaded pictures when leaving; rows are hidden rather than destroyed so they
         // can be reused.
         Singleton<TextureDownloader>.Instance.DestroyAllTextures();
@@ -225,10 +226,11 @@ public class ChallengesMenu : MenuPanel {
 		int cOpen = 0;
 		int cClosed = 0;
 		
-		// If either pending list is null, the open count stays 0 even when the other list has
-		// entries.
-		if (DM.ReceivedChallenges != null && DM.SentChallenges != null) {
-			cOpen = DM.ReceivedChallenges.Count + DM.SentChallenges.Count;
+		if (DM.ReceivedChallenges != null) {
+			cOpen += DM.ReceivedChallenges.Count;
+		}
+		if (DM.SentChallenges != null) {
+			cOpen += DM.SentChallenges.Count;
 		}
 		
 		if (DM.CompletedChallenges != null) {

@@ -122,9 +122,9 @@ public class LeaderboardsManager : UnitBehaviour
                 // Profiles are matched to scores by index, so the code relies on LoadUsers
                 // returning them in the same order as the requested IDs.
                 Social.LoadUsers(playerIds, profiles => {
-                    // A count mismatch or empty result drops the whole refresh, leaving the list
-                    // cleared and firing no update event.
-                    if (profiles != null && profiles.Length > 0 && result.Length == profiles.Length) {
+                    // A count mismatch drops the whole refresh, leaving the list cleared and firing
+                    // no update event; an empty leaderboard updates to an empty list.
+                    if (profiles != null && result.Length == profiles.Length) {
                         for (int i = 0; i < profiles.Length; ++i) {
                             ScoreModel score = new ScoreModel();
                             // This cast assumes the active social platform is Google Play Games;

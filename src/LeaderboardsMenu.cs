@@ -147,6 +147,9 @@ public class LeaderboardsMenu : MenuPanel
 		_emptyDescription.gameObject.SetActive(false);
 		_emptyDescriptionFB.gameObject.SetActive(false);
 
+		// The spinners' tweens of the last opening are killed, so only one rotation runs.
+		_loading.DOKill();
+		_loadingFB.DOKill();
 		_loading.localScale = Vector3.zero;
 		_loadingFB.localScale = Vector3.zero;
 
@@ -250,12 +253,12 @@ public class LeaderboardsMenu : MenuPanel
 			// prompt.
 			if (GM.Social.IsLoggedInFB)
 			{
-				required = _facebookScores.Count;
+				required = _facebookScores.FindAll(e => e.gameObject.activeSelf).Count;
 			}
 		}
 		else
 		{
-			required = _worldScores.Count;
+			required = _worldScores.FindAll(e => e.gameObject.activeSelf).Count;
 		}
 
 		// Height is n entries plus n-1 gaps, e.g. 5 entries at 100 with 10 spacing gives 540; an

@@ -32,7 +32,8 @@ public class TextureDownloader : Singleton<TextureDownloader> {
 
 		public DownloadedImage(string _url) {
 			url = _url;
-			count = 0;
+			// The request that creates the entry is its first holder.
+			count = 1;
 			isDownloaded = false;
 			callbacks = null;
 		}
@@ -198,9 +199,8 @@ public class TextureDownloader : Singleton<TextureDownloader> {
 			Debug.Log ("TextureDownloader. Success downloading image " + img.url);
 			img.texture = www.texture;
 			img.isDownloaded = true;
-			// The download itself adds one reference on success, so count ends one higher than the
-			// number of requests.
-			img.count++;
+			// When every holder released it during the download, nothing keeps the texture.
+			if (img.count == 0) Destroy(img.texture);
 			img.Notify(true);
 		} else {
 			Debug.Log ("TextureDownloader. Error downloading image " + img.url);
@@ -224,7 +224,7 @@ public class TextureDownloader : Singleton<TextureDownloader> {
 			Debug.Log ("TextureDownloader. Success downloading image " + (useLocalFile ? path : img.url));
 			img.texture = www.texture;
 			img.isDownloaded = true;
-			img.count++;
+			if (img.count == 0) Destroy(img.texture);
 			img.Notify(true);
 
 			if (!useLocalFile) {

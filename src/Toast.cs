@@ -109,6 +109,7 @@ public class Toast : UnitBehaviour
 			if(_active)
 			{
 				_active = false;
+				_hide = false;
 				In.Kill();
 			}
             Activate(notification);
@@ -135,6 +136,7 @@ public class Toast : UnitBehaviour
         {
             // Cleared before Kill so SoftHide skips the 0.5 s delay and Hide runs immediately.
             _active = false;
+            _hide = false;
             In.Kill();
             Hide();
         }

@@ -56,6 +56,24 @@ public class SocialManagerTests : SceneTest {
     }
 
     [Fact]
+    public void AChallengeThatExpiresWhileTheMenuIsOpenLeavesOnlyTheEmptyNotice() {
+        Start();
+        GM.Social.ConnectFB();
+        Program.Run(0.1f);
+        var challenge = new ChallengeModel { id = "1", opponentName = "bob", timeStamp = DateTime.Now.ToString("o") };
+        DM.ReceivedChallenges.Add(challenge);
+        Program.Click("MainMenu.OnOpenChallenges", 0);
+        Program.Run(1);
+        Assert.Contains("bob", Program.Screen());
+
+        challenge.timeStamp = DateTime.Now.AddDays(-31).ToString("o");
+        GM.UI.GetMenu<ChallengesMenu>().UpdateChallenges();
+        Program.Run(0.1f);
+        Assert.DoesNotContain("bob", Program.Screen());
+        Assert.Contains("Your received challenges will appear here.", Program.Screen());
+    }
+
+    [Fact]
     public void TheFriendsLeaderboardIsRankedByScore() {
         foreach (var (player, score) in new[] { ("bob", 700), ("carol", 1200), ("alice", 950) }) {
             Start(player);
@@ -82,6 +100,14 @@ public class SocialManagerTests : SceneTest {
         Program.Click("MainMenu.OnOpenLeaderboards", 0);
         Program.Run(1);
         Assert.Contains("#1\n  carol\n  1,200\n  #2\n  bob\n  700\n", Program.Screen());
+    }
+
+    [Fact]
+    public void AnEmptyWorldLeaderboardSaysSo() {
+        Start();
+        Program.Click("MainMenu.OnOpenLeaderboards", 0);
+        Program.Run(1);
+        Assert.Contains("No entries", Program.Screen());
     }
 
     [Fact]
