@@ -576,8 +576,8 @@ public class Archery : GameBase
 		
 		Vector2 pos = _crosshairHUD.GetScreenPosition();
 		
-		float x = (pos.x -  Screen.width/2);
-		float y = (pos.y - Screen.height/2);
+		float x = pos.x;
+		float y = pos.y;
 
 		Vector3 ray = new Vector3(x, y, _cameraModel.transform.position.z - _board.position.z);
 		Ray r = GM.MainCamera.ScreenPointToRay(ray);

@@ -49,12 +49,12 @@ public class CrosshairHUD : PanelBase
     }
 
     /// <summary>
-    /// Treats anchoredPosition as relative to the canvas centre. For example position (0, 0) on any
-    /// canvas returns the screen centre.
+    /// Treats anchoredPosition as relative to the canvas's bottom-left corner, as Show does. For
+    /// example half the canvas size returns the screen centre.
     /// </summary>
     public Vector2 GetScreenPosition()
     {
-        Vector2 worldPos = _rectTransform.anchoredPosition + CanvasRect.sizeDelta * 0.5f;
+        Vector2 worldPos = _rectTransform.anchoredPosition;
         worldPos.x /= CanvasRect.sizeDelta.x;
         worldPos.y /= CanvasRect.sizeDelta.y;
         Vector2 ret = new Vector2(Screen.width, Screen.height);

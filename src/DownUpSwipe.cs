@@ -108,7 +108,7 @@ public class DownUpSwipe : PanelBase
 	{
 		_swipe.color = _background.color = _bgOrCol;
 		_swipeTrans.localPosition = _swipeOrPos;
-		_bgTrans.rect.Set(_bgOrRect.x, _bgOrRect.y, _bgOrRect.width, _bgOrRect.height);
+		_bgTrans.sizeDelta = new Vector2(_bgOrRect.width, _bgOrRect.height);
 	}
 
 	public void SetLoop(bool val)

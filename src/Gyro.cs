@@ -23,7 +23,7 @@ public class Gyro : PanelBase
         base.Finish();
         // The sequence is killed only in Finish, so Show and Hide leave it running in the
         // background.
-        DOTween.Kill(gyroSequence);
+        gyroSequence.Kill();
     }
     #endregion
 

@@ -101,7 +101,7 @@ public class HoldSwipe : PanelBase
 		_swipe.color = _background.color = _bgOrCol;
 		_holdTrans.localScale = _holdOrScale;
 		_swipeTrans.localPosition = _swipeOrPos;
-		_bgTrans.rect.Set(_bgOrRect.x, _bgOrRect.y, _bgOrRect.width, _bgOrRect.height);
+		_bgTrans.sizeDelta = new Vector2(_bgOrRect.width, _bgOrRect.height);
 	}
 
 	public void SetLoop(bool val)

@@ -55,7 +55,7 @@ public class PowerBarHUD : PanelBase
     {
         // Kills any running lock or unlock animation so the two cannot fight over the same
         // transforms.
-        DOTween.Kill(_lockSequence);
+        _lockSequence.Kill();
         _lockSequence = DOTween.Sequence();
 
         //we want to trigger a sequence that animates this HUD
@@ -71,7 +71,7 @@ public class PowerBarHUD : PanelBase
             _lockSequence.SetEase(Ease.OutBack);
         }
         //else we are unlocking this HUD
-        else if(_locked)
+        else if(!value && _locked)
         {
             _lockSequence.Append(_lock.DOScale(Vector3.zero, 0.3f));
             _lockSequence.Append(_background.DOAnchorPos(Vector2.zero, 0.3f));

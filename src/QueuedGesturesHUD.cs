@@ -30,8 +30,8 @@ public class QueuedGesturesHUD : PanelBase
         for (int i = 0; i < queue.Length; i++) {
             GestureAnimationHUD g = null;
 			g = FindGesture (queue [i]);
-            g.transform.SetParent(transform, false);
 			if (g != null) {
+				g.transform.SetParent(transform, false);
 				_gesturesList.Add (g);
 			}
 		}
@@ -65,9 +65,9 @@ public class QueuedGesturesHUD : PanelBase
     /// </summary>
     public void HideCurrentGesture()
     {
-        _gesturesList[_pos].SpecialHide();
         if (_pos < _gesturesList.Count)
         {
+            _gesturesList[_pos].SpecialHide();
             _pos++;
             if (_pos < _gesturesList.Count)
             {

@@ -131,14 +131,15 @@ public class ResultTextHUD : PanelBase {
 			if (instant) {
 				t.localScale = Vector3.zero;
 				i.color = new Color (1, 1, 1, 0);
+				_currentShowedText = null;
 			} else {
 				t.DOScale(Vector3.zero, _thide);
 				// The base call skips this class's Hide override, so tweens are not killed
-				// mid-fade.
+				// mid-fade. The result stays current while it fades, so that a new result
+				// clears it and kills the fade.
 				i.DOFade(0, _thide).OnComplete (() => base.Hide ());
 			}
 
-			_currentShowedText = null;
 			_timerRunning = false;
 		}
 	}

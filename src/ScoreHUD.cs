@@ -208,8 +208,9 @@ public class ScoreHUD : PanelBase
 
             medalSeq.Join(_lights[i].DOFade(1f, 0.4f).SetDelay(0.3f));
             _lights[i].transform.localRotation = Quaternion.Euler(0,0,0);
-            // The light rotation runs alone, outside the sequence, for 15 s.
-            _lights[i].transform.DORotate(new Vector3(0, 0, 270f), 15f);
+            // The light rotation runs alone, outside the sequence, for 15 s, on unscaled time as
+            // the game behind is paused.
+            _lights[i].transform.DORotate(new Vector3(0, 0, 270f), 15f).SetUpdate(true);
             if (i > 0) {
                 medalSeq.Join(_medals[i - 1].transform.DOScale(Vector3.zero, 0.7f));
                 medalSeq.Join(_medals[i - 1].rectTransform.DOAnchorPosY(400f, 0.7f));

@@ -15,6 +15,7 @@ public class ShowJumpingSwipe : PanelBase {
 	private Sequence _hideSwipeSequence;
 
 	public void Initialize (){
+		_hideSwipeSequence.Kill();
 		_swipe.color = new Color(1, 1, 1, 1);
 		// Only y is reset to 0; x keeps whatever the layout gave it.
 		_swipeTransform.anchoredPosition = new Vector2 (_swipeTransform.anchoredPosition.x, 0); 

@@ -46,7 +46,7 @@ public class Tap : PanelBase {
 
 	public override void Finish(){
 		base.Finish();
-		DOTween.Kill(tapSequence);
+		tapSequence.Kill();
 	}
 
 	public void SetSpeed(float speed){
@@ -75,7 +75,7 @@ public class Tap : PanelBase {
 		_tapOutTransform.localScale = Vector3.zero;
 
 		// The old sequence is killed before the new one so two never drive the same rings.
-		DOTween.Kill(tapSequence);
+		tapSequence.Kill();
 		tapSequence = DOTween.Sequence();
 
 		// Clear all Secuence
