@@ -65,6 +65,7 @@ public class Golf : GameBase {
 	private Vector3 _lastPosition;
 	private int _nextPoint;
 	private float _pointTime;
+	private bool _isInHolePlayed;
 
 	// Observer Swipe
 	private float _forceSwipeDistancePerc;
@@ -142,6 +143,8 @@ public class Golf : GameBase {
 		_cameraModel.Init();
 		_gameState = GameState.Init;
 		_model.transform.localRotation = Quaternion.Euler (new Vector3 (0, -90f, 0));
+		// The trail is off while the ball goes back to the tee, so it draws no streak there.
+		_ballRb.GetComponent<TrailRenderer> ().enabled = false;
 		InitMemberVariables ();
 
 		_swingBackAnimCurrentState = 0;
@@ -151,6 +154,7 @@ public class Golf : GameBase {
 		_nextPoint = 0;
 		_selectetPath = null;
 		_pointTime = 0;
+		_isInHolePlayed = false;
 
 		_model.transform.LookAt(new Vector3(_ballStartPosition.position.x, _ballStartPosition.position.y, _ballStartPosition.position.z + 0.2f));
 
@@ -272,7 +276,8 @@ public class Golf : GameBase {
 			// Lerp factor is elapsed seconds, so each landing hop from point to point takes one
 			// second.
 			_ballRb.transform.localPosition = Vector3.Lerp (_lastPosition, _nextPointCoord, timeDif);
-			if (timeDif >= 0.2 && _selectetPath[_nextPoint].name.Contains("GoldPath2")) {
+			if (!_isInHolePlayed && timeDif >= 0.2 && _selectetPath[_nextPoint].name.Contains("GoldPath2")) {
+				_isInHolePlayed = true;
 				AudioController.Play ("Golf_InHole");
 			}
 			if (timeDif >= 1) {
