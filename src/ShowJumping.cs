@@ -284,7 +284,8 @@ public class ShowJumping : GameBase
 
     void OnSwipeUp(TKSwipeRecognizer swipe)
     {
-        if (_showJumpingState == ShowJumpingState.Swipe)
+        // Only the first swipe in a jump window clears the hurdle.
+        if (_showJumpingState == ShowJumpingState.Swipe && !_wasCurrentSwipeMade)
         {
             _hurdlesClearedCounter++;
             _swipeObjects[_swipeIndex].HideObject();
