@@ -507,15 +507,15 @@ public class Badminton : GameBase {
                 }
             }
 
-            else {
+            // A shuttle already missed on its way keeps that one miss.
+            else if (_ballState != BallState.miss) {
                 SetBallState(BallState.miss);
             }
 
             // This must run after the HUD feedback. The speed increase applies after scoring, so
-            // this hit is scored at its own speed.
+            // this hit is scored at its own speed, and before the return, so its flight time and
+            // its movement use the same speed.
             if (timming == SmashResult.Perfect || timming == SmashResult.Late || timming == SmashResult.Soon) {
-                SetBallState(BallState.goingToOpponent);
-                _comboCounter++;
                 _scoreComboCounter++;
                 // Score is speed × multiplier × 1.4, with ×1.2 for Perfect. The first Perfect at
                 // base speed gives 10·1·1.4·1.2 = 16.8.
@@ -523,6 +523,8 @@ public class Badminton : GameBase {
                 // Each hit makes the ball 10% faster: 10 → 11 → 12.1. It only resets on the next
                 // serve.
                 _ballSpeed *= 1 + SPEED_INCREASE;
+                SetBallState(BallState.goingToOpponent);
+                _comboCounter++;
             }
         }
     }
