@@ -210,12 +210,12 @@ public class Basketball : GameBase
 	 */
 	private void LerpBreatheObject(float origin, float destination)
 	{
-		// The unscaled elapsed time is passed to Mathf.Lerp, which clamps it to 0..1, so the sway
-		// reaches its end after one second and holds for the rest of the two-second phase.
+		// The fraction of the two-second phase is passed to Mathf.Lerp, so the sway moves through
+		// the whole phase.
 		float distCovered = (Time.time - _breathLerpStartingTime);
 		float fracJourney = distCovered / BREATH_LERP_DURATION;
 		_swayObjectTransform.transform.localPosition = new Vector3(_swayObjectTransform.transform.localPosition.x,
-				Mathf.Lerp(origin, destination, distCovered),
+				Mathf.Lerp(origin, destination, fracJourney),
 				5f);
 		// Each full BREATH_LERP_DURATION restarts the timer and flips direction; None falls
 		// through to Up.
@@ -596,7 +596,8 @@ public class Basketball : GameBase
 			{
 				_basketballState = BasketballState.Shooting;
 			}
-			ComputeBallForce (swipeSpeed);
+			// A downward drag held that long has a negative speed, taken as no power.
+			ComputeBallForce (swipeSpeed < 0 ? 0 : swipeSpeed);
 			_isSwipeActive = false;
 			_totalSwipeTime = Time.time - _initialSwipeTime;
 		}
