@@ -252,8 +252,7 @@ public class Soccer : GameBase
 						AudioController.Play("Soccer_Net" );
 						
 						
-						// This runs in KickEnded only, which lasts one frame before WaitForReset,
-						// so the net gets a single step per goal.
+						// The net's first step; WaitForReset plays the rest.
 						NetBlendShapeAnimation();
 		
 						// The best possible shot score is sqrt(15000)+240, about 362, and that
@@ -265,6 +264,11 @@ public class Soccer : GameBase
 					_kickState = KickState.WaitForReset;
 					break;
 				case KickState.WaitForReset:
+					// A goal's net bulges out and settles back while the kick waits for its reset.
+					if (!_collisionWith.Contains("Model"))
+					{
+						NetBlendShapeAnimation();
+					}
 					WaitForReset();
 					break;
 				}
@@ -527,6 +531,10 @@ public class Soccer : GameBase
         _kickState = KickState.OpponentRunning;
         _kickDirection = KickDirection.None;
         _swipeDirection = SwipeDirection.None;
+        _collisionWith = string.Empty;
+        // A kick with no dive left the swipes on; they wait for the run-up again.
+        _leftSwipeRecognizer.enabled = false;
+        _rightSwipeRecognizer.enabled = false;
 
         // Must run after the direction is reset to None, since this sets the new direction and
         // starts the opponent's kick animation.
