@@ -38,7 +38,7 @@ public class Rowing : GameBase
     /// Full stroke length in pixels, 60% of screen height; e.g. on a 1080 px screen a stroke is 648
     /// px of downward drag.
     /// </summary>
-    private float MAX_TOUCH_DISPLACEMENT = (Screen.height * 0.6f);
+    private float MAX_TOUCH_DISPLACEMENT;
     private float MIN_SPEED;
     private float MAX_SPEED;
     private float _speedMultiplyer = 1f;
@@ -126,6 +126,7 @@ public class Rowing : GameBase
         // timeout 20 give MIN 6 and MAX 20 units per second.
         MIN_SPEED = _distance / GameTimeout;
         MAX_SPEED = _distance / 6f;
+        MAX_TOUCH_DISPLACEMENT = Screen.height * 0.6f;
 
         _finished = new List<RowingCanoe>();
         _playerTime = -1f;
@@ -581,7 +582,7 @@ public class Rowing : GameBase
 
                     _rowingHUD.MoveLeftBall(_totalLeftTouch / MAX_TOUCH_DISPLACEMENT);
                     
-                    _power += ComputePowerIncrease(computedSpeed) * _speedMultiplyer;
+                    _power = Mathf.Clamp01(_power + ComputePowerIncrease(computedSpeed) * _speedMultiplyer);
                 }
             }
             else if (!_leftTouchDown || _playerState != RowingState.Row)
@@ -639,7 +640,7 @@ public class Rowing : GameBase
                     _totalRightTouch += displacement;
                     _totalRightTouch = Mathf.Clamp(_totalRightTouch, 0f, MAX_TOUCH_DISPLACEMENT);
 
-                    _power += ComputePowerIncrease(computedSpeed) * _speedMultiplyer;
+                    _power = Mathf.Clamp01(_power + ComputePowerIncrease(computedSpeed) * _speedMultiplyer);
 
                     _rowingHUD.MoveRightBall(_totalRightTouch / MAX_TOUCH_DISPLACEMENT);
                 }
