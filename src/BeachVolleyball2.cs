@@ -292,6 +292,7 @@ public class BeachVolleyball2 : GameBase
 					}
 					if(offset > BALL_DISTANCE_OFFSET) {
 						_resultHUD.ShowResult(ResultTextHUD.Result.Miss, true);
+						SetAvatarState(avatar, AvatarState.Idle);
 					}
 
 				}

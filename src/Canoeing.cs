@@ -511,12 +511,12 @@ public class Canoeing : GameBase
         // a left one (180..280); rotation snaps to the limit and spin is stopped.
         if (_model.transform.eulerAngles.y > MAX_ROTATION && _model.transform.eulerAngles.y < 180)
 		{
-            _modelPhysics.rigidbody.rotation = Quaternion.Euler(new Vector3(transform.eulerAngles.x, MAX_ROTATION, transform.eulerAngles.z));
+            _modelPhysics.rigidbody.rotation = Quaternion.Euler(new Vector3(_model.transform.eulerAngles.x, MAX_ROTATION, _model.transform.eulerAngles.z));
             _modelPhysics.rigidbody.angularVelocity = Vector3.zero;
         }
         else if (_model.transform.eulerAngles.y < MIN_ROTATION && _model.transform.eulerAngles.y > 180)
 		{
-            _modelPhysics.rigidbody.rotation = Quaternion.Euler(new Vector3(transform.eulerAngles.x, MIN_ROTATION, transform.eulerAngles.z));
+            _modelPhysics.rigidbody.rotation = Quaternion.Euler(new Vector3(_model.transform.eulerAngles.x, MIN_ROTATION, _model.transform.eulerAngles.z));
             _modelPhysics.rigidbody.angularVelocity = Vector3.zero;
         }
     }

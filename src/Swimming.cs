@@ -531,7 +531,7 @@ public class Swimming : GameBase
 					_opponentModels[i]._movement.speed.x = Mathf.Clamp(num3, _opponentModels[i]._movement.speed.x - 0.1f, _opponentModels[i]._movement.speed.x + 0.1f);
 					// Animation intensity uses the same 4.8..9 range as the player's power bar, so
 					// 9 maps to 1.
-					_opponentModels[i].Avatar.Move(Mathf.Abs((num3 - 4.8f) / 4.2f));
+					_opponentModels[i].Avatar.Move(Mathf.Abs((Mathf.Abs(num3) - 4.8f) / 4.2f));
 				}
 				else
 				{

@@ -308,8 +308,8 @@ public class Waterpolo : GameBase
         {
             AnimatorStateInfo info = _playerAnimation.GetAnimationState();
 
-            // Floor makes this fire only once the shoot clip has fully completed one loop.
-            if (Mathf.Floor(info.normalizedTime) >= 0.5f)
+            // The ball leaves halfway through the shoot clip.
+            if (info.normalizedTime >= 0.5f)
             {
                 SetPlayerState(PlayerState.shooting);
             }
@@ -397,7 +397,7 @@ public class Waterpolo : GameBase
             AnimatorStateInfo info = _opponentAnimator.GetAnimationState();
             // Only the fractional part matters, since the defend clip may loop.
             float currentProgress = info.normalizedTime - Mathf.Floor(info.normalizedTime);
-            if (currentProgress > 0.45f)
+            if (currentProgress > 0.45f && currentProgress < 0.55f)
             {
                 _opponentAnimator.GoForward(.4f);
             }
