@@ -75,15 +75,15 @@ public class StateMachine
 	/// </summary>
 	public void AppendState (IState stateA, IState stateB)
 	{
-		var stateBType = stateA.GetType ();
-		List<IState> aux;
+		var stateType = stateA.GetType ();
+		List<IState> states;
 
-		if (!_waitingStates.TryGetValue (stateBType, out aux)) {
-			aux = new List<IState> ();
-			_waitingStates [stateBType] = aux;
+		if (!_waitingStates.TryGetValue (stateType, out states)) {
+			states = new List<IState> ();
+			_waitingStates [stateType] = states;
 		}
 
-		aux.Add (stateB);
+		states.Add (stateB);
 	}
 
 	/// <summary>
@@ -93,14 +93,14 @@ public class StateMachine
 	public void AddStateFinishEvent (IState state, Action action)
 	{
 		var stateType = state.GetType ();
-		List<Action> aux;
+		List<Action> actions;
 
-		if (!_onFinishStates.TryGetValue (stateType, out aux)) {
-			aux = new List<Action> ();
-			_onFinishStates [stateType] = aux;
+		if (!_onFinishStates.TryGetValue (stateType, out actions)) {
+			actions = new List<Action> ();
+			_onFinishStates [stateType] = actions;
 		}
 
-		aux.Add (action);
+		actions.Add (action);
 	}
 
 	public void FinishState (IState state)
@@ -129,10 +129,10 @@ public class StateMachine
 
 	private void SendAwaitingStates (Type stateType)
 	{
-		List<IState> aux;
-		if (_waitingStates.TryGetValue (stateType, out aux)) {
+		List<IState> states;
+		if (_waitingStates.TryGetValue (stateType, out states)) {
 
-			foreach (var state in aux)
+			foreach (var state in states)
 				SendState (state);
 
 			_waitingStates.Remove (stateType);
@@ -141,11 +141,11 @@ public class StateMachine
 
 	private void OnFinishStates (Type stateType)
 	{
-		List<Action> aux;
+		List<Action> actions;
 		
-		if (_onFinishStates.TryGetValue (stateType, out aux)) {
+		if (_onFinishStates.TryGetValue (stateType, out actions)) {
 			
-			foreach (var action in aux) {
+			foreach (var action in actions) {
 				if (action != null)
 					action ();
 			}
