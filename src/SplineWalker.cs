@@ -224,19 +224,19 @@ public class SplineWalker : MonoBehaviour
 			
 			if (_switching)
 			{
-				float _t = Time.time - _switchTime;
-				float _value = 0;
+				float elapsed = Time.time - _switchTime;
+				float blend = 0;
 
-				if (_t < SWITCH_TIME)
+				if (elapsed < SWITCH_TIME)
 				{
 					// This reaches 1 at SWITCH_TIME / 1.5, about 0.519 s. Vector3.Lerp clamps
 					// larger values, so the walker then holds the target lane until SWITCH_TIME
 					// ends.
-					_value = _t / (SWITCH_TIME / 1.5f);
+					blend = elapsed / (SWITCH_TIME / ANIM_SPEED);
 				}
 				else
 				{
-					_value = 1;
+					blend = 1;
 					_switching = false;
 
 					// From here on both points come from the same spline, so the final blend lands
@@ -244,17 +244,15 @@ public class SplineWalker : MonoBehaviour
 					_spline = _lineToGo;
 				}
 
-				Vector3 _p1 = _spline.GetPoint(_progress);
-				Vector3 _p2 = _lineToGo.GetPoint(_progress);
+				Vector3 currentLanePoint = _spline.GetPoint(_progress);
+				Vector3 targetLanePoint = _lineToGo.GetPoint(_progress);
 
-				transform.position = Vector3.Lerp(_p1,_p2,_value);
+				transform.position = Vector3.Lerp(currentLanePoint,targetLanePoint,blend);
 
 			}
 			else
 			{
-				Vector3 _p1 = _spline.GetPoint(_progress);
-
-				transform.position = _p1;
+				transform.position = _spline.GetPoint(_progress);
 			}
 
 			
@@ -270,19 +268,19 @@ public class SplineWalker : MonoBehaviour
 				}
 				else if ((_progress <= Curve02_MaxValue || _progress >= Curve02_MinValue ))
 				{
-					float _p = 0;
+					float curveProgress = 0;
 					if (_progress <= Curve02_MaxValue)
 					{
 						 // Adding 1 maps 0..0.17 to 1..1.17, so the second curve is one continuous
 						 // range, 0.81..1.17, for Map.
-						 _p = _progress + 1;
+						 curveProgress = _progress + 1;
 					}
 					else if (_progress >= Curve02_MinValue)
 					{
-						_p = _progress;
+						curveProgress = _progress;
 					}
 
-					float value = Utils.Map(_p, Curve02_MinValue, Curve02_MaxValue + 1, 0, 1);
+					float value = Utils.Map(curveProgress, Curve02_MinValue, Curve02_MaxValue + 1, 0, 1);
 					transform.localEulerAngles = Vector3.Lerp(new Vector3(0,270,0), new Vector3(0,90,0), value);
 				}
 			}
