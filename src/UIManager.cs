@@ -133,23 +133,23 @@ public class UIManager : Singleton<UIManager> {
         // Null when the menu loader did not register T; nothing changes and null is returned.
         // Reopening a menu that is already active is also a no-op, so it is never pushed twice in
         // a row.
-        var _panel = GetMenu<T>() as PanelBase;
+        PanelBase panel = GetMenu<T>();
 
-        if (_panel != null && !_panel.IsActive)
+        if (panel != null && !panel.IsActive)
         {
             // The previous menu is finished before the new one is pushed, keeping at most one menu
             // visible.
             if (_activeHistory.Count > 0)
                 _activeHistory.Peek().Finish();
 
-            _activeHistory.Push(_panel);
+            _activeHistory.Push(panel);
 
-            _panel.Init();
+            panel.Init();
 
             
         }
 
-        return _panel as T;
+        return panel as T;
     }
 
     /// <summary>
@@ -193,9 +193,9 @@ public class UIManager : Singleton<UIManager> {
     /// <returns>The  T instance of the opened modal.</returns>
     public T OpenModal<T>() where T : PanelBase
     {
-        var _panel = GetModal<T>() as PanelBase;
+        PanelBase panel = GetModal<T>();
 
-        if (_panel != null && !_panel.IsActive)
+        if (panel != null && !panel.IsActive)
         {
             // stop game if this is the first modal opened
             if (_modalHistory.Count == 0 && GetMenu<GameHUD>().IsActive)
@@ -203,12 +203,12 @@ public class UIManager : Singleton<UIManager> {
 
             // The push comes after the count check, so only the first modal sends the pause and
             // nested modals do not send it again.
-            _modalHistory.Push(_panel);
+            _modalHistory.Push(panel);
 
-            _panel.Init();
+            panel.Init();
         }
 
-        return _panel as T;
+        return panel as T;
     }
 
     /// <summary>
@@ -242,9 +242,9 @@ public class UIManager : Singleton<UIManager> {
     /// <returns>The menu instance of type T.</returns>
     public T GetMenu<T>() where T : PanelBase
     {
-        PanelBase _panel;
-        if (_menu.TryGetValue(typeof(T), out _panel))
-            return _panel as T;
+        PanelBase panel;
+        if (_menu.TryGetValue(typeof(T), out panel))
+            return panel as T;
         return null;
     }
 
@@ -254,9 +254,9 @@ public class UIManager : Singleton<UIManager> {
     /// <returns>The hud instance of type T.</returns>
     public T GetHUD<T>() where T : PanelBase
     {
-        PanelBase _panel;
-        if (_hud.TryGetValue(typeof(T), out _panel))
-            return _panel as T;
+        PanelBase panel;
+        if (_hud.TryGetValue(typeof(T), out panel))
+            return panel as T;
         return null;
     }
 
@@ -266,9 +266,9 @@ public class UIManager : Singleton<UIManager> {
     /// <returns>The modal instance of type T.</returns>
     public T GetModal<T>() where T : PanelBase
     {
-        PanelBase _panel;
-        if (_modal.TryGetValue(typeof(T), out _panel))
-            return _panel as T;
+        PanelBase panel;
+        if (_modal.TryGetValue(typeof(T), out panel))
+            return panel as T;
         return null;
     }
 
