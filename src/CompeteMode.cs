@@ -185,19 +185,19 @@ public class CompeteMode : IState
             UIManager.Instance.GetMenu<ChallengesMenu>().LoadOnInit = true;
             UIManager.Instance.GetMenu<ChallengesMenu>().Refresh();
         }
-        CompeteScoreState _competeScoreState = new CompeteScoreState();
+        CompeteScoreState competeScoreState = new CompeteScoreState();
 
 
         // Profile values are taken before and after the per-game scores are registered, so the HUD
         // can show the level change.
-        _competeScoreState.RegisterPreCompete();
+        competeScoreState.RegisterPreCompete();
         for (int i = 0; i < _gamesAmount; i++)
         {
             // Expects a result for every game; a missing RegisterScore makes _scores[i] throw.
             GameManager.Instance.Profile.RegisterScore(_scores[i].score, _scores[i].highscore, _scores[i].id);
         }
-        _competeScoreState.RegisterPostCompete();
-        _competeSM.SendState(_competeScoreState);
+        competeScoreState.RegisterPostCompete();
+        _competeSM.SendState(competeScoreState);
 
         // Unlocks the first ten of _competeGames, which may be the loaded challenge list.
         GameManager.Instance.UnlockGames(GetCompeteGames());
