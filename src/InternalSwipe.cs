@@ -6,10 +6,10 @@ public class InternalSwipeParameters {
 	public float distance;
 	public float variance;
 
-	public InternalSwipeParameters(InternalSwipe.InternalSwipeDirection dir, float dist, float var) {
-		this.direction = dir;
-		this.distance = dist;
-		this.variance = var;
+	public InternalSwipeParameters(InternalSwipe.InternalSwipeDirection direction, float distance, float variance) {
+		this.direction = direction;
+		this.distance = distance;
+		this.variance = variance;
 	}
 }
 
@@ -132,7 +132,7 @@ public class InternalSwipe {
 
 		// Records the point only when the result is completed or failed, so LastPoint is where the
 		// segment resolved.
-		if(result != 0) { _lastPoint = currentPosition; }
+		if(result != InternalGestureState.inProgress) { _lastPoint = currentPosition; }
 
 		return result;
 	}
