@@ -45,7 +45,7 @@ public class SmoothFollowObject : MonoBehaviour
 	public bool NormalFollow {
 		get { return _normalFollow; }
 		set {
-			if (value == true)
+			if (value)
 				_lastObjectPosition = _objectToFollow.position;
 
 			_normalFollow = value;
@@ -55,9 +55,9 @@ public class SmoothFollowObject : MonoBehaviour
 	#endregion
 	#region Public methods
 
-	public void SetFollowObject (Transform tr)
+	public void SetFollowObject (Transform objectToFollow)
 	{
-		_objectToFollow = tr;
+		_objectToFollow = objectToFollow;
 	}
 
 	public void StartFollowing (bool setPositionOffset, bool setRotationOffset)
@@ -122,18 +122,17 @@ public class SmoothFollowObject : MonoBehaviour
 	void Update ()
 	{
 		// NormalFollow takes priority over the speed-based follow when both are on.
-		if (_normalFollow == true) {
+		if (_normalFollow) {
 			var objMovement = _objectToFollow.position - _lastObjectPosition;
 			_transform.position += new Vector3 (objMovement.x * followAxis.x, objMovement.y * followAxis.y, objMovement.z * followAxis.z);
 			_lastObjectPosition = _objectToFollow.position;
-		} else if (_follow == true) {
+		} else if (_follow) {
 			var directionToObj = (_objectToFollow.position - _transform.position);
 
 			if (lookAt) {
 
 				var targetRotation = _rotationOffset * Quaternion.LookRotation (directionToObj);
-				var newRot = Quaternion.Lerp (_transform.rotation, targetRotation, Time.deltaTime* lookAtSpeed);
-				_transform.rotation = newRot;
+				_transform.rotation = Quaternion.Lerp (_transform.rotation, targetRotation, Time.deltaTime* lookAtSpeed);
 
 			}
 
