@@ -41,7 +41,7 @@ public class AvatarController : UnitBehaviour
     private readonly int _auxHash = Animator.StringToHash("Aux");
     private readonly int _auxTriggerHash = Animator.StringToHash("AuxTrigger");
     private readonly int _moveLateralHash = Animator.StringToHash("MoveLateral");
-    private readonly int _animSpeed = Animator.StringToHash("AnimSpeed");
+    private readonly int _animSpeedHash = Animator.StringToHash("AnimSpeed");
 
     private Costume _currentCostume = Costume.Casual;
     /// <summary>
@@ -141,7 +141,7 @@ public class AvatarController : UnitBehaviour
 
     public void AnimSpeed(float value)
     {
-        Animator.SetFloat(_animSpeed, value);
+        Animator.SetFloat(_animSpeedHash, value);
     }
 
     public int GetAux()
@@ -171,19 +171,19 @@ public class AvatarController : UnitBehaviour
     /// <summary>
     /// _bones is indexed by the Bones enum value, and ten entries are expected.
     /// </summary>
-    public void Attach(Transform obj, Bones to, bool worldPositionStays = false)
+    public void Attach(Transform attachment, Bones to, bool worldPositionStays = false)
     {
-        if (_bones.Length < 10)
+        if (_bones.Length < (int)Bones.Count)
         {
             Debug.LogError("Not all bones are assigned");
         }
-        obj.SetParent(_bones[(int)to], worldPositionStays);
+        attachment.SetParent(_bones[(int)to], worldPositionStays);
     }
 
     public Transform GetBone(Bones bone)
     {
         // Logs and returns null when fewer than ten bones are assigned.
-        if (_bones.Length < 10)
+        if (_bones.Length < (int)Bones.Count)
         {
             Debug.LogError("Not all bones are assigned");
             return null;
