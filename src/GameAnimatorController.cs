@@ -91,7 +91,7 @@ public abstract class GameAnimatorController
 
     public int GetLoopCountOf(int animHash)
     {
-        int time = -1;
+        int loopCount = -1;
 
         AnimatorStateInfo currentState = _avatarController.GetCurrentState();
         AnimatorStateInfo nextState = _avatarController.GetNextState();
@@ -99,14 +99,14 @@ public abstract class GameAnimatorController
         if (currentState.shortNameHash == animHash)
         {
             // For example, 2.3 gives 2 completed loops.
-            time = (int)Mathf.Floor(currentState.normalizedTime);
+            loopCount = (int)Mathf.Floor(currentState.normalizedTime);
         }
 
         if (nextState.shortNameHash == animHash)
         {
-            time = (int)Mathf.Floor(nextState.normalizedTime);
+            loopCount = (int)Mathf.Floor(nextState.normalizedTime);
         }
 
-        return time;
+        return loopCount;
     }
 }
