@@ -333,10 +333,10 @@ public class SequentialPhasesGameBase : GameBase
     /// <summary>
     /// Camera follow model
     /// </summary>
-    /// <param name="val"></param>
-    public virtual void SetCameraToFollowAvatar(bool val)
+    /// <param name="follow"></param>
+    public virtual void SetCameraToFollowAvatar(bool follow)
     {
-        _cameraFollowObject.IsFollowing = val;
+        _cameraFollowObject.IsFollowing = follow;
     }
     #endregion
 
@@ -344,8 +344,8 @@ public class SequentialPhasesGameBase : GameBase
     /// <summary>
     /// Sets the speed of the avatar animator
     /// </summary>
-    /// <param name="val"></param>
-    public void Animator_SetSpeed(float val)
+    /// <param name="speed"></param>
+    public void Animator_SetSpeed(float speed)
     {
     }
     #endregion
