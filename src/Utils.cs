@@ -166,14 +166,14 @@ public static class Utils
 	      return result;
 	}
 
-	public static float WrapValue(float val, float mod)
+	public static float WrapValue(float value, float mod)
     {
         if (mod == 0f)
-            return val;
+            return value;
     
         // Floor makes negative values wrap upward, e.g. -1 with mod 360 gives 359, unlike the %
         // operator.
-        return val - mod * Mathf.Floor(val / mod);
+        return value - mod * Mathf.Floor(value / mod);
     }
 
 }
