@@ -12,7 +12,7 @@ public class SpecialCombo : Achievement
 	private GameObject[] _selectedGames;
 	private List<IGame> _games = new List<IGame>();
 
-	private List<int> _challenges;
+	private List<int> _selectedGameIds;
 
 	public override void RegisterAchievement()
 	{
@@ -27,7 +27,7 @@ public class SpecialCombo : Achievement
 			selectedGames.Add(go.GetComponent<IGame>());
 		}
 
-		_challenges = _games.Where(g => selectedGames.Contains(g)).Select(g => g.id).ToList();
+		_selectedGameIds = _games.Where(g => selectedGames.Contains(g)).Select(g => g.id).ToList();
 	}
 
 	public override void UnRegisterAchievement()
@@ -37,10 +37,10 @@ public class SpecialCombo : Achievement
 
 	protected void OnCheck(object sender, System.EventArgs e)
 	{
-		var unlock = DM.Games.Where((g, i) => _challenges.Contains(i) && g.highScore >= _goldThreshold).ToList().Count;
+		var gold = DM.Games.Where((g, i) => _selectedGameIds.Contains(i) && g.highScore >= _goldThreshold).ToList().Count;
 
 		// An empty selection makes the required count zero, so any games-unlocked event unlocks.
-		if (unlock >= _challenges.Count)
+		if (gold >= _selectedGameIds.Count)
 		{
 			Unlock();
 		}
