@@ -26,9 +26,9 @@ public class FiftyFifty : Achievement
 	/// </summary>
 	protected void OnCheck(object sender, System.EventArgs e)
 	{
-		int unlock = DM.UnlockedAchievements.Count;
+		int unlocked = DM.UnlockedAchievements.Count;
 
-		if (unlock >= UnlockedAchievements)
+		if (unlocked >= UnlockedAchievements)
 		{
 			Unlock();
 		}

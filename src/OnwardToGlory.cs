@@ -24,9 +24,9 @@ public class OnwardToGlory : Achievement
 	protected void OnCheck(object sender, System.EventArgs e)
 	{
 		// Recounts every game not marked locked from DM on each event.
-		var unlock = DM.Games.Where(g => !g.locked).ToList().Count;
+		var unlocked = DM.Games.Where(g => !g.locked).ToList().Count;
 
-		if (unlock >= GamesUnlocked)
+		if (unlocked >= GamesUnlocked)
 		{
 			Unlock();
 		}
