@@ -93,10 +93,10 @@ public class DataManager : Singleton<DataManager> {
     }
 
     private string GetUDID() {
-        AndroidJavaClass c = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = c.GetStatic<AndroidJavaObject>("currentActivity");
-        AndroidJavaObject contentViewResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
         AndroidJavaClass settingsSecureCls = new AndroidJavaClass("android.provider.Settings$Secure");
-        return settingsSecureCls.CallStatic<string>("getString", contentViewResolver, "android_id");
+        return settingsSecureCls.CallStatic<string>("getString", contentResolver, "android_id");
     }
 }

@@ -129,9 +129,9 @@ public class LeaderboardsManager : UnitBehaviour
                             ScoreModel score = new ScoreModel();
                             // This cast assumes the active social platform is Google Play Games;
                             // any other profile type throws here.
-                            var playGames = (GooglePlayGames.PlayGamesUserProfile) profiles[i];
-                            score.imageUrl = playGames.AvatarURL;
-                            score.name = playGames.userName;
+                            var profile = (GooglePlayGames.PlayGamesUserProfile) profiles[i];
+                            score.imageUrl = profile.AvatarURL;
+                            score.name = profile.userName;
                             score.score = result[i].value.ToString("N0");
                             score.rank = string.Format("#{0}", result[i].rank);
                             _worldScores.Add(score);
