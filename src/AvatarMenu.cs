@@ -49,14 +49,12 @@ public class AvatarMenu : PanelBase {
         GM.MainCamera.fieldOfView = 1f;
         // Progress through the current extra band. Example: Score 1500, MaxScore 2000, ExtraScore
         // 1000 gives (1500 - 1000) / 1000 = 0.5.
-        _profileCircle.fillAmount = (float)(GM.Profile.Score - (GM.Profile.MaxScore - GM.Profile.ExtraScore)) / (float)GM.Profile.ExtraScore;
+        _profileCircle.fillAmount = (GM.Profile.Score - (GM.Profile.MaxScore - GM.Profile.ExtraScore)) / (float)GM.Profile.ExtraScore;
         _selectedAvatar = GM.Profile.Avatar;
         // The selector's child order has to match avatar indices.
         _select.anchoredPosition = _selector.GetChild(_selectedAvatar).GetComponent<RectTransform>().anchoredPosition;
 
-		int nSpecial = _specialButtons.Length;
-
-		for (int i = 0; i < nSpecial; i++) {
+		for (int i = 0; i < _specialButtons.Length; i++) {
 			// Special button i maps to avatar index i + 6.
 			int index = i + 6;
 			if(DM.UnlockedAvatars.Contains(index)){

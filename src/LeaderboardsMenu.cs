@@ -263,6 +263,6 @@ public class LeaderboardsMenu : MenuPanel
 
 		// Height is n entries plus n-1 gaps, e.g. 5 entries at 100 with 10 spacing gives 540; an
 		// empty list gives minus one spacing.
-		_content.sizeDelta = new Vector2(_content.sizeDelta.x, ((float) required * _entryHeight) + ((float) (required - 1) * _spacing));
+		_content.sizeDelta = new Vector2(_content.sizeDelta.x, (required * _entryHeight) + ((required - 1) * _spacing));
 	}
 }
