@@ -39,10 +39,10 @@ public class ProfileMenu : MenuPanel {
     /// </summary>
     public bool gogo = false;
     /// <summary>
-    /// Multiplier for that display; after each use it becomes inc * 100 + 3, so 10 turns into 1003,
+    /// Multiplier for that display; after each use it becomes _multiplier * 100 + 3, so 10 turns into 1003,
     /// then 100303.
     /// </summary>
-    int inc = 10;
+    int _multiplier = 10;
 
     #region Lifecycle
 	
@@ -156,9 +156,9 @@ public class ProfileMenu : MenuPanel {
         _name.text = playerName;
     }
 
-    void UpdateLevel(int lvl){
+    void UpdateLevel(int level){
         // Level is zero-based and shown as two digits: level 0 shows "01", level 11 shows "12".
-        _level.text = (lvl + 1).ToString("D2");
+        _level.text = (level + 1).ToString("D2");
     }
     
     void UpdateScore(int score, int max){
@@ -172,10 +172,10 @@ public class ProfileMenu : MenuPanel {
     void Update(){
         if(gogo) {
             gogo = !gogo;
-            UpdateScore(GM.Profile.Score * inc, GM.Profile.MaxScore * inc);
+            UpdateScore(GM.Profile.Score * _multiplier, GM.Profile.MaxScore * _multiplier);
             // Grows the multiplier for the next flagged update.
-            inc *= 100;
-            inc += 3;
+            _multiplier *= 100;
+            _multiplier += 3;
         }
     }
 
@@ -191,11 +191,11 @@ public class ProfileMenu : MenuPanel {
 
         // Set elements to their start point
         _fbConnect.anchoredPosition = new Vector2(340f, 120f);
-        int totalScore = GM.Profile.ExtraScore;
+        int extraScore = GM.Profile.ExtraScore;
         // Fill shows progress inside the current level. With Score 1,500, MaxScore 2,000 and
         // ExtraScore 1,000, fill is (1,500 - 1,000) / 1,000 = 0.5. A zero ExtraScore divides by
         // zero.
-        _profileCircle.fillAmount = (GM.Profile.Score - (GM.Profile.MaxScore - totalScore))/ (float)totalScore;
+        _profileCircle.fillAmount = (GM.Profile.Score - (GM.Profile.MaxScore - extraScore))/ (float)extraScore;
 
         // Animate elements
         _share.DOScale(Vector3.zero, 0.5f).From();
