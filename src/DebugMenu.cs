@@ -60,7 +60,7 @@ public class DebugMenu : MenuPanel
 	public void OnSelectCompeteGames()
 	{
 		// Any count from 1 to 10 is accepted, although the failure toast asks for exactly 10.
-		if (_selectedGames.Count > 0 && _selectedGames.Count <= 10)
+		if (_selectedGames.Count > 0 && _selectedGames.Count <= CompeteMode.GAMES)
 		{
 			GM.CompeteMode.SetCompeteGames(_selectedGames);
 			// Hides the selection grid once the choice is applied.
@@ -78,7 +78,7 @@ public class DebugMenu : MenuPanel
 		// Without DebugUtils no toggle listener or grid is set up, so the panel stays empty.
 		if(UI.GetComponentInChildren<DebugUtils>() != null)
 		{
-			SetupToogles ();
+			SetupToggles ();
 			LoadGrid();
 		}
 	}
@@ -89,7 +89,7 @@ public class DebugMenu : MenuPanel
 		Singleton<DebugUtils>.Instance.ShowDebugInfo (on);
 	}
 		
-	private void SetupToogles()
+	private void SetupToggles()
 	{
 		_versionToggle.isOn = DM.Options.versionInfo;
 
@@ -126,7 +126,7 @@ public class DebugMenu : MenuPanel
 		{
 			// Caps the selection at 10; an eleventh toggle is switched back off, which calls
 			// OnSelect again with off.
-			if (_selectedGames.Count < 10)
+			if (_selectedGames.Count < CompeteMode.GAMES)
 			{
 				_selectedGames.Add (selection.id);
 			}
