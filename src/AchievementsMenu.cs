@@ -45,7 +45,7 @@ public class AchievementsMenu : MenuPanel {
 
 	void LoadGrid ()
 	{
-		int numberAchievementsPage = 8;
+		int achievementsPerPage = 8;
 	
 		List<Achievement> achievements = GM.Achievements.GetAllAchievements ();
 		_totalAchievements = achievements.Count;	
@@ -53,7 +53,7 @@ public class AchievementsMenu : MenuPanel {
 			Transform achievementTransform = Instantiate(_cardButtonPrefab).transform;
 			// Card i goes to page i / 8; more than 8 cards per page in _pages would index past the
 			// array.
-			achievementTransform.SetParent(_pages[i / numberAchievementsPage]);
+			achievementTransform.SetParent(_pages[i / achievementsPerPage]);
 			achievementTransform.GetComponent<CardButton>().Init(achievements[i]);
 		}
 		

@@ -43,15 +43,15 @@ public class MedalsMenu : MenuPanel
     {
         // Five tiles per page, so game i goes on page i / 5. For example, game 7 goes on page 1.
         // There must be at least ceil(games / 5) entries in _pages.
-        int size = 5;
+        int tilesPerPage = 5;
         List<IGame> games = GM.GetGames();
         _games = new List<GameStat>();
 
         for (int i = 0; i < games.Count; i++)
         {
-            Transform go = Instantiate(_itemPrefab).transform;
-            go.SetParent(_pages[i / size]);
-            GameStat gameStat = go.GetComponent<GameStat>();
+            Transform item = Instantiate(_itemPrefab).transform;
+            item.SetParent(_pages[i / tilesPerPage]);
+            GameStat gameStat = item.GetComponent<GameStat>();
             gameStat.Init(games[i]);
             _games.Add(gameStat);
         }

@@ -21,23 +21,23 @@ public class PanelLoader : UnitBehaviour {
         // Keys are the concrete component type, so two prefabs with the same panel class cannot
         // both be registered. The second is logged as repeated and stays instantiated but
         // unreachable.
-        var _menuDict = new Dictionary<Type, PanelBase>(_panels.Length);
+        var menus = new Dictionary<Type, PanelBase>(_panels.Length);
         
         for (int i = 0; i < _panels.Length; i++)
         {
-            Transform _t = Instantiate(_panels[i]).transform;
+            Transform panelTransform = Instantiate(_panels[i]).transform;
             // Parented without keeping world position so the panel takes the canvas layout, then
             // hidden until opened.
-            _t.SetParent(this.transform, false);
-            _t.gameObject.SetActive(false);
+            panelTransform.SetParent(this.transform, false);
+            panelTransform.gameObject.SetActive(false);
 
             // Each prefab needs a PanelBase on its root object; Initialize runs once here.
-            var menu = _t.GetComponent<PanelBase>();
+            var menu = panelTransform.GetComponent<PanelBase>();
             menu.Initialize();
             
             try
             {
-                _menuDict.Add(menu.GetType(), menu);
+                menus.Add(menu.GetType(), menu);
             }
             catch (Exception e)
             {
@@ -46,6 +46,6 @@ public class PanelLoader : UnitBehaviour {
             }
         }       
 
-        return _menuDict;
+        return menus;
     }
 }
