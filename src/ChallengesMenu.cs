@@ -223,24 +223,24 @@ public class ChallengesMenu : MenuPanel {
         LoadCompletedChallenges();
         LoadSentChallenges();
 
-		int cOpen = 0;
-		int cClosed = 0;
+		int openCount = 0;
+		int closedCount = 0;
 		
 		if (DM.ReceivedChallenges != null) {
-			cOpen += DM.ReceivedChallenges.Count;
+			openCount += DM.ReceivedChallenges.Count;
 		}
 		if (DM.SentChallenges != null) {
-			cOpen += DM.SentChallenges.Count;
+			openCount += DM.SentChallenges.Count;
 		}
 		
 		if (DM.CompletedChallenges != null) {
-			cClosed = DM.CompletedChallenges.Count;
+			closedCount = DM.CompletedChallenges.Count;
 		}
 		
 		Dictionary<string, object> activityScreenInfo = new Dictionary<string, object>();
 		// Counts are sent to analytics as strings.
-		activityScreenInfo.Add ("challenges.open", cOpen.ToString());
-		activityScreenInfo.Add ("challenges.closed", cClosed.ToString());
+		activityScreenInfo.Add ("challenges.open", openCount.ToString());
+		activityScreenInfo.Add ("challenges.closed", closedCount.ToString());
 		GM.Analytics.TrackState ("pt:challenge", activityScreenInfo);
     }
 }

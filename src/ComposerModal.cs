@@ -64,25 +64,25 @@ public class ComposerModal : ModalPanel {
     /// Removes and returns the oldest queued message; returns an empty string when none is waiting.
     /// </summary>
     public string GetMessage(Provider provider){
-        string text = string.Empty;
+        string message = string.Empty;
         
         switch(provider){
             case Provider.Facebook:
                 if(_fbMessages.Count > 0){
-                    text = _fbMessages[0];
+                    message = _fbMessages[0];
                     _fbMessages.RemoveAt(0);
                 }
                 break;
                 
             case Provider.Twitter:
                 if(_twitterMessages.Count > 0){
-                    text = _twitterMessages[0];
+                    message = _twitterMessages[0];
                     _twitterMessages.RemoveAt(0);
                 }
                 break;
         }
 
-        return text;
+        return message;
     }
     
     /// <summary>

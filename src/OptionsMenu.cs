@@ -128,9 +128,9 @@ public class OptionsMenu : MenuPanel
     {
         UI.OpenModal<ConfirmationModal>()
             .SetDescription("Are you sure you want to unlink your Facebook Account?")
-            .SetAction((e) =>
+            .SetAction((confirmed) =>
             {
-                if (e)
+                if (confirmed)
                 {
                     GM.Social.DisconnectFB();
                     _linkFacebook.gameObject.SetActive(true);
@@ -157,9 +157,9 @@ public class OptionsMenu : MenuPanel
     {
         UI.OpenModal<ConfirmationModal>()
             .SetDescription("Are you sure you want to unlink your Twitter Account?")
-            .SetAction((e) =>
+            .SetAction((confirmed) =>
             {
-                if (e)
+                if (confirmed)
                 {
                     GM.Social.DisconnectTwitter();
                     _twitterLabel.GetComponent<Button>().interactable = false;

@@ -136,23 +136,23 @@ public class ScrollRectUI : ScrollRect {
     /// <summary>
     /// Returns the index of the point closest to a position.
     /// </summary>
-    /// <param name="f">Position to match.</param>
-    /// <param name="array">Points to search.</param>
-    private int FindNearest(float f, float[] array)
+    /// <param name="position">Position to match.</param>
+    /// <param name="snapPoints">Points to search.</param>
+    private int FindNearest(float position, float[] snapPoints)
     {
         // On a tie the lower index wins, because only a strictly smaller distance replaces it. An
         // empty array returns 0.
         float distance = Mathf.Infinity;
-        int output = 0;
-        for (int index = 0; index < array.Length; index++)
+        int nearest = 0;
+        for (int index = 0; index < snapPoints.Length; index++)
         {
-            if (Mathf.Abs(array[index] - f) < distance)
+            if (Mathf.Abs(snapPoints[index] - position) < distance)
             {
-                distance = Mathf.Abs(array[index] - f);
-                output = index;
+                distance = Mathf.Abs(snapPoints[index] - position);
+                nearest = index;
             }
         }
-        return output;
+        return nearest;
     }
 
     /// <summary>
