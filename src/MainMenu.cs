@@ -154,7 +154,7 @@ public class MainMenu : MenuPanel
         UI.Input(false);
         _competeIntro = true;
 
-        Sequence mSequence = DOTween.Sequence();
+        Sequence sequence = DOTween.Sequence();
         Sequence gamesSequence = DOTween.Sequence();
         Sequence otherGamesSequence = DOTween.Sequence();
 
@@ -196,35 +196,35 @@ public class MainMenu : MenuPanel
         GM.ResetCamera();
         GM.MainCamera.targetTexture = null;
 
-        mSequence.Append(_blurred.DOFade(1f, .75f));
-        mSequence.Join(DOTween.To(() => _static.uvRect, x => _static.uvRect = x, new Rect(.1f, .1f, .8f, .8f), 1.3f));
-        mSequence.Join(DOTween.To(() => _blurred.uvRect, x => _blurred.uvRect = x, new Rect(.1f, .1f, .8f, .8f), 1.3f));
-        mSequence.Join(_logo.DOFade(0f, .75f));
-        mSequence.Join(_logo.transform.DOScale(Vector3.one * 1.1f, .75f));
-        mSequence.Join(_bottomPanel.DOFade(0f, .75f).SetDelay(0.3f));
+        sequence.Append(_blurred.DOFade(1f, .75f));
+        sequence.Join(DOTween.To(() => _static.uvRect, x => _static.uvRect = x, new Rect(.1f, .1f, .8f, .8f), 1.3f));
+        sequence.Join(DOTween.To(() => _blurred.uvRect, x => _blurred.uvRect = x, new Rect(.1f, .1f, .8f, .8f), 1.3f));
+        sequence.Join(_logo.DOFade(0f, .75f));
+        sequence.Join(_logo.transform.DOScale(Vector3.one * 1.1f, .75f));
+        sequence.Join(_bottomPanel.DOFade(0f, .75f).SetDelay(0.3f));
 
         for (int i = 0; i < _topPanel.Length; i++)
         {
-            mSequence.Join(_topPanel[i].DOScale(Vector3.zero, .3f).SetEase(Ease.InBack).SetDelay(Random.value / 5f)); ;
+            sequence.Join(_topPanel[i].DOScale(Vector3.zero, .3f).SetEase(Ease.InBack).SetDelay(Random.value / 5f));
         }
 
         // The circle fades in and turns on the compete view. At the same time every icon gathers
         // at the centre with a small random delay.
-        mSequence.Append(_circle.DOFade(1f, .5f).OnStart(() => _compete.SetActive(true)).OnComplete(() => AudioController.Play("UI_10RandomSportsReveal")));
+        sequence.Append(_circle.DOFade(1f, .5f).OnStart(() => _compete.SetActive(true)).OnComplete(() => AudioController.Play("UI_10RandomSportsReveal")));
 
         for (int i = 0; i < _gamesIcons.Count; i++)
         {
-            mSequence.Join(_gamesIcons[i].rectTransform.DOAnchorPos(Vector2.zero, .2f + Random.value / 5f).SetDelay(Random.value / 10f).SetEase(Ease.InQuad));
+            sequence.Join(_gamesIcons[i].rectTransform.DOAnchorPos(Vector2.zero, .2f + Random.value / 5f).SetDelay(Random.value / 10f).SetEase(Ease.InQuad));
         }
 
         // Unpicked icons are moved under _shuffleGames only after they have gathered. Their
         // fly-out then runs alongside the picked games' placement, which starts 0.3 s later.
-        mSequence.AppendCallback(PrepareShuffle);
-        mSequence.Join(otherGamesSequence);
+        sequence.AppendCallback(PrepareShuffle);
+        sequence.Join(otherGamesSequence);
 
-        mSequence.Join(gamesSequence.SetDelay(.3f));
+        sequence.Join(gamesSequence.SetDelay(.3f));
         // Compete mode starts only once the whole sequence has finished.
-        mSequence.AppendCallback(GM.StartCompeteMode);
+        sequence.AppendCallback(GM.StartCompeteMode);
     }
     private Vector2 GetRandomPosition()
     {
