@@ -11,7 +11,7 @@ public class SoundButton : MonoBehaviour
         UI_ButtonPressSpecial
     }
 
-    private UnityEngine.UI.Button _button;
+    private Button _button;
     [SerializeField]
     private SoundList _playableSound;
     private float _lastTimePlayed;

@@ -119,7 +119,7 @@ public class Toast : UnitBehaviour
             _notifications.Enqueue(notification);
 
             // When busy, the notification waits; Reset dequeues it after the current one hides.
-            if(_active == false)
+            if(!_active)
                 Activate(_notifications.Dequeue());
         }
     }
