@@ -173,7 +173,7 @@ public class ScoreHUD : PanelBase
 		int currentGameIndex = GM.CompeteMode.GetCurrentIndex ();
 		// Games before currentGameIndex-1 show earned medals; the game just finished keeps the
 		// empty medal until gameMedalSeq swaps in its medal.
-		for (int i = 0; i < 10; i++) {
+		for (int i = 0; i < CompeteMode.GAMES; i++) {
 			if (i < currentGameIndex-1) {
 				CompeteMode.Result result = GM.CompeteMode.GetResult (i);
 				_gameMedals [i].sprite = GM.Profile.GetMedal (result.score);	
@@ -197,11 +197,11 @@ public class ScoreHUD : PanelBase
         Sequence seq = DOTween.Sequence();
 
         // -1 means no medal; 0 to 2 name the highest medal earned.
-        int medalCount = GetMedalID();
+        int medalId = GetMedalID();
 
         // Each higher medal drops in while the one before shrinks away and its light fades, so
         // only the final medal stays.
-        for (int i = 0; i <= medalCount; i++) {
+        for (int i = 0; i <= medalId; i++) {
             var medal = _medals [i];
             medalSeq.Append(medal.transform.DOScale(Vector3.one, 0.7f).SetEase(Ease.OutBounce).OnStart(()=> medal.gameObject.SetActive(true)));
             medalSeq.Join(medal.rectTransform.DOAnchorPosY(310f,0.7f).SetEase(Ease.OutBounce));
@@ -234,7 +234,7 @@ public class ScoreHUD : PanelBase
 		seq.Join(_tipTitle.DOFade(1, 0.5f));
 		seq.Join(_tipCompete.DOFade(1, 0.5f));
 		seq.Join(_tipTitleCompete.DOFade(1, 0.5f));
-        if (medalCount >= 0) { 
+        if (medalId >= 0) { 
             seq.Join(medalSeq.SetDelay(0.5f));
         }
         seq.Join(_score.DOFade(1,0.2f).OnStart(()=> {
@@ -270,7 +270,7 @@ public class ScoreHUD : PanelBase
             gameMedalSeq.Append(currentGameImage.transform.DOScale(Vector3.one * 0.7f, 0.1f));
 
             // Rotate
-            if (currentGameIndex < 10) {
+            if (currentGameIndex < CompeteMode.GAMES) {
                 gameMedalSeq.Append(_currentGame.DORotate(new Vector3(0, 0, 297+14*currentGameIndex), 0.3f));
             }
 
