@@ -74,16 +74,16 @@ public class ResultTextHUD : PanelBase {
 			HideResult (true); // Hide current shown instantly
 		}
 
-		var t = _textTransforms [(int)result];
-		var i = _textImages[(int)result];
+		var textTransform = _textTransforms [(int)result];
+		var textImage = _textImages[(int)result];
 
 		// The image starts at double size and transparent, then shrinks to normal size while
 		// fading in over _tshow.
-		t.localScale = Vector3.one*2f;
-		i.color = new Color (1, 1, 1, 0);
+		textTransform.localScale = Vector3.one*2f;
+		textImage.color = new Color (1, 1, 1, 0);
 
-		t.DOScale (Vector3.one, _tshow);
-		i.DOFade (1, _tshow);
+		textTransform.DOScale (Vector3.one, _tshow);
+		textImage.DOFade (1, _tshow);
 
 		_currentShowedText = result;
 
@@ -103,8 +103,8 @@ public class ResultTextHUD : PanelBase {
     /// <summary>
     /// Applies to later results only; Init restores the show and hide durations and the timeout.
     /// </summary>
-    public void SetTimeOut(float t, float tshow = T_SHOW, float thide = T_HIDE) {
-        _timeLimit = t;
+    public void SetTimeOut(float timeout, float tshow = T_SHOW, float thide = T_HIDE) {
+        _timeLimit = timeout;
         _tshow = tshow;
         _thide = thide;
 
@@ -124,20 +124,20 @@ public class ResultTextHUD : PanelBase {
     /// </summary>
     private void HideResult(bool instant=false) {
 		if (_currentShowedText != null) {
-			var t = _textTransforms [(int)_currentShowedText];
-			var i = _textImages[(int)_currentShowedText];
+			var textTransform = _textTransforms [(int)_currentShowedText];
+			var textImage = _textImages[(int)_currentShowedText];
 			KillTweens ();
 			
 			if (instant) {
-				t.localScale = Vector3.zero;
-				i.color = new Color (1, 1, 1, 0);
+				textTransform.localScale = Vector3.zero;
+				textImage.color = new Color (1, 1, 1, 0);
 				_currentShowedText = null;
 			} else {
-				t.DOScale(Vector3.zero, _thide);
+				textTransform.DOScale(Vector3.zero, _thide);
 				// The base call skips this class's Hide override, so tweens are not killed
 				// mid-fade. The result stays current while it fades, so that a new result
 				// clears it and kills the fade.
-				i.DOFade(0, _thide).OnComplete (() => base.Hide ());
+				textImage.DOFade(0, _thide).OnComplete (() => base.Hide ());
 			}
 
 			_timerRunning = false;
