@@ -35,9 +35,9 @@ public class Hold : PanelBase
     #endregion
 
     #region Public methods
-    public void SetTimeout(float t = DefaultTimeout)
+    public void SetTimeout(float timeout = DefaultTimeout)
     {
-        _timeOut = t;
+        _timeOut = timeout;
     }
     #endregion
 

@@ -104,8 +104,8 @@ public class HoldSwipe : PanelBase
 		_bgTrans.sizeDelta = new Vector2(_bgOrRect.width, _bgOrRect.height);
 	}
 
-	public void SetLoop(bool val)
+	public void SetLoop(bool loop)
 	{
-		_loop = val;
+		_loop = loop;
 	}
 }

@@ -38,8 +38,8 @@ public class TargetIndicator : PanelBase {
 		base.Hide ();
 	}
 
-	public void SetTimeOut(float t){
-		_timeOut = t;
+	public void SetTimeOut(float timeOut){
+		_timeOut = timeOut;
 	}
 
 	public bool IsRunning(){

@@ -107,9 +107,9 @@ public class VerticalBarHUD : PanelBase {
 		_limit.SetActive(false);
     }
 
-    public void SetTargetSize(float h)
+    public void SetTargetSize(float height)
     {
-        _target.sizeDelta = new Vector2(_target.sizeDelta.x, h);
+        _target.sizeDelta = new Vector2(_target.sizeDelta.x, height);
     }
 
     private void Awake()
