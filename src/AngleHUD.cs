@@ -59,12 +59,12 @@ public class AngleHUD : PanelBase
             return;
         }
 
-        float a = Mathf.Cos(angle * Mathf.Deg2Rad);
-        float b = Mathf.Sin(angle * Mathf.Deg2Rad);
+        float cos = Mathf.Cos(angle * Mathf.Deg2Rad);
+        float sin = Mathf.Sin(angle * Mathf.Deg2Rad);
 
         // Places the needle on a circle around the pivot, e.g. 90 degrees with radius 50 gives
         // pivot + (0, 50).
-        _needle.localPosition = _needlePivot + new Vector3(a * _radius, b * _radius, 0f);
+        _needle.localPosition = _needlePivot + new Vector3(cos * _radius, sin * _radius, 0f);
         _needle.localRotation = Quaternion.Euler(0f, 0f, angle);
     }
 

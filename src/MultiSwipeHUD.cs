@@ -23,30 +23,30 @@ public class MultiSwipeHUD : PanelBase
 
         for (int i = 0; i < _swipeHUDS.Length; i++)
         {
-            Direction d;
+            Direction direction;
             switch (queue[i])
             {
                 case Gesture.SwipeDown:
-                    d = Direction.Down;
+                    direction = Direction.Down;
                     break;
                 case Gesture.SwipeUp:
-                    d = Direction.Up;
+                    direction = Direction.Up;
                     break;
                 case Gesture.SwipeLeftStraight:
-                    d = Direction.Left;
+                    direction = Direction.Left;
                     break;
                 case Gesture.SwipeRightStraight:
-                    d = Direction.Right;
+                    direction = Direction.Right;
                     break;
                 // Unsupported gestures are shown as Up and logged.
                 default:
-                    d = Direction.Up;
+                    direction = Direction.Up;
                     Debug.LogError("MultiSwipeHUD.Initialize() - Direction " + queue[i] + " not found");
                     break;
             }
 
-            _directions[i] = d;
-            _swipeHUDS[i].SetDirection(d);
+            _directions[i] = direction;
+            _swipeHUDS[i].SetDirection(direction);
             _swipeHUDS[i].SetTimeout(timer);
             _swipeHUDS[i].Init();
             _swipeHUDS[i].Hide();

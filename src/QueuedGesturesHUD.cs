@@ -28,11 +28,10 @@ public class QueuedGesturesHUD : PanelBase
         _showing = false;
         _gesturesList.Clear();
         for (int i = 0; i < queue.Length; i++) {
-            GestureAnimationHUD g = null;
-			g = FindGesture (queue [i]);
-			if (g != null) {
-				g.transform.SetParent(transform, false);
-				_gesturesList.Add (g);
+            GestureAnimationHUD gestureHUD = FindGesture (queue [i]);
+			if (gestureHUD != null) {
+				gestureHUD.transform.SetParent(transform, false);
+				_gesturesList.Add (gestureHUD);
 			}
 		}
 	}

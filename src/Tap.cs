@@ -63,7 +63,7 @@ public class Tap : PanelBase {
 	/// </summary>
 	public virtual void StartAnimation(bool tapHasToLoop = true, bool tapHasToFade = true) {
 		var delay = .1f;
-        float a = _speed + delay;
+        float scaleDuration = _speed + delay;
 			
 		_tapHasToLoop = tapHasToLoop;
 		_tapHasToFade = tapHasToFade;
@@ -80,16 +80,16 @@ public class Tap : PanelBase {
 
 		// Clear all Secuence
 
-		tapSequence.Join(_tapOutTransform.DOScale(1.0f, a).SetEase(Ease.OutBack));
+		tapSequence.Join(_tapOutTransform.DOScale(1.0f, scaleDuration).SetEase(Ease.OutBack));
 		tapSequence.Join(_tapOut.DOFade(1.0f, _speed));
 
 		tapSequence.SetDelay(delay);
 
-		tapSequence.Join(_tapTransform.DOScale(1.0f, a).SetEase(Ease.OutBack));
+		tapSequence.Join(_tapTransform.DOScale(1.0f, scaleDuration).SetEase(Ease.OutBack));
 		tapSequence.Join(_tap.DOFade(1.0f, _speed));
 
-		tapSequence.Append(_tapOutTransform.DOScale(0.9f, a));
-		tapSequence.Join(_tapTransform.DOScale(1.1f, a));
+		tapSequence.Append(_tapOutTransform.DOScale(0.9f, scaleDuration));
+		tapSequence.Join(_tapTransform.DOScale(1.1f, scaleDuration));
 
 		tapSequence.Append(_tapOutTransform.DOScale(1.0f, _speed).SetEase(Ease.OutQuad));
 		tapSequence.Join(_tapTransform.DOScale(1.0f, _speed).SetEase(Ease.OutQuad));
