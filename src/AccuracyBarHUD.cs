@@ -123,8 +123,7 @@ public class AccuracyBarHUD : PanelBase {
 
     private Vector3 GetAccelerometer()
     {
-        Vector3 accelARaw = _calibrationMatrix.MultiplyVector(Input.acceleration);
-        return accelARaw;
+        return _calibrationMatrix.MultiplyVector(Input.acceleration);
     }
 
     private void GetNextSway()

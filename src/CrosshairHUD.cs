@@ -54,13 +54,13 @@ public class CrosshairHUD : PanelBase
     /// </summary>
     public Vector2 GetScreenPosition()
     {
-        Vector2 worldPos = _rectTransform.anchoredPosition;
-        worldPos.x /= CanvasRect.sizeDelta.x;
-        worldPos.y /= CanvasRect.sizeDelta.y;
+        Vector2 canvasFraction = _rectTransform.anchoredPosition;
+        canvasFraction.x /= CanvasRect.sizeDelta.x;
+        canvasFraction.y /= CanvasRect.sizeDelta.y;
         Vector2 ret = new Vector2(Screen.width, Screen.height);
 
-        ret.x *= worldPos.x;
-        ret.y *= worldPos.y;
+        ret.x *= canvasFraction.x;
+        ret.y *= canvasFraction.y;
         
         return ret;
     }

@@ -109,8 +109,7 @@ public class IntroHUD : PanelBase
         // circle never has to reset.
         _lastDirection = !_lastDirection;
         _circle.fillClockwise = _lastDirection;
-        int val = _lastDirection ? 1 : 0;
-        _circle.DOFillAmount(val, time).SetEase(Ease.Linear);
+        _circle.DOFillAmount(_lastDirection ? 1 : 0, time).SetEase(Ease.Linear);
     }
 
     public void UpdateTitle(string text)
@@ -172,11 +171,11 @@ public class IntroHUD : PanelBase
         DisableTutorialHUDS();
     }
 
-    public void EnableTutorialHUD(Type t)
+    public void EnableTutorialHUD(Type type)
     {
         PanelBase panel;
         // Unknown types are ignored. Enabling the same type twice adds it to the list twice.
-        if (_tutorialHUDS.TryGetValue(t,out panel))
+        if (_tutorialHUDS.TryGetValue(type,out panel))
         {
             panel.Init();
             _currentTutorials.Add(panel);

@@ -118,7 +118,7 @@ public class Swipe : PanelBase {
 	}
 
 	public void Show(Direction direction) {
-		SetDirection(direction);;
+		SetDirection(direction);
 		Show();
 	}
 
