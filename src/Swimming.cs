@@ -49,7 +49,7 @@ public class Swimming : GameBase
 
 	private float _startTime;
 
-	private float _totalDistance = 82f;
+	private float _totalDistance = TOTAL_DISTANCE;
 
 	private float _timeCounter;
 
@@ -144,7 +144,7 @@ public class Swimming : GameBase
 		}
 	}
 
-	private bool emited;
+	private bool _splashesEmitted;
 
 	public override string GetName()
 	{
@@ -179,7 +179,7 @@ public class Swimming : GameBase
 		base.InitState();
 		GM.LoadEnviroment(Enviroments.SwimmingPool, _environment);
         AudioController.Play("UI_AmbianceLoop_Indoor").FadeIn(.5f);
-		emited = false;
+		_splashesEmitted = false;
 		_powerBar = UI.GetHUD<PowerBarHUD>();
 		_swimModel = _model as PlayerModelSwimming;
 		_swimModel.SetSwimmingController();
@@ -216,21 +216,21 @@ public class Swimming : GameBase
 	{
 		if (_cameraMoving)
 		{
-			float num = Time.time - _startTime;
-			if (num < _cameraMovementTime)
+			float elapsed = Time.time - _startTime;
+			if (elapsed < _cameraMovementTime)
 			{
 
-				if(num > 1.2f && !emited)
+				if(elapsed > 1.2f && !_splashesEmitted)
 				{
-					emited = true;
+					_splashesEmitted = true;
 					InitSplashes();
 				}
 
 				// The lerp factor is negative for the first second, so the camera extrapolates
 				// behind its start position before easing toward the final pose at
 				// _cameraMovementTime.
-				_cameraModel.transform.localPosition = Vector3.Lerp(_cameraInitialPosition, _cameraFinalPosition, (num - 1f) / (_cameraMovementTime - 1f));
-				_cameraModel.transform.localEulerAngles = Vector3.Lerp(_cameraInitialRotation, _cameraFinalRotation, (num - 1f) / (_cameraMovementTime - 1f));
+				_cameraModel.transform.localPosition = Vector3.Lerp(_cameraInitialPosition, _cameraFinalPosition, (elapsed - 1f) / (_cameraMovementTime - 1f));
+				_cameraModel.transform.localEulerAngles = Vector3.Lerp(_cameraInitialRotation, _cameraFinalRotation, (elapsed - 1f) / (_cameraMovementTime - 1f));
 			}
 			else
 			{
@@ -241,11 +241,11 @@ public class Swimming : GameBase
 				_followObject.SetTarget(_model.Avatar.transform);
 				_followObject.SetPositions();
 				_followObject.AxisToFollow = new Vector3(1f, 0f, 0f);
-				_model._movement.speed.x = 4.8f;
+				_model._movement.speed.x = MIN_SPEED;
 				_swimModel.PlayParticles();
 				for (int i = 0; i < _opponentModels.Length; i++)
 				{
-					_opponentModels[i]._movement.speed.x = 4.8f;
+					_opponentModels[i]._movement.speed.x = MIN_SPEED;
 					_opponentModels[i].PlayParticles();
 				}
 			}
@@ -260,7 +260,7 @@ public class Swimming : GameBase
 				PerformSwipeUp(false);
 			}
 		}
-		else if (_animationState == AnimationState.swipeDown && _timeCounter - _slowMotionTime > 2f)
+		else if (_animationState == AnimationState.swipeDown && _timeCounter - _slowMotionTime > TOTAL_REACTION_TIME)
 		{
 			PerformSwipeDown(false);
 		}
@@ -323,16 +323,16 @@ public class Swimming : GameBase
 		base.UpdateUI();
 		if (_animationState == AnimationState.swimming)
 		{
-			float num = (_playerSpeed - 4.8f) / 4.2f;
-			if (num < 0f)
+			float power = (_playerSpeed - MIN_SPEED) / 4.2f;
+			if (power < 0f)
 			{
-				num = 0f;
+				power = 0f;
 			}
-			else if (num > 1f)
+			else if (power > 1f)
 			{
-				num = 1f;
+				power = 1f;
 			}
-			_powerBar.UpdateBar(num);
+			_powerBar.UpdateBar(power);
 		}
 	}
 
@@ -450,12 +450,12 @@ public class Swimming : GameBase
 
 	private float CalculateSwipeDistance(TKSwipeRecognizer swipe)
 	{
-		Vector2 vector = new Vector2(Mathf.Abs(swipe.lastPoint.x - swipe.startPoint.x), Mathf.Abs(swipe.lastPoint.y - swipe.startPoint.y));
+		Vector2 distance = new Vector2(Mathf.Abs(swipe.lastPoint.x - swipe.startPoint.x), Mathf.Abs(swipe.lastPoint.y - swipe.startPoint.y));
 		// Each axis is scaled so half the screen counts as 1, giving a swipe length between 0 and
 		// about 1.41.
-		vector.x = Mathf.Clamp(vector.x / _screenWidth, 0f, 0.5f) * 2f;
-		vector.y = Mathf.Clamp(vector.y / _screenHeight, 0f, 0.5f) * 2f;
-		return vector.magnitude;
+		distance.x = Mathf.Clamp(distance.x / _screenWidth, 0f, 0.5f) * 2f;
+		distance.y = Mathf.Clamp(distance.y / _screenHeight, 0f, 0.5f) * 2f;
+		return distance.magnitude;
 	}
 
 	private void SwipeUp(TKSwipeRecognizer swipe)
@@ -496,9 +496,8 @@ public class Swimming : GameBase
 	{
 		// The turn bonus shrinks with reaction time: a down swipe 0.5 s after slow motion began
 		// gives (2 - 0.5) * 0.42 = 0.63 extra speed; at 2 s or later it gives none.
-		float num = Mathf.Clamp(2f - (_timeCounter - _slowMotionTime), 0f, 2f);
-		float num2 = num * 0.42f;
-		_currentSpeed += num2;
+		float reactionLeft = Mathf.Clamp(TOTAL_REACTION_TIME - (_timeCounter - _slowMotionTime), 0f, TOTAL_REACTION_TIME);
+		_currentSpeed += reactionLeft * 0.42f;
 		// Restores normal time before the turn animation runs; SlowMotionStateEntered set it to
 		// 0.2.
 		Time.timeScale = 1f;
@@ -507,7 +506,7 @@ public class Swimming : GameBase
 		_animationState = AnimationState.turning;
 		// During slow motion _totalDistance is 98.4, set in InitState; after the turn the
 		// opponents are paced against 82.
-		_totalDistance = 82f;
+		_totalDistance = TOTAL_DISTANCE;
 	}
 
 	private void UpdateOpponents()
@@ -521,17 +520,17 @@ public class Swimming : GameBase
 				// Opponents aim to finish at their assigned time: remaining distance divided by
 				// remaining seconds, e.g. 40 m left with 5 s left asks for 8. Speed may change by
 				// at most 0.1 per frame so pacing stays smooth.
-				float num = _totalDistance - _opponentModels[i].Distance;
-				float num2 = _opponentModels[i].time - _timeCounter;
+				float distanceLeft = _totalDistance - _opponentModels[i].Distance;
+				float timeLeft = _opponentModels[i].time - _timeCounter;
 				// Direction 0 marks an opponent inside the turn; it stays still until
 				// ExitTurnState sets Direction to -1.
 				if (_opponentModels[i].Direction != 0)
 				{
-					float num3 = num / num2 * (float)_opponentModels[i].Direction;
-					_opponentModels[i]._movement.speed.x = Mathf.Clamp(num3, _opponentModels[i]._movement.speed.x - 0.1f, _opponentModels[i]._movement.speed.x + 0.1f);
+					float targetSpeed = distanceLeft / timeLeft * _opponentModels[i].Direction;
+					_opponentModels[i]._movement.speed.x = Mathf.Clamp(targetSpeed, _opponentModels[i]._movement.speed.x - 0.1f, _opponentModels[i]._movement.speed.x + 0.1f);
 					// Animation intensity uses the same 4.8..9 range as the player's power bar, so
 					// 9 maps to 1.
-					_opponentModels[i].Avatar.Move(Mathf.Abs((Mathf.Abs(num3) - 4.8f) / 4.2f));
+					_opponentModels[i].Avatar.Move(Mathf.Abs((Mathf.Abs(targetSpeed) - MIN_SPEED) / 4.2f));
 				}
 				else
 				{
@@ -555,17 +554,17 @@ public class Swimming : GameBase
 			if (_animationState == AnimationState.swimming)
 			{
 				// Normalised speed 0..1 across 4.8..9. Gains per swipe shrink as speed rises: at
-				// full speed only 20% of the boost applies, since num2 caps at 0.8.
-				float num = (_playerSpeed - 4.8f) / 4.2f;
-				float num2 = num * 0.8f;
-				num2 = Mathf.Clamp(num2, 0f, 0.8f);
-				_playerSpeed += 3f * (1f - num2) * _onSwipe;
+				// full speed only 20% of the boost applies, since speedCut caps at 0.8.
+				float power = (_playerSpeed - MIN_SPEED) / 4.2f;
+				float speedCut = power * DECREASE_PERCENT;
+				speedCut = Mathf.Clamp(speedCut, 0f, DECREASE_PERCENT);
+				_playerSpeed += ACCELERATION * (1f - speedCut) * _onSwipe;
 				// Constant drag of 1 unit per second, then clamped back to 4.8..9.
-				_playerSpeed -= 1f * Time.deltaTime;
+				_playerSpeed -= DECELERATION * Time.deltaTime;
 				// Swipe input is consumed once per frame; swipes between frames add together.
 				_onSwipe = 0f;
-				_playerSpeed = Mathf.Clamp(_playerSpeed, 4.8f, 9f);
-				_model.Avatar.Move(num);
+				_playerSpeed = Mathf.Clamp(_playerSpeed, MIN_SPEED, MAX_SPEED);
+				_model.Avatar.Move(power);
 			}
 			_swimModel._movement.speed.x = _playerSpeed * _direction;
 		}
@@ -586,7 +585,7 @@ public class Swimming : GameBase
 		_swipeLeft.enabled = true;
 		_swipeRight.enabled = true;
 		_animationState = AnimationState.swimming;
-		_playerSpeed = 4.8f;
+		_playerSpeed = MIN_SPEED;
 		_timeCounter = 0f;
 		_powerBar.Show();
 		_powerBar.UpdateBar(0f);
@@ -612,7 +611,7 @@ public class Swimming : GameBase
 			// The speed carried into the wall is saved in _currentSpeed and restored, plus the
 			// turn bonus, in ExitTurnState.
 			_currentSpeed = _playerSpeed;
-			_playerSpeed = 4.8f;
+			_playerSpeed = MIN_SPEED;
 			_powerBar.Lock(true);
 		}
 	}
@@ -620,20 +619,20 @@ public class Swimming : GameBase
 	private void TurnStateEntered(Collider collider)
 	{
 		// Assumes every collider reaching the turn zone has a PlayerModelSwimming component.
-		PlayerModelSwimming component = collider.GetComponent<PlayerModelSwimming>();
-		component.StopParticles();
+		PlayerModelSwimming swimmer = collider.GetComponent<PlayerModelSwimming>();
+		swimmer.StopParticles();
 		if (collider.name.Contains(PlayerModel.NameTypes.Model.ToString()))
 		{
-			component.CurrentSpeed = _playerSpeed;
+			swimmer.CurrentSpeed = _playerSpeed;
 			_playerSpeed = 0f;
-			component._movement.speed.x = 0f;
+			swimmer._movement.speed.x = 0f;
 		}
 		else
 		{
-			component.Direction = 0;
-			component.CurrentSpeed = component._movement.speed.x;
+			swimmer.Direction = 0;
+			swimmer.CurrentSpeed = swimmer._movement.speed.x;
 		}
-		component.SwimController.GoToNextState();
+		swimmer.SwimController.GoToNextState();
 	}
 
 	private void EnterSwipeToTurnState()
@@ -649,12 +648,12 @@ public class Swimming : GameBase
 
 	private void ExitTurnState(PlayerModel model)
 	{
-		PlayerModelSwimming obj = model as PlayerModelSwimming;
-		obj.TurnParticles();
+		PlayerModelSwimming swimmer = model as PlayerModelSwimming;
+		swimmer.TurnParticles();
 		if (model.name.Contains(PlayerModel.NameTypes.Opponent.ToString()))
 		{
-			obj.Direction = -1;
-			obj._movement.speed.x = 0f - obj.CurrentSpeed;
+			swimmer.Direction = -1;
+			swimmer._movement.speed.x = 0f - swimmer.CurrentSpeed;
 		}
 		else if (model.name.Contains(PlayerModel.NameTypes.Model.ToString()))
 		{
@@ -681,21 +680,21 @@ public class Swimming : GameBase
 
 	private void GoalReached(Collider collider)
 	{
-		PlayerModelSwimming component = collider.GetComponent<PlayerModelSwimming>();
-		component.StopParticles();
-		component.GoalReached = true;
-		component.FinalTime = Time.time;
+		PlayerModelSwimming swimmer = collider.GetComponent<PlayerModelSwimming>();
+		swimmer.StopParticles();
+		swimmer.GoalReached = true;
+		swimmer.FinalTime = Time.time;
 		// Negative because finishers are swimming back after the turn.
-		component.CurrentSpeed = -4.8f;
+		swimmer.CurrentSpeed = -MIN_SPEED;
 		// The first three finishers play the win animation and everyone after them plays lose; the
 		// race ends when the player finishes.
 		if (_position < 3)
 		{
-			component.SwimController.GoToWin();
+			swimmer.SwimController.GoToWin();
 		}
 		else
 		{
-			component.SwimController.GotToLose();
+			swimmer.SwimController.GotToLose();
 		}
 		_position++;
 		if (collider.name.Contains(PlayerModel.NameTypes.Model.ToString()))
@@ -707,10 +706,10 @@ public class Swimming : GameBase
 	private void LoadOponents()
 	{
 		_opponentSpeeds.Clear();
-		_opponentSpeeds.Add(12.3f);
-		_opponentSpeeds.Add(13.4f);
-		_opponentSpeeds.Add(13.9f);
-		_opponentSpeeds.Add(14.4f);
+		_opponentSpeeds.Add(AI1_SPEED);
+		_opponentSpeeds.Add(AI2_SPEED);
+		_opponentSpeeds.Add(AI3_SPEED);
+		_opponentSpeeds.Add(AI4_SPEED);
 		// Finish times are shuffled so a given lane has no fixed pace; this needs at least as many
 		// entries as _opponentModels.
 		_opponentSpeeds.Shuffle();
@@ -718,11 +717,11 @@ public class Swimming : GameBase
 		avatars.Shuffle();
 		for (int i = 0; i < _opponentModels.Length; i++)
 		{
-			PlayerModelSwimming playerModelSwimming = _opponentModels[i];
-			avatars[i].SetParent(playerModelSwimming.transform, false);
-			playerModelSwimming.Reset();
-			playerModelSwimming.SetSwimmingController();
-			playerModelSwimming.time = _opponentSpeeds[i];
+			PlayerModelSwimming opponent = _opponentModels[i];
+			avatars[i].SetParent(opponent.transform, false);
+			opponent.Reset();
+			opponent.SetSwimmingController();
+			opponent.time = _opponentSpeeds[i];
 		}
 	}
 
