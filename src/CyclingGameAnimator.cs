@@ -42,31 +42,31 @@ public class CyclingGameAnimator : GameAnimatorController
     /// </summary>
     public void SetWin()
     {
-        _avatarController.SetAux(1);
+        _avatarController.SetAux((int)AnimationTriggers.Win);
         _state = AnimationTriggers.Win;
     }
 
     public void SetLose()
     {
-        _avatarController.SetAux(2);
+        _avatarController.SetAux((int)AnimationTriggers.Lose);
         _state = AnimationTriggers.Lose;
     }
 
     public void SwitchLeft()
     {
-        _avatarController.SetAux(3);
+        _avatarController.SetAux((int)AnimationTriggers.Left);
         _state = AnimationTriggers.Left;
     }
 
     public void SwitchRight()
     {
-        _avatarController.SetAux(4);
+        _avatarController.SetAux((int)AnimationTriggers.Right);
         _state = AnimationTriggers.Right;
     }
 
     public void ResetAux()
     {
-        _avatarController.SetAux(0);
+        _avatarController.SetAux((int)AnimationTriggers.Move);
         _state = AnimationTriggers.Move;
     }
 

@@ -49,8 +49,7 @@ public class SwimmingGameController : GameAnimatorController
 
 	public override void SetGameState()
 	{
-		// 11 matches SWIMMING_GAME_CONTROLLER.
-		_avatarController.SetGame(11);
+		_avatarController.SetGame(SWIMMING_GAME_CONTROLLER);
 
     }
 
@@ -63,11 +62,11 @@ public class SwimmingGameController : GameAnimatorController
 		switch (_state)
 		{
 		case AnimationState.Idle:
-			_avatarController.SetAux(1);
+			_avatarController.SetAux((int)AnimationTriggers.IdleToSwim);
 			_state = AnimationState.Swimm1;
 			break;
 		case AnimationState.Swimm1:
-			_avatarController.SetAux(2);
+			_avatarController.SetAux((int)AnimationTriggers.SwimToTurn);
 			_state = AnimationState.Swimm2;
 			break;
 		}
@@ -75,13 +74,13 @@ public class SwimmingGameController : GameAnimatorController
 
 	public void GoToWin()
 	{
-		_avatarController.SetAux(3);
+		_avatarController.SetAux((int)AnimationTriggers.SwimToWin);
 		_state = AnimationState.Win;
 	}
 
 	public void GotToLose()
 	{
-		_avatarController.SetAux(4);
+		_avatarController.SetAux((int)AnimationTriggers.SwimToLose);
 		_state = AnimationState.Lose;
 	}
 }
