@@ -237,9 +237,8 @@ public class Rowing : GameBase
 	/// </summary>
 	private float ComputeAnimationFactor()
 	{
-		float i = (_totalLeftTouch + _totalRightTouch) * 0.5f;
-		float t = i / MAX_TOUCH_DISPLACEMENT;
-		return t;
+		float averageTouch = (_totalLeftTouch + _totalRightTouch) * 0.5f;
+		return averageTouch / MAX_TOUCH_DISPLACEMENT;
 	}
 
 	/// <summary>
@@ -257,17 +256,17 @@ public class Rowing : GameBase
     {
         if (_playerState == RowingState.Row)
         {
-            float f = ComputeAnimationFactor();
-            _playerCanoe.SetRowFrame(f);
+            float strokeProgress = ComputeAnimationFactor();
+            _playerCanoe.SetRowFrame(strokeProgress);
 
             // Splash plays only in a narrow window of the stroke; row particles and sound play
             // over the rest of it.
-            if (f > 0.3f && f < 0.35f)
+            if (strokeProgress > 0.3f && strokeProgress < 0.35f)
             {
                 _playerCanoe.PlaySplashParticles();
             }
 
-            if (f > 0.3f && f < ROW_TIME)
+            if (strokeProgress > 0.3f && strokeProgress < ROW_TIME)
             {
                 _playerCanoe.PlayRowParticles();
 
@@ -287,7 +286,7 @@ public class Rowing : GameBase
             }
 
             // A nearly full stroke ends the stroke by itself, even if the thumbs are still down.
-            if (f >= 0.99f)
+            if (strokeProgress >= 0.99f)
             {
                 SetPlayerState(RowingState.Retract);
                 _playerCanoe.AudioOn = false;
@@ -306,12 +305,12 @@ public class Rowing : GameBase
 
             _totalRightTouch = _totalLeftTouch;
 
-            float f = ComputeAnimationFactor();
+            float strokeProgress = ComputeAnimationFactor();
 
-            _rowingHUD.MoveRightBall(f);
-            _rowingHUD.MoveLeftBall(f);
+            _rowingHUD.MoveRightBall(strokeProgress);
+            _rowingHUD.MoveLeftBall(strokeProgress);
 
-            _playerCanoe.SetRetractFrame(1 - f);
+            _playerCanoe.SetRetractFrame(1 - strokeProgress);
         }
 
         // Power in 0..1 maps linearly between MIN_SPEED and MAX_SPEED; with no power the canoe
@@ -433,25 +432,24 @@ public class Rowing : GameBase
             case RowingState.Row:
                 _playerCanoe.StopRowParticles();
                 _playerCanoe.GoToRow();
-                float f = ComputeAnimationFactor();
+                float strokeProgress = ComputeAnimationFactor();
                 // A new stroke started with little retract left keeps full power gain; otherwise
                 // gain shrinks by the part of the stroke still held, so a stroke begun at 0.6 adds
                 // only 40%.
-                if (f < POWERBAR_DRAIN)
+                if (strokeProgress < POWERBAR_DRAIN)
                 {
                     _speedMultiplyer = 1f;
                 }
                 else
                 {
-                    _speedMultiplyer = Mathf.Clamp(1f - f, 0f, 1f);
+                    _speedMultiplyer = Mathf.Clamp(1f - strokeProgress, 0f, 1f);
                 }
                 ComputeRetractFactor();
                 break;
             case RowingState.Retract:
                 _playerCanoe.GoToRetract();
                 ComputeRetractFactor();
-                float ff = ComputeAnimationFactor();
-                _playerCanoe.SetRetractFrame(1 - ff);
+                _playerCanoe.SetRetractFrame(1 - ComputeAnimationFactor());
                 // Both thumbs must be lifted and placed again before the next stroke can begin.
                 _leftTouchDown = false;
                 _rightTouchDown = false;
@@ -563,17 +561,17 @@ public class Rowing : GameBase
                 if (!Mathf.Approximately(Time.time, _leftTime))
                 {
                     float displacement = _leftTouchPosition - r.touchLocation().y;
-                    float _delta = Time.time - _leftTime;
+                    float timeStep = Time.time - _leftTime;
 
                     // Upward drags count as zero, so only downward movement fills the stroke and
                     // the bar.
                     displacement = displacement < 0 ? 0 : displacement;
 
-                    float _factor = displacement / MAX_TOUCH_DISPLACEMENT;
+                    float strokeFraction = displacement / MAX_TOUCH_DISPLACEMENT;
 
                     // Swipe speed is in strokes per second, so power gain depends on how fast the
                     // thumb moves, not only on how far.
-                    float computedSpeed = _factor / _delta;
+                    float computedSpeed = strokeFraction / timeStep;
                     _leftTime = Time.time;
                     _leftTouchPosition = r.touchLocation().y;
 
@@ -628,12 +626,12 @@ public class Rowing : GameBase
                 if (!Mathf.Approximately(Time.time, _rightTime))
                 {
                     float displacement = _rightTouchPosition - r.touchLocation().y;
-                    float _delta = Time.time - _rightTime;
+                    float timeStep = Time.time - _rightTime;
 
                     displacement = displacement < 0 ? 0 : displacement;
 
-                    float _factor = displacement / MAX_TOUCH_DISPLACEMENT;
-                    float computedSpeed = _factor / _delta;
+                    float strokeFraction = displacement / MAX_TOUCH_DISPLACEMENT;
+                    float computedSpeed = strokeFraction / timeStep;
                     _rightTime = Time.time;
                     _rightTouchPosition = r.touchLocation().y;
 

@@ -39,14 +39,14 @@ public class RowingAnimatorController : GameAnimatorController
         SetAux(RETRACT_ID);
     }
 
-    public void PlayRowingFrame(float f)
+    public void PlayRowingFrame(float frame)
     {
-        _avatarController.PlayAnimationPerFrame(_AvatarRowState, f);
+        _avatarController.PlayAnimationPerFrame(_AvatarRowState, frame);
     }
 
-    public void PlayRetractFrame(float f)
+    public void PlayRetractFrame(float frame)
     {
-        _avatarController.PlayAnimationPerFrame(_AvatarRetractState, f);
+        _avatarController.PlayAnimationPerFrame(_AvatarRetractState, frame);
     }
 
     public void GoToWin()

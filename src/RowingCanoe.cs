@@ -175,8 +175,7 @@ public class RowingCanoe : MonoBehaviour
     public float GetCurrentFrame()
     {
             AnimatorStateInfo currentState = _canoeAnimator.GetCurrentAnimatorStateInfo(_baseLayer);
-            float timeNormalized = currentState.normalizedTime % 1;
-        return timeNormalized;
+            return currentState.normalizedTime % 1;
     }
 
     /// <summary>
