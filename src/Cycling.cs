@@ -191,9 +191,9 @@ public class Cycling : GameBase
         }
 
         // The pedalling animation never drops below half speed, even when normalized speed is 0.
-        float normalized_speed = Utils.Map(_runPhase.Values.normalizedSpeed, 0, 1, MIN_AVATAR_MOVEMENT, 1);
+        float normalizedSpeed = Utils.Map(_runPhase.Values.normalizedSpeed, 0, 1, MIN_AVATAR_MOVEMENT, 1);
 
-        _modelCycling.Move(normalized_speed);
+        _modelCycling.Move(normalizedSpeed);
 
         // After the finish the camera rig orbits at 75 degrees per second.
         if (_cameraMovement)
@@ -295,20 +295,16 @@ public class Cycling : GameBase
 
     private float DurationToSpeed(float duration)
     {
-        float speed;
         // Duration and speed are inverse linear maps: duration 10 (MAX_TIME) gives speed 7.5,
         // duration 7.5 gives speed 16, so a shorter lap duration means a faster rider.
-        speed = Utils.Map(MAX_TIME - duration, 0, (MAX_TIME - MIN_TIME), MIN_TIME, 16);
-
-        return speed;
+        return Utils.Map(MAX_TIME - duration, 0, (MAX_TIME - MIN_TIME), MIN_TIME, 16);
     }
 
     private float SpeedToDuration(float speed)
     {
-        float duration;
         // Inverse of DurationToSpeed: speed 7.5 maps back to duration 10 and speed 16 to 7.5;
         // speeds outside 7.5..16 extrapolate, which is why UpdateState clamps the result.
-        duration = Utils.Map(speed, MIN_TIME, 16, 0, (MAX_TIME - MIN_TIME));
+        float duration = Utils.Map(speed, MIN_TIME, 16, 0, (MAX_TIME - MIN_TIME));
         return MAX_TIME - duration;
     }
 
@@ -346,18 +342,18 @@ public class Cycling : GameBase
             // Start positions accumulate, so each opponent starts 0.025 to 0.075 of progress ahead
             // of the previous one.
             initValue += Random.Range(MIN_DISTANCE_BETWEEN_OPPONENTS, MAX_DISTANCE_BETWEEN_OPPONENTS);
-            int random = Random.Range(0, availableIndex.Count);
-            int random2 = availableIndex[random];
+            int laneIndex = Random.Range(0, availableIndex.Count);
+            int lane = availableIndex[laneIndex];
             current.Reset();
 
-            current.InitSplineWalker(INITIAL_TIME, initValue, _curves[random2]);
-            current.CurrentLane = random2;
+            current.InitSplineWalker(INITIAL_TIME, initValue, _curves[lane]);
+            current.CurrentLane = lane;
             current.Move(0.25f);
             current.SetCyclingController();
-            availableIndex.RemoveAt(random);
+            availableIndex.RemoveAt(laneIndex);
             availableIndex.Add(lastLane);
 
-            lastLane = random2;
+            lastLane = lane;
         }
     }
 
@@ -365,20 +361,20 @@ public class Cycling : GameBase
     {
         for (int i = 0; i < _opponentsCycling.Length; i++)
         {
-            PlayerModelCycling pm = _opponentsCycling[i];
+            PlayerModelCycling opponent = _opponentsCycling[i];
             // Opponent durations fall in 9.375..12.5, always slower than the player's fastest of
             // 7.5.
-            pm.Duration = Random.Range(MIN_TIME, MAX_TIME) * 1.25f;
+            opponent.Duration = Random.Range(MIN_TIME, MAX_TIME) * 1.25f;
 
-            float normalized_speed = (pm.Duration - MIN_TIME) / (MAX_TIME - MIN_TIME);
+            float normalizedSpeed = (opponent.Duration - MIN_TIME) / (MAX_TIME - MIN_TIME);
             // Normalized speed is clamped to 0.4..1, so the animation value passed to Move stays
             // between 0 and 0.6.
-            normalized_speed = Mathf.Clamp(normalized_speed, 0.4f, 1f);
-            pm.Move(1.0f - normalized_speed);
+            normalizedSpeed = Mathf.Clamp(normalizedSpeed, 0.4f, 1f);
+            opponent.Move(1.0f - normalizedSpeed);
 
-            AudioController.Play("Cycling_CycleLoop", pm.transform);
+            AudioController.Play("Cycling_CycleLoop", opponent.transform);
 
-            pm.GetComponent<OpponentCollision>().SetCallback(OpponentCheckLanes);
+            opponent.GetComponent<OpponentCollision>().SetCallback(OpponentCheckLanes);
         }
     }
 
@@ -421,46 +417,46 @@ public class Cycling : GameBase
         }
     }
 
-    private bool OpponentCheckLanes(PlayerModelCycling pm)
+    private bool OpponentCheckLanes(PlayerModelCycling rider)
     {
-        bool flag = false;
+        bool blocked = false;
         bool valid = false;
 
-        PlayerModelCycling pmCheck;
+        PlayerModelCycling other;
 
         // Only the fractional part of TotalProgress is compared, so riders on different laps but
         // at the same point on the track count as level.
-        float pmOppTime = pm.TotalProgress - Mathf.Floor(pm.TotalProgress);
+        float riderProgress = rider.TotalProgress - Mathf.Floor(rider.TotalProgress);
 
         // opponent tries to go downlane
-        int nextLane = pm.CurrentLane - 1;
+        int nextLane = rider.CurrentLane - 1;
 
         if (nextLane >= 0)
         {
             for (int i = 0; i < _opponentsCycling.Length; i++)
             {
-                // Riders are matched by name; the entry equal to pm itself is swapped for the
+                // Riders are matched by name; the entry equal to rider itself is swapped for the
                 // player model, so the player is checked in place of the rider asking.
-                if (pm.name != _opponentsCycling[i].name)
-                    pmCheck = _opponentsCycling[i];
+                if (rider.name != _opponentsCycling[i].name)
+                    other = _opponentsCycling[i];
                 else
-                    pmCheck = _modelCycling;
+                    other = _modelCycling;
 
-                float oppTime = pmCheck.TotalProgress - Mathf.Floor(pmCheck.TotalProgress);
+                float otherProgress = other.TotalProgress - Mathf.Floor(other.TotalProgress);
 
                 // The target lane is blocked when a rider there is from 0.0125 behind to 0.005
                 // ahead of this one in lap fraction.
-                if (nextLane == pmCheck.CurrentLane &&
-                    pmOppTime >= oppTime - BACK_MIN_DISTANCE_TO_OPPONENT &&
-                    pmOppTime <= oppTime + FRONT_MIN_DISTANCE_TO_OPPONENT)
+                if (nextLane == other.CurrentLane &&
+                    riderProgress >= otherProgress - BACK_MIN_DISTANCE_TO_OPPONENT &&
+                    riderProgress <= otherProgress + FRONT_MIN_DISTANCE_TO_OPPONENT)
                 {
-                    flag = true;
+                    blocked = true;
                 }
             }
 
-            if (!flag)
+            if (!blocked)
             {
-                pm.SwitchLeft(_curves[nextLane], nextLane);
+                rider.SwitchLeft(_curves[nextLane], nextLane);
                 valid = true;
             }
         }
@@ -469,33 +465,33 @@ public class Cycling : GameBase
         // or blocked.
         if (!valid)
         {
-            flag = false;
+            blocked = false;
 
             // opponent tries to go upLane
-            nextLane = pm.CurrentLane + 1;
+            nextLane = rider.CurrentLane + 1;
 
             if (nextLane <= _curves.Length - 1)
             {
                 for (int i = 0; i < _opponentsCycling.Length; i++)
                 {
-                    if (pm.name != _opponentsCycling[i].name)
-                        pmCheck = _opponentsCycling[i];
+                    if (rider.name != _opponentsCycling[i].name)
+                        other = _opponentsCycling[i];
                     else
-                        pmCheck = _modelCycling;
+                        other = _modelCycling;
 
-                    float oppTime = pmCheck.TotalProgress - Mathf.Floor(pmCheck.TotalProgress);
+                    float otherProgress = other.TotalProgress - Mathf.Floor(other.TotalProgress);
 
-                    if (nextLane == pmCheck.CurrentLane &&
-                        pmOppTime >= oppTime - BACK_MIN_DISTANCE_TO_OPPONENT &&
-                        pmOppTime <= oppTime + FRONT_MIN_DISTANCE_TO_OPPONENT)
+                    if (nextLane == other.CurrentLane &&
+                        riderProgress >= otherProgress - BACK_MIN_DISTANCE_TO_OPPONENT &&
+                        riderProgress <= otherProgress + FRONT_MIN_DISTANCE_TO_OPPONENT)
                     {
-                        flag = true;
+                        blocked = true;
                     }
                 }
 
-                if (!flag)
+                if (!blocked)
                 {
-                    pm.SwitchRight(_curves[nextLane], nextLane);
+                    rider.SwitchRight(_curves[nextLane], nextLane);
                     valid = true;
                 }
             }

@@ -38,32 +38,32 @@ public class OpponentCollision : MonoBehaviour
     {
         if (_reference == null || _reference.CurrentLane != _playerModel.CurrentLane)
         {
-            var pm = collider.GetComponent<PlayerModelCycling>();
+            var other = collider.GetComponent<PlayerModelCycling>();
 
             // Only riders further along the lap are treated as being ahead; a rider behind is
             // ignored.
-            if (pm != null && pm.Progress > _playerModel.Progress)
+            if (other != null && other.Progress > _playerModel.Progress)
             {
-                if (pm.CurrentLane == _playerModel.CurrentLane)
+                if (other.CurrentLane == _playerModel.CurrentLane)
                 {
                     // Running into the player slows this opponent to 1.2 times the player's
                     // duration instead of following or changing lanes.
-                    if (pm.name.Contains(PlayerModel.NameTypes.Model.ToString()))
+                    if (other.name.Contains(PlayerModel.NameTypes.Model.ToString()))
                     {
-                        _playerModel.Duration = pm.Duration * 1.2f;
+                        _playerModel.Duration = other.Duration * 1.2f;
                         return;
                     }
 
 
                     // The callback returns true when it has moved this rider to another lane; only
                     // when it could not is the rider ahead kept as the one to follow.
-                    bool changingLines = false;
+                    bool changedLane = false;
                     if (_callback != null)
-                        changingLines = _callback(_playerModel);
+                        changedLane = _callback(_playerModel);
 
 
-                    if (!changingLines)
-                        _reference = pm;
+                    if (!changedLane)
+                        _reference = other;
                 }
             }
         }
@@ -95,5 +95,5 @@ public class OpponentCollision : MonoBehaviour
     }
     #endregion
 
-    public delegate bool CollisionCallback(PlayerModelCycling pm);
+    public delegate bool CollisionCallback(PlayerModelCycling rider);
 }

@@ -115,7 +115,7 @@ public class PlayerModelCycling : PlayerModel
         return animState.shortNameHash == _cyclingController.LeftHash || animState.shortNameHash == _cyclingController.RightHash;
     }
 
-    public void SwitchLeft(BezierSpline2 lineToGo, int currentLane)
+    public void SwitchLeft(BezierSpline2 lineToGo, int lane)
     {
         _cyclingController.SwitchLeft();
         _bike.SwitchLeft();
@@ -123,10 +123,10 @@ public class PlayerModelCycling : PlayerModel
         _entered = false;
 
         _splineWalker.SwitchLane(lineToGo);
-        _currentLane = currentLane;
+        _currentLane = lane;
     }
 
-    public void SwitchRight(BezierSpline2 lineToGo, int currentLane)
+    public void SwitchRight(BezierSpline2 lineToGo, int lane)
     {
         _cyclingController.SwitchRight();
         _bike.SwitchRight();
@@ -134,7 +134,7 @@ public class PlayerModelCycling : PlayerModel
         _entered = false;
 
         _splineWalker.SwitchLane(lineToGo);
-        _currentLane = currentLane;
+        _currentLane = lane;
     }
 
     #endregion
