@@ -366,9 +366,7 @@ public class Tennis : GameBase {
     // Points are computed through a formula that starts gradually more and
     // more points when lowering the distance score, having a cap on a certain
     // maximum score
-    float score = 330f / ((distance + 1f) * (distance + 1f));
-
-    return score;
+    return 330f / ((distance + 1f) * (distance + 1f));
   }
 
   /// <summary>
@@ -382,19 +380,19 @@ public class Tennis : GameBase {
 
     float perc = (_time - _timeout) / _time;
     
-    float speed = 2.0f;
+    float peakHeight = 2.0f;
     // Shots that start or land near the net get a higher arc peak: 4 from near the net, 3.5 when
     // landing near it, otherwise 2.
     if (Mathf.Abs(_lastPoint.y) < minDistanceToNet) {
-      speed = 4.0f;
+      peakHeight = 4.0f;
     }
     else if (Mathf.Abs(_currentPoint.y) < minDistanceToNet) {
-      speed = 3.5f; 
+      peakHeight = 3.5f; 
     }
 
     // The 22.5° phase offset keeps the ball above the ground at both ends of the flight; at perc 0
     // and 1 the height is about 0.38 of the peak.
-    float height = speed * Mathf.Abs(Mathf.Sin(perc * Mathf.PI + 22.5f * Mathf.Deg2Rad));
+    float height = peakHeight * Mathf.Abs(Mathf.Sin(perc * Mathf.PI + 22.5f * Mathf.Deg2Rad));
     Vector3 pos = Vector3.Lerp(_lastPoint, _currentPoint, perc);
     
    
@@ -644,45 +642,45 @@ public class Tennis : GameBase {
   /// </summary>
 	private void CalculatePlayerMove() {
     if(_gameState == GameState.Play){
-      Vector2 _movement = GetAccelerometer();
+      Vector2 tilt = GetAccelerometer();
       // Tilt y is inverted so that tilting forward moves the player toward the net.
-      _movement.y = -_movement.y;
-      _movement.x = Mathf.Clamp(_movement.x, -0.25F, 0.25F);
-      _movement.y = Mathf.Clamp(_movement.y, -0.25F, 0.25F);
+      tilt.y = -tilt.y;
+      tilt.x = Mathf.Clamp(tilt.x, -0.25F, 0.25F);
+      tilt.y = Mathf.Clamp(tilt.y, -0.25F, 0.25F);
      
       // After the ±0.25 clamp, movement is scaled to ±1, and anything under 0.1 is then treated as
       // a dead zone.
-      _movement *= 4;
+      tilt *= 4;
       // Pushing against a court edge gives zero instead of letting the player press into the
       // clamp.
-      if((_movement.x < -0.1F && _model.transform.localPosition.x <= _minPos.x + 0.01f) ||
-         (_movement.x > 0.1F && _model.transform.localPosition.x >= _maxPos.x - 0.01f) )
-        _movement.x = 0;
-      if((_movement.y < -0.1F && _model.transform.localPosition.y <= _minPos.y + 0.01f) ||
-         (_movement.y > 0.1F && _model.transform.localPosition.y >= _maxPos.y - 0.01f) )
-        _movement.y = 0;
+      if((tilt.x < -0.1F && _model.transform.localPosition.x <= _minPos.x + 0.01f) ||
+         (tilt.x > 0.1F && _model.transform.localPosition.x >= _maxPos.x - 0.01f) )
+        tilt.x = 0;
+      if((tilt.y < -0.1F && _model.transform.localPosition.y <= _minPos.y + 0.01f) ||
+         (tilt.y > 0.1F && _model.transform.localPosition.y >= _maxPos.y - 0.01f) )
+        tilt.y = 0;
       
-      if(Mathf.Abs(_movement.x)<0.1F)
-        _movement.x = 0;
-      if(Mathf.Abs(_movement.y)<0.1F)
-        _movement.y = 0;
+      if(Mathf.Abs(tilt.x)<0.1F)
+        tilt.x = 0;
+      if(Mathf.Abs(tilt.y)<0.1F)
+        tilt.y = 0;
 
       float moveX = 0f;
       // A change in movement counts only after it has differed from the current speed by more than
       // 0.4 for 0.05 s, which filters out tilt jitter.
-      if (Mathf.Abs(_movement.x - _model._movement.speed.x) <= moveSpeedThreshold) {
+      if (Mathf.Abs(tilt.x - _model._movement.speed.x) <= moveSpeedThreshold) {
         _lastSpeedXTime = Time.time;
       }
       else if (Time.time - _lastSpeedXTime >= moveTimeThreshold) {
-        moveX = _movement.x;
+        moveX = tilt.x;
       }
 
       float moveY = 0f;
-      if (Mathf.Abs(_movement.y - _model._movement.speed.y) <= moveSpeedThreshold) {
+      if (Mathf.Abs(tilt.y - _model._movement.speed.y) <= moveSpeedThreshold) {
         _lastSpeedYTime = Time.time;
       }
       else if (Time.time - _lastSpeedYTime >= moveTimeThreshold) {
-        moveY = _movement.y;
+        moveY = tilt.y;
       }
 
       if (moveX != 0f || moveY != 0f) {
@@ -726,14 +724,14 @@ public class Tennis : GameBase {
   }
   
   private Vector2 GetRange(float player, float half, float min, float max) {
-    Vector2 vector;
+    Vector2 range;
     if(player > half) {
-      vector = new Vector2(min, player - 4f);
+      range = new Vector2(min, player - 4f);
     }else{
-      vector = new Vector2(player + 4f, max);
+      range = new Vector2(player + 4f, max);
     }
     
-    return vector;
+    return range;
   }
   
   /// <summary>
@@ -744,8 +742,7 @@ public class Tennis : GameBase {
     // The resting gravity vector taken at game start is treated as "flat", and later readings are
     // rotated into that frame.
     Quaternion rotateQuaternion = Quaternion.FromToRotation(new Vector3(0, 0, -1), _initialAcceleration);
-    Matrix4x4 matrix = Matrix4x4.TRS(Vector3.zero, rotateQuaternion, new Vector3(1.0f, 1.0f, 1.0f));
-    _calibrationMatrix = matrix.inverse;
+    _calibrationMatrix = Matrix4x4.TRS(Vector3.zero, rotateQuaternion, new Vector3(1.0f, 1.0f, 1.0f)).inverse;
   }
 
   /// <summary>
@@ -753,8 +750,6 @@ public class Tennis : GameBase {
   /// </summary>
   /// <returns></returns>
   Vector3 GetAccelerometer() {
-    Vector3 accelerometer = _calibrationMatrix.MultiplyVector(Input.acceleration);
-
-    return accelerometer;
+    return _calibrationMatrix.MultiplyVector(Input.acceleration);
   }
 }
