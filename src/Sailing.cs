@@ -361,17 +361,14 @@ public class Sailing : GameBase, IState
 
         // The matrix is built by rotating the resting gravity direction onto -Z. Readings are then
         // measured relative to the pose the device had at start.
-        var rotate = Quaternion.FromToRotation(new Vector3(0, 0, -1), _initialAcceleration);
-        var tran = Matrix4x4.TRS(Vector3.zero, rotate, new Vector3(1, 1, 1));
-        _calibrationMatrix = tran.inverse;
+        var rotation = Quaternion.FromToRotation(new Vector3(0, 0, -1), _initialAcceleration);
+        _calibrationMatrix = Matrix4x4.TRS(Vector3.zero, rotation, new Vector3(1, 1, 1)).inverse;
     }
 
     // Applies the calibration-matrix to the accelerometer reading
     private Vector3 GetAccelerometer()
     {
-        var result = _calibrationMatrix.MultiplyVector(Input.acceleration);
-
-        return result;
+        return _calibrationMatrix.MultiplyVector(Input.acceleration);
     }
 
     private void FixedUpdate()
