@@ -325,13 +325,13 @@ public class Badminton : GameBase {
             // Parabola whose peak is MAX_BALL_HEIGHT at t = 0.5. The factor 4 makes it return to
             // the smash-point height at t = 0 and t = 1. With a smash point at y = 1: diff = 16,
             // so at t = 0 the height is -16·0.25 + 5 = 1.
-            var _heaigthDiff = (maxHeight - _opponentSmashPoint.position.y) * 4;
+            var heightDiff = (maxHeight - _opponentSmashPoint.position.y) * 4;
 
-            pos.y = -_heaigthDiff * (t - 0.5f) * (t - 0.5f) + maxHeight;
+            pos.y = -heightDiff * (t - 0.5f) * (t - 0.5f) + maxHeight;
 
             // Slope of the arc, used to tilt the shuttlecock. It is damped to 30% of the true
             // angle.
-            var angle = Mathf.Atan(-2 * _heaigthDiff * (t - 0.5f));
+            var angle = Mathf.Atan(-2 * heightDiff * (t - 0.5f));
 
             _ballTransform.rotation = Quaternion.Euler(new Vector3(angle * Mathf.Rad2Deg * 0.3f, 0, 0));
             _ballTransform.position = pos;
@@ -482,11 +482,10 @@ public class Badminton : GameBase {
         // A positive _timeOut means the ball has not arrived yet (Soon); a negative value means it
         // is past arrival (Late).
         var timeout = Mathf.Abs(_timeOut);
-        var timming =
+        return
             timeout <= DELTA_TIME_WINDOW ? SmashResult.Perfect :
             timeout <= HIT_TIME_WINDOW ? (_timeOut > 0 ? SmashResult.Soon : SmashResult.Late) :
             SmashResult.Miss;
-        return timming;
     }
 
     private void PlayerSmash() {

@@ -43,7 +43,7 @@ public class BallCollisionDetector : MonoBehaviour
                     // A made shot keeps its type; otherwise hitting the ground with no hoop
                     // contact counts as a miss, and after one or more hoop contacts as bounce and
                     // out.
-                    if (_basketballObject._isShootMade == false)
+                    if (!_basketballObject._isShootMade)
                     {
                         if (_basketballObject._numberOfBounces == 0)
                         {

@@ -214,7 +214,7 @@ public class Basketball : GameBase
 		// the whole phase.
 		float distCovered = (Time.time - _breathLerpStartingTime);
 		float fracJourney = distCovered / BREATH_LERP_DURATION;
-		_swayObjectTransform.transform.localPosition = new Vector3(_swayObjectTransform.transform.localPosition.x,
+		_swayObjectTransform.localPosition = new Vector3(_swayObjectTransform.localPosition.x,
 				Mathf.Lerp(origin, destination, fracJourney),
 				5f);
 		// Each full BREATH_LERP_DURATION restarts the timer and flips direction; None falls
@@ -493,7 +493,7 @@ public class Basketball : GameBase
 		_smoothFollow.lookAt = false;
 		float angle = 0f;
 		float cameraDistSpeed = 3.5f;
-		Vector3 vec = Vector3.zero;
+		Vector3 axis = Vector3.zero;
 
 		// Spot 0 has no orbit, only the approach below; other spots orbit at their own rate and
 		// direction.
@@ -502,27 +502,27 @@ public class Basketball : GameBase
 			case 1:
 				cameraDistSpeed = 4f;
 				angle = 30f;
-				vec = Vector3.up;
+				axis = Vector3.up;
 				break;
 			case 2:
 				angle = 50f;
-				vec = Vector3.down;
+				axis = Vector3.down;
 				break;
 			case 3:
 				cameraDistSpeed = 2f;
 				angle = 60f;
-				vec = Vector3.up;
+				axis = Vector3.up;
 				break;
 			case 4:
 				cameraDistSpeed = 2f;
 				angle = 60f;
-				vec = Vector3.down;
+				axis = Vector3.down;
 				break;
 		}
 
 		if(_actualSpot != 0)
 		{
-			_cameraModel.transform.RotateAround(_basketTransform.position, vec, angle * Time.deltaTime);
+			_cameraModel.transform.RotateAround(_basketTransform.position, axis, angle * Time.deltaTime);
 		}
 
 		float distance = Vector3.Distance(_cameraModel.transform.position, _basketTransform.position);
@@ -606,7 +606,7 @@ public class Basketball : GameBase
 	private void PlaceModel()
 	{
 		_actualSpot = SelectNextSpot();
-		_model.Avatar.Attach (_ballTransform.transform, Bones.RightFinger, false);
+		_model.Avatar.Attach (_ballTransform, Bones.RightFinger, false);
 		_ballTransform.localPosition = new Vector3(0, -0.124f, -0.038f);
 		_ballTransform.localRotation = Quaternion.identity;
 		_ballRb.velocity = Vector3.zero;
@@ -795,8 +795,7 @@ public class Basketball : GameBase
 		}
 		else
 		{
-			int val = UnityEngine.Random.Range(0, 2);
-			switch (val)
+			switch (UnityEngine.Random.Range(0, 2))
 			{
 				case (0):
 					_opponentAnimator.DefendPlayer();
