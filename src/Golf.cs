@@ -236,10 +236,10 @@ public class Golf : GameBase {
 	private void CheckGameStates() {
 		switch (_golfState) {
 		case GolfState.SwingBack:
-			Vector2 newPos = _lastLocation - _forceSwipeInitialPos;
+			Vector2 swipeOffset = _lastLocation - _forceSwipeInitialPos;
 			// Wind-up only advances after moving Screen.height / 50, e.g. about 21.6 px on a 1080
 			// px screen, so a resting finger does not start the animation.
-			if (newPos.magnitude >= Screen.height / HEIGHT_DIVISOR) {
+			if (swipeOffset.magnitude >= Screen.height / HEIGHT_DIVISOR) {
 				_modelAnimator.PlaySwingBack (_swingBackAnimCurrentState);
 				DownSwipeHandler ();
 			}

@@ -178,10 +178,10 @@ public class Soccer : GameBase
         
         // _netMesh is used right below without a null check, so the scene needs an object tagged
         // SoccerNetMesh with a SkinnedMeshRenderer.
-        GameObject _netMeshGameObj = GameObject.FindGameObjectWithTag("SoccerNetMesh");
-        if(_netMeshGameObj != null)
+        GameObject netMeshObject = GameObject.FindGameObjectWithTag("SoccerNetMesh");
+        if(netMeshObject != null)
         {
-            _netMesh = _netMeshGameObj.GetComponent<SkinnedMeshRenderer>();
+            _netMesh = netMeshObject.GetComponent<SkinnedMeshRenderer>();
         }
 
         _netAnimationState = 0;
@@ -494,8 +494,8 @@ public class Soccer : GameBase
     {
         // Time since the kick, clamped to 0..1 s. Reacting at 0.5 s gives sqrt(0.5*15000)+240 ≈
         // 327; at 1 s or later only the 240 remains.
-        float dist = Mathf.Clamp(Time.time - _kickStartingTime, 0f, 1f);
-        _shotScore += Mathf.Sqrt((1 - dist) * SCORE_FACTOR) + 240f; // 240 = REWARD BY CORRECT DIRECTION
+        float reactionTime = Mathf.Clamp(Time.time - _kickStartingTime, 0f, 1f);
+        _shotScore += Mathf.Sqrt((1 - reactionTime) * SCORE_FACTOR) + 240f; // 240 = REWARD BY CORRECT DIRECTION
     }
 
     private void NewKick()
@@ -547,9 +547,7 @@ public class Soccer : GameBase
     private void RandomizeKickDirection()
     {
         // The int overload of Random.Range excludes the max, so this returns only 0 or 1.
-        int directionInt = UnityEngine.Random.Range(0, 2);
-
-        switch (directionInt)
+        switch (UnityEngine.Random.Range(0, 2))
         {
             case 0:
 
@@ -576,7 +574,7 @@ public class Soccer : GameBase
 
         // At 1 m the swipe hints and recognizers become active; _isUILaunched makes this happen
         // once per kick.
-        if (distance <= 1f && _isUILaunched == false)
+        if (distance <= 1f && !_isUILaunched)
         {
             _leftSwipe.SetTimeout(1f);
             _rightSwipe.SetTimeout(1f);
