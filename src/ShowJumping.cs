@@ -109,8 +109,7 @@ public class ShowJumping : GameBase
         GM.LoadEnviroment(Enviroments.Grassfield, _envPosition);
         AudioController.Play("UI_AmbianceLoop_Field").FadeIn(0.5f);
 
-        var camera = _cameraModel.GetComponentInChildren<Camera>();
-        _showJumpUI.worldCamera = camera;
+        _showJumpUI.worldCamera = _cameraModel.GetComponentInChildren<Camera>();
         _showJumpUI.gameObject.SetActive(true);
         _targetObject.SetActive(false);
         // The bars are placed back at fixed positions each round because missed hurdles drop them
@@ -370,7 +369,7 @@ public class ShowJumping : GameBase
         // the Swipe state wins.
         if (_swipeIndex < _swipeIcons.Length)
         {
-            float minPositionSwipeIcon = _swipeIcons[_swipeIndex].transform.position.x - 0.5f;
+            float minPositionSwipeIcon = _swipeIcons[_swipeIndex].transform.position.x - GESTURE_RECOGNITION_THRESHOLD;
             if (_horsePosition >= minPositionSwipeIcon)
             {
                 _showJumpingState = ShowJumpingState.Swipe;
@@ -455,7 +454,7 @@ public class ShowJumping : GameBase
     {
         // The clamp stops the speed from going below zero: at 10 units/s² a speed of 4.7 stops in
         // 0.47 s.
-        _currentSpeed -= Mathf.Clamp(ShowJumping.SPEED_REDUCER_AT_END * Time.deltaTime, 0, _currentSpeed);
+        _currentSpeed -= Mathf.Clamp(SPEED_REDUCER_AT_END * Time.deltaTime, 0, _currentSpeed);
 
         if (!_isScoreCalculated)
         {
@@ -470,7 +469,7 @@ public class ShowJumping : GameBase
         _averageTapReactionTime = Mathf.Clamp(_averageTapReactionTime / _tapIcons.Length, 0.1f, 3);
         // For example, 5 hurdles with a 0.15 s average gives sqrt(5 / 1.5) × 550 ≈ 1004. The
         // result is capped between 0 and 1500.
-        _totalScore = Mathf.Clamp(Mathf.Sqrt(_hurdlesClearedCounter / (ShowJumping.SPEED_REDUCER_AT_END * _averageTapReactionTime)) * 550, 0, 1500);
+        _totalScore = Mathf.Clamp(Mathf.Sqrt(_hurdlesClearedCounter / (SPEED_REDUCER_AT_END * _averageTapReactionTime)) * 550, 0, 1500);
 
         if (_totalScore < WIN_TRESHOLD)
         {

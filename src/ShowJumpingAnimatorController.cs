@@ -20,7 +20,7 @@ public class ShowJumpingAnimatorController : GameAnimatorController
 
     public override void SetGameState() 
     {
-        _avatarController.SetGame(ShowJumpingAnimatorController.SHOW_JUMPING_ID);
+        _avatarController.SetGame(SHOW_JUMPING_ID);
     }
 
     public void SecondIdle()
