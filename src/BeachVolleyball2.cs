@@ -467,9 +467,9 @@ public class BeachVolleyball2 : GameBase
 				// Recursive calls only target other avatars with Idle, so the Serve case cannot
 				// recurse into itself.
 				for(int i = 0;i<_avatars.Length;i++){
-					var a = (AvatarType)i;
-					if(a != avatar){
-						SetAvatarState( a, AvatarState.Idle);
+					var other = (AvatarType)i;
+					if(other != avatar){
+						SetAvatarState( other, AvatarState.Idle);
 					}
 				}
 

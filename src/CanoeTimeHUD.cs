@@ -20,9 +20,9 @@ public class CanoeTimeHUD : PanelBase
     /// Formats as two integer and two decimal digits, so 7.5 shows "07.50" and values of 100 or
     /// more simply widen.
     /// </summary>
-    public void UpdateTime(float t)
+    public void UpdateTime(float time)
     {
-        _timerText.text = t.ToString("00.00");
+        _timerText.text = time.ToString("00.00");
     }
 
     /// <summary>

@@ -6,10 +6,10 @@ public class WallCollisionCheck : MonoBehaviour
     [SerializeField]
     private Canoeing _canoeing;
 
-    private void OnCollisionEnter(Collision c)
+    private void OnCollisionEnter(Collision collision)
     {
         // Only colliders named with "WallCollider" count as walls.
-        if (c.collider.name.Contains("WallCollider")) 
+        if (collision.collider.name.Contains("WallCollider")) 
             _canoeing.OnCollideWall();
     }
 }
