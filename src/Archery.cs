@@ -575,15 +575,12 @@ public class Archery : GameBase
 		_swipeRecognizer.enabled = false;
 		
 		Vector2 pos = _crosshairHUD.GetScreenPosition();
-		
-		float x = pos.x;
-		float y = pos.y;
 
-		Vector3 ray = new Vector3(x, y, _cameraModel.transform.position.z - _board.position.z);
-		Ray r = GM.MainCamera.ScreenPointToRay(ray);
+		Vector3 screenPoint = new Vector3(pos.x, pos.y, _cameraModel.transform.position.z - _board.position.z);
+		Ray ray = GM.MainCamera.ScreenPointToRay(screenPoint);
 		
 		RaycastHit hit;
-		Physics.Raycast(r, out hit, float.MaxValue, BOARD_LAYER_MASK);
+		Physics.Raycast(ray, out hit, float.MaxValue, BOARD_LAYER_MASK);
 		
 		if (hit.collider != null)
 		{
@@ -611,7 +608,7 @@ public class Archery : GameBase
 			if (points - Mathf.Epsilon <= 0)
 			{
 				_landedOnBoard = false;
-				_targetPos = _arrow.position + (r.direction * 9999);
+				_targetPos = _arrow.position + (ray.direction * 9999);
 			}
 			else
 			{
@@ -620,12 +617,12 @@ public class Archery : GameBase
 		}
 		else
 		{
-			_targetPos = _arrow.position + (r.direction * 9999);
+			_targetPos = _arrow.position + (ray.direction * 9999);
 			_landedOnBoard = false;
 		}
 
 		_arrow.SetParent(null);
-		_arrow.localRotation = Quaternion.LookRotation(r.direction);
+		_arrow.localRotation = Quaternion.LookRotation(ray.direction);
 		
 		_updateArrowFlight = true;
 		_timeoutCounter = 0;
@@ -712,8 +709,7 @@ public class Archery : GameBase
 	
 	private Vector3 GetAccelerometer()
 	{
-		Vector3 accel = _calibrationMatrix.MultiplyVector(Input.acceleration);
-		return accel;
+		return _calibrationMatrix.MultiplyVector(Input.acceleration);
 	}
 	
 	private void GetNextSway()
