@@ -49,8 +49,8 @@ public class Diving : GameBase, IState
     private int _swipeCount;
     private Vector3 animationOffset = Vector3.zero;
 
-    private Vector3 _tempPos;
-    private Vector3 _tempRot;
+    private Vector3 _cameraBlendStartPos;
+    private Vector3 _cameraBlendStartRot;
 
     private Vector3 _cameraInitialPos = new Vector3(0.0f, 4.5f, -1.5f);
     private Vector3 _cameraInitialRot = new Vector3(60.0f, 0.0f, 0.0f);
@@ -200,8 +200,7 @@ public class Diving : GameBase, IState
     {
         // With the calibration applied, holding the phone as it was at StartGame reads as roughly
         // (0,0,-1), with no sideways tilt.
-        Vector3 tempAcceleration = _calibrationMatrix.MultiplyVector (Input.acceleration);
-        return tempAcceleration;
+        return _calibrationMatrix.MultiplyVector (Input.acceleration);
     }
     #endregion
 
@@ -235,7 +234,7 @@ public class Diving : GameBase, IState
 
         // Sized for NUM_SWIPES. HideSwipe indexes this by _swipeCount, so more hides than its
         // length would throw.
-        _swipeReactionTimes = new float[3];
+        _swipeReactionTimes = new float[NUM_SWIPES];
 
         _swipeHud = UI.GetHUD<GesturesHUD>().GetGesture<Swipe>();
         _swipeHud.SetTimeout(SWIPE_HIDE_TIME);
@@ -348,8 +347,8 @@ public class Diving : GameBase, IState
 
                         // Camera pose is saved so that the first 0.5 s of lastFall can blend from
                         // it to the water view.
-                        _tempRot = _cameraModel.transform.localEulerAngles;
-                        _tempPos = _cameraModel.transform.localPosition;
+                        _cameraBlendStartRot = _cameraModel.transform.localEulerAngles;
+                        _cameraBlendStartPos = _cameraModel.transform.localPosition;
 
                         _jumpTime = Time.time;
                         _followObject.AxisToFollow = new Vector3(0f, 0f, 0f);
@@ -374,8 +373,8 @@ public class Diving : GameBase, IState
                     // _jumpTime > 0 check lets follow be switched on once only.
                     if (difference < 0.5f)
                     {
-                        _cameraModel.transform.localEulerAngles = Vector3.Lerp(_tempRot, _cameraWaterRot, _cameraTime.Evaluate(difference * 2));
-                        _cameraModel.transform.localPosition = Vector3.Lerp(_tempPos, _cameraWaterPos, _cameraTime.Evaluate(difference * 2));
+                        _cameraModel.transform.localEulerAngles = Vector3.Lerp(_cameraBlendStartRot, _cameraWaterRot, _cameraTime.Evaluate(difference * 2));
+                        _cameraModel.transform.localPosition = Vector3.Lerp(_cameraBlendStartPos, _cameraWaterPos, _cameraTime.Evaluate(difference * 2));
                     }
                     else if (_jumpTime > 0f)
                     {
@@ -404,8 +403,8 @@ public class Diving : GameBase, IState
                         // Worked example: a horizontal miss of 1.2 gives 100-(1.2-0.2)*36.5 =
                         // 63.5. A miss of 0.2 or less clamps to 100, and about 2.66 or more clamps
                         // to 5.
-                        Vector2 pos = new Vector3(Mathf.Abs(hit.x - _model.transform.localPosition.x), Mathf.Abs(hit.y - _model.transform.localPosition.z));
-                        _entryAccuracy = Mathf.Clamp(100 - (pos.magnitude - 0.2f) * 36.5f, 5.0f, 100.0f);
+                        Vector2 miss = new Vector2(Mathf.Abs(hit.x - _model.transform.localPosition.x), Mathf.Abs(hit.y - _model.transform.localPosition.z));
+                        _entryAccuracy = Mathf.Clamp(100 - (miss.magnitude - 0.2f) * 36.5f, 5.0f, 100.0f);
 
                         _tiltGesture.Finish();
                     }
@@ -426,10 +425,10 @@ public class Diving : GameBase, IState
                     }
 
                     _cameraModel.transform.localPosition = new Vector3(_model.transform.localPosition.x, -34.6f, _model.transform.localPosition.z + 5f);
-                    _tempPos = _cameraModel.transform.localPosition;
+                    _cameraBlendStartPos = _cameraModel.transform.localPosition;
 
                     _cameraModel.transform.localEulerAngles = new Vector3(0, 180f, 0);
-                    _tempRot = _cameraModel.transform.localEulerAngles;
+                    _cameraBlendStartRot = _cameraModel.transform.localEulerAngles;
 
                     AudioController.Play("Shared_WaterSplash");
 
@@ -480,8 +479,8 @@ public class Diving : GameBase, IState
                         // ends as the clip ends. Once the animator leaves WaterEntry, the camera
                         // snaps to the final pose.
                         float time = Mathf.Clamp((state2.normalizedTime - 0.5f) * 2, 0f, 1f);
-                        _cameraModel.transform.localPosition = Vector3.Lerp(_tempPos, _cameraFinalPos, time);
-                        _cameraModel.transform.localEulerAngles = Vector3.Lerp(_tempRot, _cameraFinalRot, time);
+                        _cameraModel.transform.localPosition = Vector3.Lerp(_cameraBlendStartPos, _cameraFinalPos, time);
+                        _cameraModel.transform.localEulerAngles = Vector3.Lerp(_cameraBlendStartRot, _cameraFinalRot, time);
                     }
                     else
                     {
@@ -580,13 +579,13 @@ public class Diving : GameBase, IState
     /*
      * Esconde las flechas, ya fuera para ir a la siguiente flecha o para mostrar perdida
      */
-    private void HideSwipe(bool state)
+    private void HideSwipe(bool isCorrect)
     {
         // Reaction time is measured from when the arrow appeared. Within a quarter of
         // SWIPE_HIDE_TIME (0.5 s) it is Perfect, otherwise Good.
         float delta = Mathf.Clamp(Time.time - _hideTime, 0, SWIPE_HIDE_TIME);
 
-        if (state && delta < SWIPE_HIDE_TIME)
+        if (isCorrect && delta < SWIPE_HIDE_TIME)
         {
             if (delta <= SWIPE_HIDE_TIME / 4)
             {
@@ -607,7 +606,7 @@ public class Diving : GameBase, IState
 
         _swipeReactionTimes[_swipeCount] = delta;
         _swipeRecognizer.enabled = false;
-        _swipeHud.Hide(state);
+        _swipeHud.Hide(isCorrect);
         _hideTime = 0f;
         _swipeCount++;
     }
