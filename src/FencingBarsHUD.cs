@@ -55,12 +55,12 @@ public class FencingBarsHUD : PanelBase
 	}
 
 	/// <summary>
-	/// Restarts the countdown from zero; calling it again while running extends the display. With t
-	/// of 1.5 the bars hide 1.5 seconds after the last call.
+	/// Restarts the countdown from zero; calling it again while running extends the display. With a
+	/// duration of 1.5 the bars hide 1.5 seconds after the last call.
 	/// </summary>
-	public void EnableTimer(float t = 1F)
+	public void EnableTimer(float duration = 1F)
 	{
-		_timerLength = t;
+		_timerLength = duration;
 		_timerEnabled = true;
 		_timer = 0F;
 	}
