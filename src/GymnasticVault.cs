@@ -24,8 +24,8 @@ public class GymnasticVault : GameBase, IState
 			private Vector3 _finalCameraPosition = new Vector3(-4.0f, 1.75f, 9f);
 			private Vector3 _finalCameraRotation = new Vector3(0f,114f,0f);
 			private float _advanceFactor = 0.5f;
-			private Vector3 _tempPosition;
-			private Vector3 _tempRotation;
+			private Vector3 _cameraBlendStartPosition;
+			private Vector3 _cameraBlendStartRotation;
 
 		#endregion
 
@@ -89,7 +89,7 @@ public class GymnasticVault : GameBase, IState
 
 		#region Timers
 
-			private float _waitTime;
+			private float _jumpStartTime;
 			private float _timeLeftForInput;
 		#endregion
 
@@ -173,7 +173,7 @@ public class GymnasticVault : GameBase, IState
 		_swipesPerformed = 0;
 		_wrongSwipes = 0;
 
-		_waitTime = 0f;
+		_jumpStartTime = 0f;
 		_timeLeftForInput = 0f;
 
 		// Marks the score as uncomputed so GetScore recalculates it for this run.
@@ -217,7 +217,7 @@ public class GymnasticVault : GameBase, IState
 
 				// Half the distance to the jump trigger; the camera starts blending once the model
 				// passes this point and reaches the next pose at the trigger.
-				float CAMERA_VAR = (_enterJumpstateTrigger.transform.localPosition.x / 2f);
+				float cameraBlendStartX = (_enterJumpstateTrigger.transform.localPosition.x / 2f);
 
 				var em = _speedLinesParticles.emission;
 				ParticleSystem.MinMaxCurve rateOverTime = em.rate;
@@ -234,17 +234,17 @@ public class GymnasticVault : GameBase, IState
 					_runPhase.DisableTaps();
 					GoToJumpState();
 				}
-				else if (_model.transform.localPosition.x > CAMERA_VAR)
+				else if (_model.transform.localPosition.x > cameraBlendStartX)
 				{
-					// Runs 0 at CAMERA_VAR to 1 at the trigger, since the trigger sits at twice
-					// CAMERA_VAR.
-					float alpha = (_model.transform.localPosition.x - (CAMERA_VAR)) / CAMERA_VAR;
+					// Runs 0 at cameraBlendStartX to 1 at the trigger, since the trigger sits at
+					// twice cameraBlendStartX.
+					float alpha = (_model.transform.localPosition.x - (cameraBlendStartX)) / cameraBlendStartX;
 					_cameraModel.transform.localPosition = Vector3.Lerp(_initialCameraPosition, _nextCameraPosition, alpha);
 					_cameraModel.transform.localEulerAngles = Vector3.Lerp(_initialCameraRotation, _nextCameraRotation, alpha);
 
 					// Kept as the start pose for MoveCamera once the jump begins.
-					_tempPosition = _cameraModel.transform.localPosition;
-					_tempRotation = _cameraModel.transform.localEulerAngles;
+					_cameraBlendStartPosition = _cameraModel.transform.localPosition;
+					_cameraBlendStartRotation = _cameraModel.transform.localEulerAngles;
 				}
 			}
 			else if ( _gymState == GymnasticState.jump )
@@ -263,7 +263,7 @@ public class GymnasticVault : GameBase, IState
 			else if ( _gymState == GymnasticState.finishJump )
 			{
 				// Scaled time since the jump began; timeScale is back to 1 here.
-				float jumpTime = Time.time - _waitTime;
+				float jumpTime = Time.time - _jumpStartTime;
 				var currentState = _gymController.GetCurrentState();
 
 				if( currentState.shortNameHash == _finalAnimationHash )
@@ -358,7 +358,7 @@ public class GymnasticVault : GameBase, IState
 				// Created disabled and only enabled during the jump, so swipes while running are
 				// ignored.
 				_swipeRecognizer = new TKSwipeRecognizer(TKSwipeDirection.All, 0.25f, 2);
-				_swipeRecognizer.gestureRecognizedEvent += new System.Action<TKSwipeRecognizer>(OnSwipe);
+				_swipeRecognizer.gestureRecognizedEvent += OnSwipe;
 				TouchKit.addGestureRecognizer(_swipeRecognizer);
 
 				_swipeRecognizer.enabled = false;
@@ -373,13 +373,13 @@ public class GymnasticVault : GameBase, IState
 				// Divisor of 1.5 with the default factor: cameraTime reaches 1 after 1.5 units of
 				// Time.time.
 				float finalFactor = 2f - _advanceFactor;
-				float cameraTime = (Time.time - _waitTime) / finalFactor;
+				float cameraTime = (Time.time - _jumpStartTime) / finalFactor;
 
 				// Three legs: 0 to 0.25 toward the first pose, 0.25 to 0.8 to the mid pose, then
 				// on to the final pose. Lerp clamps, so past 1 the camera holds.
 				if (cameraTime < 0.25f)
 				{
-					_cameraModel.transform.localPosition = Vector3.Lerp(_tempPosition, _firsfinalCameraPosition, cameraTime*4);
+					_cameraModel.transform.localPosition = Vector3.Lerp(_cameraBlendStartPosition, _firsfinalCameraPosition, cameraTime*4);
 				}
 				else if (cameraTime < 0.8f)
 				{
@@ -390,7 +390,7 @@ public class GymnasticVault : GameBase, IState
 				}
 				
 				// Rotation finishes at cameraTime 0.5, ahead of position.
-				_cameraModel.transform.localEulerAngles = Vector3.Lerp(_tempRotation, new Vector3(_finalCameraRotation.x, _finalCameraRotation.y, _finalCameraRotation.z), cameraTime * 2);
+				_cameraModel.transform.localEulerAngles = Vector3.Lerp(_cameraBlendStartRotation, _finalCameraRotation, cameraTime * 2);
 			}
 
 		#endregion
@@ -399,7 +399,7 @@ public class GymnasticVault : GameBase, IState
 
 			private void OnSwipe(TKSwipeRecognizer swipe)
 			{
-				bool hasOK = false;
+				bool isCorrect = false;
 
 				// Only straight and vertical targets can match; any other shown gesture counts as
 				// wrong for every swipe.
@@ -407,32 +407,32 @@ public class GymnasticVault : GameBase, IState
 				{
 					if (_swipeHUD.GetCurrentGesture() == Gesture.SwipeUp)
 					{
-						hasOK = true;
+						isCorrect = true;
 					}
 				}
 				else if (swipe.completedSwipeDirection == TKSwipeDirection.Down)
 				{
 					if (_swipeHUD.GetCurrentGesture() == Gesture.SwipeDown)
 					{
-						hasOK = true;
+						isCorrect = true;
 					}
 				}
 				else if (swipe.completedSwipeDirection == TKSwipeDirection.Left)
 				{
 					if (_swipeHUD.GetCurrentGesture() == Gesture.SwipeLeftStraight)
 					{
-						hasOK = true;
+						isCorrect = true;
 					}
 				}
 				else if (swipe.completedSwipeDirection == TKSwipeDirection.Right)
 				{
 					if (_swipeHUD.GetCurrentGesture() == Gesture.SwipeRightStraight)
 					{
-						hasOK = true;
+						isCorrect = true;
 					}
 				}
 
-				_swipeHUD.HideCurrentGesture(hasOK);
+				_swipeHUD.HideCurrentGesture(isCorrect);
 
 				// Capped so a late swipe cannot push the count past NUM_SWIPES and skip the
 				// disable check below.
@@ -444,7 +444,7 @@ public class GymnasticVault : GameBase, IState
 
 				// A swipe after the cap still counts as wrong here, so _wrongSwipes can exceed
 				// NUM_SWIPES.
-				if (!hasOK)
+				if (!isCorrect)
 					_wrongSwipes++;
 			}
 
@@ -459,7 +459,7 @@ public class GymnasticVault : GameBase, IState
 				// Stops forward motion so the run does not carry through the slowed jump.
 				_model._movement.speed.x = 0;
 				// Jump start time shared by the camera path and the finish timer.
-				_waitTime = Time.time;
+				_jumpStartTime = Time.time;
 				// Slow motion for the swipe sequence; GoToFinishJumpState restores 1.
 				Time.timeScale = 0.09f;
 
