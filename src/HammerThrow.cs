@@ -183,8 +183,7 @@ public class HammerThrow : GameBase
         SetupGestures();
         CountDown();
 
-        Camera cam = _cameraModel.GetComponentInChildren<Camera>();
-        _hammerUI.worldCamera = cam;
+        _hammerUI.worldCamera = _cameraModel.GetComponentInChildren<Camera>();
         _hammerUI.gameObject.SetActive(false);
 
         _accuracyIndicatorTransform = _accuracyUI.transform;
@@ -215,9 +214,7 @@ public class HammerThrow : GameBase
             {
                 // The power factor is spin speed above MIN_SPEED, so it runs 0 at 0.5 up to 1.1 at
                 // the tap clamp of MAX_SPEED + 0.1.
-                float t = _spinSpeed - MIN_SPEED;
-
-                float factor = t / 1.0f;
+                float factor = (_spinSpeed - MIN_SPEED) / (MAX_SPEED - MIN_SPEED);
                 _powerBar.UpdateBar( factor );
                 // Spin decays at 0.45 per second, so the player must keep tapping; without taps
                 // the factor falls from 1.0 to 0 in about 2.2 seconds.
@@ -326,17 +323,17 @@ public class HammerThrow : GameBase
             {
                 if(!_hammerFall)
                 {
-                    Vector3 p = _hammer.localPosition;
-                    p.x += Time.deltaTime * 10f;
+                    Vector3 position = _hammer.localPosition;
+                    position.x += Time.deltaTime * 10f;
 
-                    _hammer.localPosition = p;
+                    _hammer.localPosition = position;
                 }
                 else
                 {
-                    Vector3 p = _hammer.localPosition;
-                    p.y -= Time.deltaTime * 10f;
+                    Vector3 position = _hammer.localPosition;
+                    position.y -= Time.deltaTime * 10f;
 
-                    _hammer.localPosition = p;
+                    _hammer.localPosition = position;
 
                     if(_hammerChildTransform.position.y < .15f)
                     {
@@ -367,10 +364,9 @@ public class HammerThrow : GameBase
             // each transition.
             _hammerStateTime += Time.deltaTime;
 
-            float time = GetTimeLeft();
             // Running out of time ends the round as a loss only before the throw resolves; the
             // flight and the focus and result states always play out.
-            if(time <= 0 &&
+            if(GetTimeLeft() <= 0 &&
                 _hammerState != HammerThrowState.Fly &&
                 _hammerState != HammerThrowState.FocusAvatar &&
                 _hammerState != HammerThrowState.Win &&
@@ -601,9 +597,7 @@ public class HammerThrow : GameBase
                 _hammerUI.gameObject.SetActive(true);
                 _holdIndicator.Hide();
 
-                float t = _spinSpeed - MIN_SPEED;
-
-                float factor = t / 1.0f;
+                float factor = (_spinSpeed - MIN_SPEED) / (MAX_SPEED - MIN_SPEED);
                 _powerBar.UpdateBar( factor );
 
                 _powerBar.Show();
@@ -696,12 +690,12 @@ public class HammerThrow : GameBase
     {
         // Each degree away from 45 loses 30/45 of a unit; the angle part gives up to 30 units and
         // power up to 50, so perfect aim at MAX_SPEED reaches 80.
-        float pf = 1 - (Mathf.Abs(angle - 45f) / 45f);
-        float angleDistance = pf * 30f;
+        float angleFactor = 1 - (Mathf.Abs(angle - 45f) / 45f);
+        float angleDistance = angleFactor * 30f;
 
-        float dt = (power - MIN_SPEED) / 1.0f;
+        float powerFactor = (power - MIN_SPEED) / (MAX_SPEED - MIN_SPEED);
 
-        float powerDistance = dt * 50f;
+        float powerDistance = powerFactor * 50f;
         return angleDistance + powerDistance;
     }
 
@@ -724,14 +718,10 @@ public class HammerThrow : GameBase
 
     private void UpdateHammer()
     {
-        float x = 0;
-        float y = 0;
-        float z = 0;
+        float x = _speedX * _hammerT;
+        float y = _speedY * _hammerT - 0.5f * _g * _hammerT * _hammerT + _yOffset;
 
-        x = _speedX * _hammerT;
-        y = _speedY * _hammerT - 0.5f * _g * _hammerT * _hammerT + _yOffset;
-
-        _hammer.localPosition = new Vector3(x, y, z);
+        _hammer.localPosition = new Vector3(x, y, 0f);
 
         // The hammer tilts from 50 to 0 on the way up and from 360 to 310 on the way down, so it
         // pitches nose-down past the apex.
