@@ -195,11 +195,9 @@ public class HighJump : SequentialPhasesGameBase
 	{
 		base.FinishGame();
 
-		float s = Score;
-
 		// Only a score at or above WIN_TRESHOLD switches the animator to the win state; below it
 		// the fail flop already chosen in the flop phase keeps playing.
-		if (s >= WIN_TRESHOLD)
+		if (Score >= WIN_TRESHOLD)
 		{
 			_modelAnimator.GoToWin();
 		}

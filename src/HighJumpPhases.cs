@@ -24,10 +24,10 @@ public class HighJumpPhase_Runup : HighJumpPhase
 	private float _touchDelta;
 	private float _finishStateTrigger_AvatarZ;
 
-	public HighJumpPhase_Runup(HighJump gameState, float finishStateTrigger_AvatarX)
+	public HighJumpPhase_Runup(HighJump gameState, float finishStateTrigger_AvatarZ)
 		: base(gameState)
 	{
-		_finishStateTrigger_AvatarZ = finishStateTrigger_AvatarX;
+		_finishStateTrigger_AvatarZ = finishStateTrigger_AvatarZ;
 	}
 
 	public override void InitState()
@@ -50,7 +50,7 @@ public class HighJumpPhase_Runup : HighJumpPhase
 		UpdatePlayerMove();
 		UpdateUI();
 
-		// The phase ends on z, the run axis, even though the parameter name says X.
+		// The phase ends on z, the run axis.
 		return _gameState.AvatarPosition.z >= _finishStateTrigger_AvatarZ;
 	}
 
@@ -79,12 +79,12 @@ public class HighJumpPhase_Runup : HighJumpPhase
 		_gameState.ModelAnimator.SetRunSpeed(_gameState.RunPhase.Values.normalizedSpeed);
 
 		var emission = _gameState.SpeedLinesParticles.emission;
-		ParticleSystem.MinMaxCurve mmc = emission.rate;
+		ParticleSystem.MinMaxCurve rateOverTime = emission.rate;
 		// Speed-line emission goes from 1 at rest to 6 at full speed.
-		float v = _gameState.RunPhase.Values.normalizedSpeed * 5f + 1f;
-		mmc.constantMin = v;
-		mmc.constantMax = v;
-		emission.rate = mmc;
+		float rate = _gameState.RunPhase.Values.normalizedSpeed * 5f + 1f;
+		rateOverTime.constantMin = rate;
+		rateOverTime.constantMax = rate;
+		emission.rate = rateOverTime;
 	}
 
 	#region UpdateUI
@@ -308,14 +308,14 @@ public class HighJumpPhase_Launch : HighJumpTimedPhase
 
 		// The phase ends on animation time whether or not the player tapped, and it reports
 		// whatever score the window produced.
-		bool ret = _gameState.ModelAnimator.GetJumpNormTime() >= _animTimeTrigger;
+		bool phaseFinished = _gameState.ModelAnimator.GetJumpNormTime() >= _animTimeTrigger;
 
-		if (ret)
+		if (phaseFinished)
 		{
 			_gameState.ReportLaunchScore(Score);
 		}
 
-		return ret;
+		return phaseFinished;
 	}
 		
 	public override void FinishState()
@@ -342,14 +342,14 @@ public class HighJumpPhase_Reach : HighJumpTimedPhase
 	{
 		base.UpdateState();
 
-		bool ret = _gameState.ModelAnimator.GetJumpNormTime() >= _animTimeTrigger;
+		bool phaseFinished = _gameState.ModelAnimator.GetJumpNormTime() >= _animTimeTrigger;
 
-		if (ret)
+		if (phaseFinished)
 		{
 			_gameState.ReportReachScore(Score);
 		}
 
-		return ret;
+		return phaseFinished;
 	}
 		
 	public override void FinishState()
