@@ -61,7 +61,7 @@ public class Hurdling : GameBase
     const float SLOWDOWN_TIME = 0.112f;
     const float SLOWDOWN_START_TIME = 0.2f;
     const float COLLIDER_DEACTIVATE_START_TIME = 0.13f;
-    const float _ACCURACY_OFFSET = 0.4f;
+    const float ACCURACY_OFFSET = 0.4f;
     const float ACCELERATION_DISTANCE = 3;
     #endregion
 
@@ -248,14 +248,14 @@ public class Hurdling : GameBase
             {
                 PlayerModel model = _opponents[i];
                 float t = Mathf.Clamp(model.transform.position.x / ACCELERATION_DISTANCE, 0, 1);
-                float r = _opponentAcceleration.Evaluate(t);
-                model._movement.speed.x = r * _opponentSpeeds[i];
+                float acceleration = _opponentAcceleration.Evaluate(t);
+                model._movement.speed.x = acceleration * _opponentSpeeds[i];
 
                 // m/s
                 float speedNormalized = (model._movement.speed.x - 7.5f) / 8.5f;
                 _opponentAnimators[i].SetRunSpeed(speedNormalized);
 
-                FinishOpponent(i, r * _opponentSpeeds[i]);
+                FinishOpponent(i, acceleration * _opponentSpeeds[i]);
                 model.Move();
             }
 
@@ -305,8 +305,8 @@ public class Hurdling : GameBase
         {
             // Acceleration
             float t = Mathf.Clamp(_modelKinematic.rigidbody.position.x / ACCELERATION_DISTANCE, 0, 1);
-            float r = _opponentAcceleration.Evaluate(t);
-            _modelKinematic._movement.speed.x = _playerSpeed * r;
+            float acceleration = _opponentAcceleration.Evaluate(t);
+            _modelKinematic._movement.speed.x = _playerSpeed * acceleration;
 
             // m/s
             float speedNormalized = NormalizeSpeed(_modelKinematic._movement.speed.x);
@@ -385,14 +385,14 @@ public class Hurdling : GameBase
                         // Distance of the hurdle from the jump window's midpoint, as a fraction of
                         // the window width. Example: a window of 1.6 with the hurdle 0.4 off
                         // centre gives 0.25.
-                        float dist = Mathf.Abs(hurdleDropper.position.x - midPoint) / (_jumpEndX - _jumpStartX);
+                        float precision = Mathf.Abs(hurdleDropper.position.x - midPoint) / (_jumpEndX - _jumpStartX);
                         // Flip it so a centred hurdle scores 1 and one at or beyond the window
                         // width scores 0.
-                        dist = 1 - Mathf.Clamp(dist, 0, 1);
-                        dist = 100 * dist;
+                        precision = 1 - Mathf.Clamp(precision, 0, 1);
+                        precision = 100 * precision;
                         // The square root favours near-misses: a precision of 100 gives 150
                         // points, 87 gives about 140 (the Perfect threshold), and 0 gives nothing.
-                        float score = Mathf.Sqrt(dist) * 15;
+                        float score = Mathf.Sqrt(precision) * 15;
                         _score += score;
 
                         _tap.Hide();
@@ -465,9 +465,9 @@ public class Hurdling : GameBase
             {
                 center.x = -65;
             }
-            for (int y = 0; y < colliders.Length; y++)
+            for (int j = 0; j < colliders.Length; j++)
             {
-                colliders[y].center = center;
+                colliders[j].center = center;
             }
         }
     }
@@ -543,8 +543,8 @@ public class Hurdling : GameBase
             }
             else
             {
-                float r = _modelKinematic.Avatar.GetSpeedCurve();
-                _modelKinematic._movement.speed.x = speed * r;
+                float speedCurve = _modelKinematic.Avatar.GetSpeedCurve();
+                _modelKinematic._movement.speed.x = speed * speedCurve;
             }
         }
     }
@@ -613,12 +613,12 @@ public class Hurdling : GameBase
                 _slowDownTimer = 0;
                 // The player's collider switches off COLLIDER_DEACTIVATE_START_TIME into the jump,
                 // so the window starts where the runner will be then, widened backwards by
-                // _ACCURACY_OFFSET. Example: at x=10 and speed 12, the start is 10 + 1.56 - 0.4 =
+                // ACCURACY_OFFSET. Example: at x=10 and speed 12, the start is 10 + 1.56 - 0.4 =
                 // 11.16.
-                _jumpStartX = _modelKinematic.rigidbody.position.x + COLLIDER_DEACTIVATE_START_TIME * _playerSpeed - _ACCURACY_OFFSET;
+                _jumpStartX = _modelKinematic.rigidbody.position.x + COLLIDER_DEACTIVATE_START_TIME * _playerSpeed - ACCURACY_OFFSET;
                 // The window spans the SLOWDOWN_TIME hang in the air at current speed plus the
                 // offset. At speed 12: 11.16 + 1.344 + 0.4 = 12.904.
-                _jumpEndX = _jumpStartX + SLOWDOWN_TIME * _playerSpeed + _ACCURACY_OFFSET;
+                _jumpEndX = _jumpStartX + SLOWDOWN_TIME * _playerSpeed + ACCURACY_OFFSET;
                 _playerAnimator.GoToJump();
                 _modelKinematic.PlayJump();
                 
