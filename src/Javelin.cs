@@ -356,10 +356,8 @@ public class Javelin : GameBase
 
     protected override void FinishGame()
     {
-        float currScore = GetScore();
-
         // WIN_TRESHOLD is compared against the 0..1500 score from GetScore.
-        if (currScore < WIN_TRESHOLD)
+        if (GetScore() < WIN_TRESHOLD)
         {
             _modelAnimator.GoToLose();
         }
