@@ -532,8 +532,7 @@ public class Judo : GameBase
                 break;
             }
         }
-        float sequenceOverAll = (correctNumberSequence / _sequence.Length) * 100;
-        return sequenceOverAll;
+        return (correctNumberSequence / _sequence.Length) * 100;
     }
 
     /// <summary>
@@ -691,17 +690,17 @@ public class Judo : GameBase
     /// </summary>
     private void AddCurrentNumberToUserSequence(int numberOnGrid)
     {
-        bool addNumberOnSequence = false;
+        bool isAlreadyInSequence = false;
         for (int i = 0; i < _userCurrentSequenceCounter; i++)
         {
             if (numberOnGrid == _currentUserSequence[i])
             {
-                addNumberOnSequence = true;
+                isAlreadyInSequence = true;
                 break;
             }
         }
 
-        if (!addNumberOnSequence)
+        if (!isAlreadyInSequence)
         {
             _currentUserSequence[_userCurrentSequenceCounter] = numberOnGrid;
             _userCurrentSequenceCounter++;
