@@ -32,7 +32,7 @@ public class PlayerModelSprint100m : PlayerModel
 
     public void JumpWinning()
     {
-        Avatar.SetAux( 6 );
+        Avatar.SetAux( (int)EAnimationAux.Victory );
     }
 
     public void WinPos01()

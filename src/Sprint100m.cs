@@ -366,7 +366,7 @@ public class Sprint100m : GameBase
     {
         for (int i = 0; i < _opponentModels.Length; i++)
         {
-            PlayerModelSprint100m opponentModel = _opponentModels[i] as PlayerModelSprint100m;
+            PlayerModelSprint100m opponentModel = _opponentModels[i];
 
 			// Speeds IA
 			float advance = (FIELD_SIZE - (_goal.position.x - opponentModel.transform.position.x)) / FIELD_SIZE;
@@ -423,14 +423,14 @@ public class Sprint100m : GameBase
 
 		_powerBar.UpdateBar (_runPhase.Values.normalizedSpeed);
 
-        float sdPercentage = ((_model._movement.speed.x - 7.5f) / 8.5f);
-        sdPercentage = Mathf.Clamp(sdPercentage, 0, 1.0f);
+        float normalizedSpeed = ((_model._movement.speed.x - 7.5f) / 8.5f);
+        normalizedSpeed = Mathf.Clamp(normalizedSpeed, 0, 1.0f);
 
 		// Hide above 0.6 and show below 0.3 leaves a gap between them, so the tap hint does not
 		// flicker near a single threshold.
-		if (sdPercentage > 0.6f)
+		if (normalizedSpeed > 0.6f)
 			_tapGesture.Hide ();
-        else if (sdPercentage < 0.3f)
+        else if (normalizedSpeed < 0.3f)
             _tapGesture.Show();
     }
 
@@ -455,7 +455,7 @@ public class Sprint100m : GameBase
         allAvatars.Shuffle();
         for (int i = 0; i < _opponentModels.Length; i++)
         {
-            PlayerModel player = _opponentModels[i] as PlayerModel;
+            PlayerModel player = _opponentModels[i];
             allAvatars[i].SetParent(player.transform, false);
             player.Reset();
             player.Avatar.SetGame(1);
