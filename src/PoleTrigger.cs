@@ -32,7 +32,7 @@ public class PoleTrigger : MonoBehaviour
         // so it went between them; otherwise it missed the gate.
         var dot = Vector3.Dot(vectorA, vectorB);
 
-        stateExit = dot < 0 ? true : false;
+        stateExit = dot < 0;
 
         // Only the player's boat reports; the object's name must contain "PlayerModel".
         if (_stateCallback != null && collider.name.Contains("PlayerModel"))

@@ -37,27 +37,27 @@ public class PoleVaultAnimatorController : GameAnimatorController
     }
 
     public void GoToPrepareMove() {
-        _avatarController.SetAux(1);
+        _avatarController.SetAux((int)AnimationTriggers.Idle2PrepareMove);
     }
 
     public void GoToMove() {
-        _avatarController.SetAux(2);
+        _avatarController.SetAux((int)AnimationTriggers.PrepareMove2Move);
     }
 
     public void GoToJump() {
-        _avatarController.SetAux(3);
+        _avatarController.SetAux((int)AnimationTriggers.Move2Jump);
     }
 
 	public void GoToBendAndSpring() {
-        _avatarController.SetAux(4);
+        _avatarController.SetAux((int)AnimationTriggers.Jump2BendAndSpring);
     }
 
 	public void GoToWin() {
-        _avatarController.SetAux(5);
+        _avatarController.SetAux((int)AnimationTriggers.Jump2Win);
     }
 
 	public void GoToLose() {
-        _avatarController.SetAux(6);
+        _avatarController.SetAux((int)AnimationTriggers.Jump2Lose);
     }
 
     /// <summary>
