@@ -44,7 +44,7 @@ public class TripleJump : GameBase, IState
     private ParticleSystem _landParticles;
 
 
-    private int _state;
+    private int _hopIndex;
     private bool _tapOn;
     private float _jumpTime;
 
@@ -122,7 +122,7 @@ public class TripleJump : GameBase, IState
 
         AudioController.Play("UI_AmbianceLoop_Stadium").FadeIn(0.5f);
 
-        _state = 0;
+        _hopIndex = 0;
         _jumpTime = 0;
         _gestureTime = 0;
         _tapOn = false;
@@ -139,7 +139,7 @@ public class TripleJump : GameBase, IState
         _touchRecognizer.enabled = false;
         TouchKit.addGestureRecognizer(_touchRecognizer);
 
-        // One slot per hop: JUMPS is 2, so this holds three reaction times, indexed by _state
+        // One slot per hop: JUMPS is 2, so this holds three reaction times, indexed by _hopIndex
         // 0..2.
         _reactionTimes = new float[JUMPS+1];
 
@@ -210,11 +210,11 @@ public class TripleJump : GameBase, IState
                 float time = Time.time - _jumpTime;
                 // Progress through the current hop as a fraction of its clip length, compared
                 // against jumpTimes to decide when the tap prompt opens.
-                time /= _tripleJumpController.times[_state];
+                time /= _tripleJumpController.times[_hopIndex];
 
                  _model._movement.speed.x = 7.5f;
 				
-				if(_state != 0)
+				if(_hopIndex != 0)
 				{
 					 // Hops after the first carry extra speed from the run, up to 2 units at full
 					 // normalized speed.
@@ -223,9 +223,9 @@ public class TripleJump : GameBase, IState
 				
 				// A prompt opens only when none is pending and this hop has no recorded reaction
 				// time yet.
-				if(!_jumpStarted && _reactionTimes[_state] <= 0.0f)
+				if(!_jumpStarted && _reactionTimes[_hopIndex] <= 0.0f)
 				{
-					if (time >= jumpTimes[_state])
+					if (time >= jumpTimes[_hopIndex])
 					{
 						_jumpStarted = true;
 
@@ -248,21 +248,21 @@ public class TripleJump : GameBase, IState
 					// an unanswered prompt counts as a miss.
 					if (gestureTime >= REACTION_TIME) // Force input
 					{
-						if (_state != 0)
+						if (_hopIndex != 0)
 						{
 							_jumpTime = Time.time;
 						}
 	
 						// Must come after a real tap was stored: OnTouch writes
-						// _reactionTimes[_state] with the index it sees, so this order decides
+						// _reactionTimes[_hopIndex] with the index it sees, so this order decides
 						// which slot a late forced call fills.
-						_state++;
+						_hopIndex++;
 						
 						if(_tapOn) OnTouch(null);
 
 						// After the third hop no more prompts open; the landing animation drives
 						// the finish.
-						if (_state == 3)
+						if (_hopIndex == 3)
 						{
 							_tripleState = TripleJumpState.finishJump;
 						}
@@ -320,7 +320,7 @@ public class TripleJump : GameBase, IState
 	            // Divides by the current timeScale, which is SCALE_FACTOR while a prompt is open,
 	            // so timeSpent is in real seconds on the same scale as REACTION_TIME.
 	            float timeSpent = (Time.time - _gestureTime) / Time.timeScale;
-	            _reactionTimes[_state] = timeSpent;
+	            _reactionTimes[_hopIndex] = timeSpent;
 	            // Valid only within the last 0.5 s of the 2 s window, i.e. timeSpent of 1.5 s or
 	            // more.
 	            if (REACTION_TIME - timeSpent <= 0.5f)
@@ -362,7 +362,7 @@ public class TripleJump : GameBase, IState
 
     private void NextJumpState()
     {
-        _state++;
+        _hopIndex++;
         _jumpTime = Time.time;
         _tripleJumpController.GoToNextState();
     }
