@@ -453,11 +453,11 @@ public class Trampoline : GameBase
 
 		// Maps the depth below the threshold onto a blend weight: 0.25 units below gives 100.
 		// Weights are only written while below the threshold.
-		float value = Utils.Map (distanceToGround, 0.0f, 0.25f, 0.0f, 100);
+		float weight = Utils.Map (distanceToGround, 0.0f, 0.25f, 0.0f, 100);
 
 		if (_distanceFromGround < thresholdYPosition) 
 		{
-			_trampolineMesh.SetBlendShapeWeight (0, value);
+			_trampolineMesh.SetBlendShapeWeight (0, weight);
 		}
 	}
 
