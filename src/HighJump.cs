@@ -268,20 +268,20 @@ public class HighJump : SequentialPhasesGameBase
 	private void CreateAndAddHighJumpStates()
 	{
 		// RunupState
-		HighJumpPhase RunupState = new HighJumpPhase_Runup(this, _runWaypoints[1].z);
-		AddNewStateToSequentialSM(RunupState);
+		HighJumpPhase runupState = new HighJumpPhase_Runup(this, _runWaypoints[1].z);
+		AddNewStateToSequentialSM(runupState);
 
 		// PauseBeforeJump state
-		HighJumpPhase prePhase = new HighJumpPhase_PauseBeforeLaunch(this, 1.00f, START_LAUNCH_ANIM_TIME_TRIGGER);
-		AddNewStateToSequentialSM(prePhase);
+		HighJumpPhase pauseState = new HighJumpPhase_PauseBeforeLaunch(this, 1.00f, START_LAUNCH_ANIM_TIME_TRIGGER);
+		AddNewStateToSequentialSM(pauseState);
 
 		// LaunchState
-		HighJumpPhase jumpState = new HighJumpPhase_Launch(this, START_REACH_ANIM_TIME_TRIGGER);
-		AddNewStateToSequentialSM(jumpState);
+		HighJumpPhase launchState = new HighJumpPhase_Launch(this, START_REACH_ANIM_TIME_TRIGGER);
+		AddNewStateToSequentialSM(launchState);
 
 		// ReachState
-		HighJumpPhase getHighState = new HighJumpPhase_Reach(this, START_FLOP_ANIM_TIME_TRIGGER);
-		AddNewStateToSequentialSM(getHighState);
+		HighJumpPhase reachState = new HighJumpPhase_Reach(this, START_FLOP_ANIM_TIME_TRIGGER);
+		AddNewStateToSequentialSM(reachState);
 
 		// FlopState
 		HighJumpPhase flopState = new HighJumpPhase_Flop(this, START_FALL_ANIM_TIME_TRIGGER);
@@ -292,8 +292,8 @@ public class HighJump : SequentialPhasesGameBase
 		AddNewStateToSequentialSM(fallState);
 				
 		// LandState
-		HighJumpPhase LandState = new HighJumpPhase_Land(this);
-		AddNewStateToSequentialSM(LandState);
+		HighJumpPhase landState = new HighJumpPhase_Land(this);
+		AddNewStateToSequentialSM(landState);
 	}
 
 	public void UpdateRotationsToMatchRunCurve()
