@@ -200,9 +200,9 @@ public class PoleVault : SequentialPhasesGameBase {
         _turnTimingScore = score;
     }
 
-	public override void SetCameraToFollowAvatar(bool val)
+	public override void SetCameraToFollowAvatar(bool follow)
 	{
-		_cameraFollowingAvatar = val;
+		_cameraFollowingAvatar = follow;
 	}
 
 	/// <summary>
